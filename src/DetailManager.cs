@@ -65,7 +65,7 @@ public class DetailManager : TuningManager
 			this.ActiveSkin = DetailManager.DetailsToString(list);
 			currentCarScore.ActiveDetails.Remove(skin.Name);
 			Scores.Instance.SetCurrentCarScore(currentCarScore);
-			this.CartButtonManager.RemoveElement(BuyType.DETAIL, skin.Name, true);
+			CartButtonManager.RemoveElement(BuyType.DETAIL, skin.Name, true);
 		}
 		else
 		{
@@ -76,11 +76,11 @@ public class DetailManager : TuningManager
 			{
 				currentCarScore.ActiveDetails.Add(skin.Name);
 				Scores.Instance.SetCurrentCarScore(currentCarScore);
-				this.CartButtonManager.RemoveElement(BuyType.DETAIL, skin.Name, true);
+				CartButtonManager.RemoveElement(BuyType.DETAIL, skin.Name, true);
 			}
 			else
 			{
-				this.CartButtonManager.AddBuyElement(skin.Name, BuyType.DETAIL, skin.CostType, skin.Cost);
+				CartButtonManager.AddBuyElement(skin.Name, BuyType.DETAIL, skin.CostType, skin.Cost);
 			}
 			this.SkinButtons[skin.Name].transform.Find("Selected Image").gameObject.SetActive(true);
 			this.ActiveSkin = DetailManager.DetailsToString(list);

@@ -8,7 +8,7 @@ public class EnemyCircleController : MonoBehaviour
 		this._enemyCar = carDamageManager;
 		this._enemyCarCustomisation = carDamageManager.GetComponent<CarCustomisationManager>();
 		// AI opponents have their portrait drawn at 70% opacity.
-		if (carDamageManager.ActiveCarType == CarType.AI)
+		if (carDamageManager.ActiveCarType == ActiveCarType.LOCAL_AI || carDamageManager.ActiveCarType == ActiveCarType.NETWORK_AI)
 		{
 			this._enemyPicture.color = new Color(1f, 1f, 1f, 0.7f);
 		}

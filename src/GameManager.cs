@@ -255,7 +255,7 @@ public class GameManager : MonoBehaviour {
         }
         if (Input.GetKeyDown(KeyCode.R) && RespawnCar.Instance) {
             if (Scores.Instance.GameMode == GameMode.Freeride) {
-                RespawnCar.Instance.Respawn();
+                RespawnCar.Instance.Respawn(false);
             }
 
         }
@@ -580,7 +580,7 @@ public class GameManager : MonoBehaviour {
         // modes put the car back upright where it stands.
         if (!full) {
             if (Scores.Instance.GameMode == GameMode.Freeride || Scores.Instance.GameMode == GameMode.Testdrive) {
-                FindObjectOfType<RespawnCar>().Respawn();
+                FindObjectOfType<RespawnCar>().Respawn(false);
                 _statisticsVariable.CurrentRepaired++;
             }
             else {

@@ -275,7 +275,7 @@ public class GarageManager : MonoBehaviour
 
         _currentCar = Instantiate((Resources.Load(Scores.Instance.CurrentCar) as GameObject), _cars);
 
-        _currentCar.DestroyCarComponets(true);
+        ClearCars.DestroyCarComponets(_currentCar, true);
 
         var needPos = _cars.Find(Scores.Instance.CurrentCar + "Pos");
         _currentCar.transform.position = needPos.position;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EVP;
 using Facebook.Unity;
-using Photon;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

@@ -280,7 +280,7 @@ public class Scores
 
     #region General records
     [XmlArray("Achievements"), XmlArrayItem("Achievement")]
-    public List<string> Achievements { get; private set; }
+    public List<string> Achievements { get; private set; } = new List<string>();
 
     [XmlElement("MaxDistance")]
     public int MaxDistance { get; set; }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Boxes granted on reaching a player level; BoxType is "simple", "gold" or "platinum".
+/// </summary>
+public struct LevelAAward
+{
+    public string BoxType;
+    public int BoxNumbers;
+}

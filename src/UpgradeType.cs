@@ -1,0 +1,9 @@
+/// <summary>
+/// Car stat raised by an upgrade.
+/// </summary>
+public enum UpgradeType
+{
+    SPEED,
+    NITRO,
+    STRENGTH
+}

@@ -1,0 +1,86 @@
+// Stand-in for Google Play Games plugin types (GooglePlayGames.BasicApi, .BasicApi.SavedGame): config, leaderboard data, saved-game API.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi
+{
+    public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
+
+    public enum LeaderboardCollection { Public = 1, Social = 2 }
+
+    public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+
+    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+
+    public class LeaderboardScoreData
+    {
+        public LeaderboardScoreData(string id, IScore playerScore, IScore[] scores)
+        {
+            Id = id;
+            PlayerScore = playerScore;
+            Scores = scores;
+        }
+
+        public string Id { get; }
+        /// <summary>The signed-in player's entry; null when the player has no score on the board.</summary>
+        public IScore PlayerScore { get; }
+        public IScore[] Scores { get; }
+    }
+
+    public class PlayGamesClientConfiguration
+    {
+        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
+
+        PlayGamesClientConfiguration(bool enableSavedGames) { EnableSavedGames = enableSavedGames; }
+
+        public bool EnableSavedGames { get; }
+
+        public class Builder
+        {
+            bool savedGames;
+            public Builder EnableSavedGames() { savedGames = true; return this; }
+            public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration(savedGames);
+        }
+    }
+}
+
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged, UseManual, UseLastKnownGood, UseMostRecentlySaved }
+
+    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+
+    public interface ISavedGameMetadata
+    {
+        bool IsOpen { get; }
+        string Filename { get; }
+        string Description { get; }
+        TimeSpan TotalTimePlayed { get; }
+        DateTime LastModifiedTimestamp { get; }
+    }
+
+    public struct SavedGameMetadataUpdate
+    {
+        public string UpdatedDescription { get; private set; }
+        public TimeSpan? UpdatedPlayedTime { get; private set; }
+
+        public class Builder
+        {
+            SavedGameMetadataUpdate update;
+            public Builder WithUpdatedDescription(string description) { update.UpdatedDescription = description; return this; }
+            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { update.UpdatedPlayedTime = playedTime; return this; }
+            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage) => this;
+            public SavedGameMetadataUpdate Build() => update;
+        }
+    }
+
+    public interface ISavedGameClient
+    {
+        void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy,
+            Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+        void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
+        void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
+            Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+        void Delete(ISavedGameMetadata metadata);
+    }
+}

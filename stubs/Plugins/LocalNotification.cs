@@ -1,0 +1,30 @@
+// Stand-in for the Android local-notification plugin (LocalNotification): notifications are kept in a list and logged.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class LocalNotification
+{
+    public class Scheduled
+    {
+        public int Id;
+        public DateTime Due;
+        public string Title;
+        public string Message;
+    }
+
+    /// <summary>The notifications scheduled and not cancelled; one per id.</summary>
+    public static readonly List<Scheduled> Pending = new List<Scheduled>();
+
+    public static void SendNotification(int id, TimeSpan delay, string title, string message)
+    {
+        Pending.RemoveAll(n => n.Id == id);
+        Pending.Add(new Scheduled { Id = id, Due = DateTime.Now + delay, Title = title, Message = message });
+        Debug.Log("Notification " + id + " scheduled in " + delay + ": " + title + " - " + message);
+    }
+
+    public static void CancelNotification(int id)
+    {
+        if (Pending.RemoveAll(n => n.Id == id) > 0) Debug.Log("Notification " + id + " cancelled");
+    }
+}
