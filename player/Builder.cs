@@ -132,8 +132,17 @@ public static class Builder
 
     private static void Wire(object target, GameObject owner, Dictionary<string, object> values, Dictionary<string, GameObject> byPath, List<Component> scripts, int depth)
     {
-        if (depth > MaxDepth || target.GetType().Assembly == typeof(Object).Assembly)
+        if (depth > MaxDepth)
         {
+            return;
+        }
+        if (target.GetType().Assembly == typeof(Object).Assembly)
+        {
+            // An engine component takes only the values the table gives it (an Animator's states, ...).
+            foreach (var field in target.GetType().GetFields().Where(f => values != null && values.ContainsKey(f.Name)))
+            {
+                field.SetValue(target, Convert(values[field.Name], field.FieldType, byPath));
+            }
             return;
         }
         foreach (var field in SerializedFields(target.GetType()))

@@ -58,7 +58,7 @@ public static class Shell
                 output.WriteLine("scene " + SceneManager.GetActiveScene().name + ", state " + (GameControllers.Instance ? GameControllers.Instance.GameState.ToString() : "-"));
                 foreach (var go in Host.SceneObjects.SelectMany(Subtree).Where(g => g.activeInHierarchy))
                 {
-                    output.WriteLine("  " + PathOf(go.transform) + " [" + string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
+                    output.WriteLine("  " + PathOf(go.transform) + " [" + string.Join(", ", go.GetComponents<Component>().Select(Describe)) + "]");
                 }
                 break;
             case "quit":
@@ -130,6 +130,12 @@ public static class Shell
                 yield return below;
             }
         }
+    }
+
+    private static string Describe(Component component)
+    {
+        var animator = component as Animator;
+        return animator != null && animator.StateName(0) != null ? "Animator " + animator.StateName(0) : component.GetType().Name;
     }
 
     public static string PathOf(Transform transform)

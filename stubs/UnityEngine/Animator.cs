@@ -38,6 +38,9 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => Play(name, 0);
 
+        /// <summary>The state last played on the layer (the host's `scene` command shows it; not a Unity member).</summary>
+        public string StateName(int layer) => _current.TryGetValue(layer, out var s) ? s.name : null;
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo(_current.TryGetValue(layerIndex, out var s) ? (Time.unscaledTime - s.start) / StateLength : 1f);
 

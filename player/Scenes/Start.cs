@@ -1,18 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStub;
 
 /// <summary>
 /// The scenes and prefabs that the game loads by name, each a list of objects with their
-/// components, as a scene file would hold them.
+/// components, as a scene file would hold them. The table is split over files by part of the game
+/// (player/Scenes/): every static field named *Scenes or *Prefabs adds its objects, and parts that
+/// name the same scene add to it.
 /// </summary>
-public static class SceneTable
+public static partial class SceneTable
 {
     public const string BootScene = "Boot";
 
-    public static readonly Dictionary<string, Obj[]> Scenes = new Dictionary<string, Obj[]>
+    public static readonly Dictionary<string, Obj[]> StartScenes = new Dictionary<string, Obj[]>
     {
         [BootScene] = new[]
         {
@@ -27,13 +31,14 @@ public static class SceneTable
         {
             new Obj("Canvas", typeof(Canvas)),
             new Obj("Canvas/Menu", typeof(MainMenuManager)),
-            new Obj("Canvas/Menu/Screens", typeof(Animator)),
-            new Obj("Canvas/UpPanel", typeof(UpPanelManager), typeof(Animator)),
+            new Obj("Canvas/Menu/Screens", typeof(Animator)).With("states", (Func<object>)(() => Enum.GetNames(typeof(GameState)).ToList())),
+            new Obj("Canvas/UpPanel", typeof(UpPanelManager), typeof(Animator)).With("states", (Func<object>)(() => TopBarLayouts
+                .SelectMany(name => new[] { name, name + " 0" }).ToList())),
             new Obj("Canvas/News", typeof(Text), typeof(NewsManager)),
         },
     };
 
-    public static readonly Dictionary<string, Obj[]> Prefabs = new Dictionary<string, Obj[]>
+    public static readonly Dictionary<string, Obj[]> StartPrefabs = new Dictionary<string, Obj[]>
     {
         ["GameControllers"] = new[]
         {
@@ -56,8 +61,28 @@ public static class SceneTable
         },
     };
 
+    /// <summary>The top bar's layouts, each an animator state with its closing state "name 0".</summary>
+    private static readonly string[] TopBarLayouts =
+    {
+        "User Box Money", "Back Box Money", "Back Box", "Back Box Cart Money", "User Ranks Money", "User Money", "Back Money",
+    };
+
     public static void Register()
     {
+        Scenes.Clear();
+        Prefabs.Clear();
+        foreach (var field in typeof(SceneTable).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            if (field.FieldType != typeof(Dictionary<string, Obj[]>))
+            {
+                continue;
+            }
+            var parts = field.Name.EndsWith("Scenes") ? Scenes : Prefabs;
+            foreach (var entry in (Dictionary<string, Obj[]>)field.GetValue(null))
+            {
+                parts[entry.Key] = parts.TryGetValue(entry.Key, out var before) ? before.Concat(entry.Value).ToArray() : entry.Value;
+            }
+        }
         foreach (var scene in Scenes)
         {
             var objects = scene.Value;
@@ -69,4 +94,7 @@ public static class SceneTable
             Host.Prefabs[prefab.Key] = () => Builder.Build(objects);
         }
     }
+
+    private static readonly Dictionary<string, Obj[]> Scenes = new Dictionary<string, Obj[]>();
+    private static readonly Dictionary<string, Obj[]> Prefabs = new Dictionary<string, Obj[]>();
 }

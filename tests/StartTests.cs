@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using UnityStub;
+using Xunit;
+
+/// <summary>The start: boot to the main menu, move between its screens, leave the game.</summary>
+public class StartTests
+{
+    [Fact]
+    public void FirstStartMakesTheDefaultSaveAndASecondStartKeepsIt()
+    {
+        var save = Play.NewSave();
+        var first = Play.FromMenu(save, "frames 120", "scene", "texts");
+        Assert.Contains("Load from default", first);
+        Assert.Contains("scene MenuScene, state MAIN_MENU", first);
+        Assert.Equal("1000", Play.Text(first, "Canvas/UpPanel/_currentMoney"));
+        Assert.Equal("30", Play.Text(first, "Canvas/UpPanel/_currentACs"));
+        Assert.Contains("70", Play.Text(first, "Canvas/Menu/_needKillToUnlockDerbi"));
+        Assert.Contains("100", Play.Text(first, "Canvas/Menu/_needKillToUnlockCareer"));
+
+        var second = Play.FromMenu(save, "frames 120", "texts");
+        Assert.DoesNotContain("Load from default", second);
+        Assert.Equal("1000", Play.Text(second, "Canvas/UpPanel/_currentMoney"));
+    }
+
+    [Fact]
+    public void MenuScreensAndBackFollowTheState()
+    {
+        var output = Play.FromMenu(Play.NewSave(),
+            "click MainMenuManager.ToProfile", "frames 60", "scene",
+            "click UpPanelManager.ToGold", "frames 60", "scene",
+            "key Escape", "frames 60", "scene",
+            "click UpPanelManager.ToLastState", "frames 60", "scene");
+        // Back from the gold screen leads to the main menu, and back there ends the program.
+        var scenes = output.Split("scene MenuScene, state ");
+        Assert.StartsWith("PROFILE_MENU", scenes[1]);
+        Assert.Contains("Animator Back Box Money", scenes[1]);
+        Assert.StartsWith("GOLD_MENU", scenes[2]);
+        Assert.StartsWith("MAIN_MENU", scenes[3]);
+        Assert.Contains("Animator User Box Money", scenes[3]);
+        Assert.Equal(4, scenes.Length);
+    }
+
+    [Fact]
+    public void BackOnTheMainMenuEndsTheProgramAndUrlsArePrinted()
+    {
+        var output = Play.FromMenu(Play.NewSave(), "click MainMenuManager.OpenUrl https://example.org/game", "key Escape", "scene");
+        Assert.Contains("OpenURL: https://example.org/game", output);
+        Assert.DoesNotContain("scene MenuScene", output);
+        Assert.Contains("scene MenuScene", Play.FromMenu(Play.NewSave(), "scene"));
+        Assert.DoesNotContain("scene MenuScene", Play.FromMenu(Play.NewSave(), "click MainMenuManager.Quit", "scene"));
+    }
+}
+
+/// <summary>The rules the start rests on: the save's encryption, the default save, the save throttle, the level.</summary>
+public class ScoresTests
+{
+    static ScoresTests()
+    {
+        Host.ResourcesPath = Path.Combine(Program.ProjectRoot(), "Resources");
+        Host.PersistentDataPath = Play.NewSave();
+    }
+
+    [Fact]
+    public void EncryptAndDecryptRoundTrip()
+    {
+        var text = "<Scores><Money>42</Money></Scores> и ещё";
+        Assert.NotEqual(text, Scores.Encrypt(text));
+        Assert.Equal(text, Scores.Decrypt(Scores.Encrypt(text)));
+    }
+
+    [Fact]
+    public void NoSaveFileLoadsTheDefaultSaveAndSavingIsThrottled()
+    {
+        var file = Path.Combine(Host.PersistentDataPath, "MyGameScores.xml");
+        File.Delete(file);
+        var scores = Scores.Load(string.Empty);
+        Assert.True(scores.LoadFromDefault);
+        Assert.Equal(6000, scores.Money);
+        Assert.Equal(30, scores.Gold);
+
+        scores.SaveScore();
+        Assert.Equal(6000, Scores.Load(string.Empty).Money);
+        scores.Money = 10;
+        scores.SaveScore();
+        Assert.Equal(6000, Scores.Load(string.Empty).Money);
+        scores.LastSaveDate = DateTime.Now.AddSeconds(-5);
+        scores.SaveScore();
+        var loaded = Scores.Load(string.Empty);
+        Assert.False(loaded.LoadFromDefault);
+        Assert.Equal(10, loaded.Money);
+    }
+
+    [Fact]
+    public void LevelFollowsPoints()
+    {
+        var scores = new Scores();
+        scores.Points = 100;
+        Assert.Equal(0, scores.Level);
+        scores.Points = 101;
+        Assert.Equal(1, scores.Level);
+        scores.Points = 16437;
+        Assert.Equal(29, scores.Level);
+        Assert.Equal(3, scores.AvailablesPlatinumBoxes);
+    }
+}
