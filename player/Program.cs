@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 
 /// <summary>
 /// The player: does the engine's part for the game's scripts. It builds the scenes and prefabs of
@@ -22,16 +24,9 @@ public static class Program
         }
     }
 
-    /// <summary>The folder that holds Resources/, found upwards from the program.</summary>
+    /// <summary>The checkout that holds Resources/, as the build recorded it.</summary>
     public static string ProjectRoot()
     {
-        for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-        {
-            if (Directory.Exists(Path.Combine(dir.FullName, "Resources")) && Directory.Exists(Path.Combine(dir.FullName, "src")))
-            {
-                return dir.FullName;
-            }
-        }
-        return Directory.GetCurrentDirectory();
+        return typeof(Program).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "ProjectRoot").Value;
     }
 }
