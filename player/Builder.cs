@@ -16,7 +16,7 @@ public class Obj
     public Type[] Components;
     public string Tag;
     public bool Active = true;
-    /// <summary>Field name -> value. A string "@a/b" is the object at that path (or its component of the field's type); an int on an array or list field is its count of blank entries; a Func&lt;object&gt; makes a fresh value for each build.</summary>
+    /// <summary>Field (or an engine component's property) name -> value. A string "@a/b" is the object at that path (or its component of the field's type), a string[] of them an array or list; "field.member" a member of a nested serializable object, "Class.enabled" a component switched off or on; an int on an array or list field is its count of blank entries; a Func&lt;object&gt; makes a fresh value for each build.</summary>
     public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
     public Obj(string path, params Type[] components)
@@ -77,11 +77,18 @@ public static class Builder
             built.Add((spec, go));
         }
         var scripts = built.SelectMany(b => b.go.GetComponents<Component>()).ToList();
-        foreach (var (spec, go) in built)
+        // Parts that name the same object add to it: it is wired once, with all their values.
+        foreach (var same in built.GroupBy(b => b.go))
         {
-            foreach (var component in go.GetComponents<Component>())
+            var values = same.SelectMany(b => b.spec.Values).GroupBy(v => v.Key).ToDictionary(v => v.Key, v => v.Last().Value);
+            foreach (var component in same.Key.GetComponents<Component>())
             {
-                Wire(component, go, spec.Values, byPath, scripts, 0);
+                Wire(component, same.Key, values, byPath, scripts, 0);
+                // "Class.enabled": a component that the object holds switched off.
+                if (component is Behaviour behaviour && values.TryGetValue(component.GetType().Name + ".enabled", out var enabled))
+                {
+                    behaviour.enabled = (bool)enabled;
+                }
             }
         }
         foreach (var (spec, go) in built)
@@ -143,6 +150,10 @@ public static class Builder
             {
                 field.SetValue(target, Convert(values[field.Name], field.FieldType, byPath));
             }
+            foreach (var property in target.GetType().GetProperties().Where(p => p.CanWrite && values != null && values.ContainsKey(p.Name)))
+            {
+                property.SetValue(target, Convert(values[property.Name], property.PropertyType, byPath));
+            }
             return;
         }
         foreach (var field in SerializedFields(target.GetType()))
@@ -176,10 +187,16 @@ public static class Builder
             else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !IsCollection(type) && type != typeof(string))
             {
                 current = current ?? Activator.CreateInstance(type);
-                Wire(current, owner, null, byPath, scripts, depth + 1);
+                Wire(current, owner, Nested(values, field.Name), byPath, scripts, depth + 1);
                 field.SetValue(target, current);
             }
         }
+    }
+
+    /// <summary>The values named "field.member", for the members of a nested serializable object.</summary>
+    private static Dictionary<string, object> Nested(Dictionary<string, object> values, string field)
+    {
+        return values?.Where(v => v.Key.StartsWith(field + ".")).ToDictionary(v => v.Key.Substring(field.Length + 1), v => v.Value);
     }
 
     private static bool IsReference(Type type)
@@ -251,6 +268,13 @@ public static class Builder
         if (value is Func<object> make)
         {
             return make();
+        }
+        if (value is string[] paths && IsCollection(type))
+        {
+            var items = paths.Select(p => Convert(p, ElementType(type), byPath)).ToArray();
+            var array = Array.CreateInstance(ElementType(type), items.Length);
+            items.CopyTo(array, 0);
+            return type.IsArray ? array : Activator.CreateInstance(type, array);
         }
         if (value is string path && path.StartsWith("@"))
         {

@@ -10,7 +10,7 @@ using UnityStub;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The player's typed commands: frames, click, key, texts, scene, quit.
+/// The player's typed commands: frames, click, key, texts, scene, the physics events, quit.
 /// </summary>
 public static class Shell
 {
@@ -22,6 +22,8 @@ public static class Shell
         Host.PersistentDataPath = saveFolder;
         Directory.CreateDirectory(saveFolder);
         SceneTable.Register();
+        Physics.RaycastHandler = World.Raycast;
+        Contacts.Start();
         Host.LoadScene(SceneTable.BootScene);
         Host.Frame();
     }
@@ -61,6 +63,25 @@ public static class Shell
                     output.WriteLine("  " + PathOf(go.transform) + " [" + string.Join(", ", go.GetComponents<Component>().Select(Describe)) + "]");
                 }
                 break;
+            case "collide":
+            case "trigger":
+            case "hold":
+            case "place":
+                try
+                {
+                    PhysicsEvent(words[0], World.Words(rest));
+                }
+                catch (ArgumentException e)
+                {
+                    output.WriteLine(e.Message);
+                }
+                break;
+            case "contact":
+            case "separate":
+            case "touch":
+            case "show":
+                Contacts.Command(words[0], World.Words(rest), output);
+                break;
             case "quit":
                 return false;
             default:
@@ -71,12 +92,39 @@ public static class Shell
     }
 
     /// <summary>
+    /// The physics engine's events (names in "quotes" may hold spaces): collide A B SPEED, trigger
+    /// enter|leave A B, hold KEY-or-BUTTON N, place NAME X Y Z [RX RY RZ]; then a frame runs (hold runs its N).
+    /// </summary>
+    private static void PhysicsEvent(string command, string[] args)
+    {
+        switch (command)
+        {
+            case "collide":
+                World.Collide(World.Find(args[0]), World.Find(args[1]), World.Number(args[2]));
+                break;
+            case "trigger":
+                World.Trigger(args[0] == "enter", World.Find(args[1]), World.Find(args[2]));
+                break;
+            case "hold":
+                World.Hold(args[0], int.Parse(args[1]));
+                return;
+            case "place":
+                World.Place(World.Find(args[0]), args.Skip(1).Select(World.Number).ToArray());
+                break;
+        }
+        Host.Frame();
+    }
+
+    /// <summary>
     /// click [object name or path:]Class.Method [arg]: calls the public method on the scene's
     /// component of that class, as the button, slider or toggle wired to it would.
     /// </summary>
     private static void Click(string command, TextWriter output)
     {
-        var parts = command.Split(new[] { ' ' }, 2);
+        // A quoted name may hold spaces: click "Start Game Button":Button.onClick
+        var close = command.StartsWith("\"") ? command.IndexOf('"', 1) : -1;
+        var parts = command.Substring(close + 1).Split(new[] { ' ' }, 2);
+        parts[0] = (close > 0 ? command.Substring(1, close - 1) : string.Empty) + parts[0];
         var target = parts[0];
         string where = null;
         var colon = target.LastIndexOf(':');
@@ -85,20 +133,33 @@ public static class Shell
             where = target.Substring(0, colon);
             target = target.Substring(colon + 1);
         }
+        // Name#N: the N-th of the objects so named (clones of one prefab share a name).
+        var hash = where == null ? -1 : where.LastIndexOf('#');
+        var nth = hash < 0 ? 1 : int.Parse(where.Substring(hash + 1));
+        where = hash < 0 ? where : where.Substring(0, hash);
         var dot = target.LastIndexOf('.');
         var className = target.Substring(0, dot);
         var methodName = target.Substring(dot + 1);
-        var component = Live<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == className
-            && (where == null || c.name == where || PathOf(c.transform).EndsWith(where)));
+        var component = Live<MonoBehaviour>().Where(c => c.GetType().Name == className
+            && (where == null || c.name == where || PathOf(c.transform).EndsWith(where))).Skip(nth - 1).FirstOrDefault();
         if (component == null)
         {
             output.WriteLine("no active " + className + (where == null ? string.Empty : " at " + where));
             return;
         }
+        // Of overloads (ChangeCar(int), ChangeCar(string)) the first that takes the argument, a string last.
         var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
-            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
+            .Where(m => m.Name == methodName && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0))
+            .OrderBy(m => parts.Length > 1 && m.GetParameters()[0].ParameterType == typeof(string))
+            .FirstOrDefault(m => parts.Length == 1 || Converts(parts[1], m.GetParameters()[0].ParameterType));
         if (method == null)
         {
+            // A button wired at run time (a card): click Name:Button.onClick presses it.
+            if (component.GetType().GetProperty(methodName)?.GetValue(component) is UnityEngine.Events.UnityEvent pressed)
+            {
+                pressed.Invoke();
+                return;
+            }
             output.WriteLine("no method " + target);
             return;
         }
@@ -112,7 +173,25 @@ public static class Shell
         {
             return Enum.Parse(type, text, true);
         }
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type))
+        {
+            // A pointer handler (click Name:MyToggle.OnPointerUp tap) gets a pointer event, whatever the text.
+            return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        }
         return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    private static bool Converts(string text, Type type)
+    {
+        try
+        {
+            Argument(text, type);
+            return true;
+        }
+        catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
+        {
+            return false;
+        }
     }
 
     private static IEnumerable<T> Live<T>() where T : Component
@@ -135,6 +214,15 @@ public static class Shell
     private static string Describe(Component component)
     {
         var animator = component as Animator;
+        var image = component as Image;
+        if (component is RectTransform rect && (rect.anchoredPosition.x != 0f || rect.anchoredPosition.y != 0f))
+        {
+            return "RectTransform " + rect.anchoredPosition;  // where a bar has moved to
+        }
+        if (image != null && image.sprite != null)
+        {
+            return "Image " + image.sprite.name;
+        }
         return animator != null && animator.StateName(0) != null ? "Animator " + animator.StateName(0) : component.GetType().Name;
     }
 

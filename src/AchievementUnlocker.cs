@@ -20,7 +20,7 @@ public class AchievementUnlocker : MonoBehaviour
     /// Each change unlocks only the one band the new value falls in. Lower bands are not filled in:
     /// money jumping from 0 to 60000 unlocks I_AM_ALL but not HARD_WORKER.
     /// </summary>
-    private void OnValueChanged(ValueType valueType, int newValue, int lastValue)
+    private void OnValueChanged(ValueType valueType, int lastValue, int newValue)
     {
         switch (valueType)
         {
@@ -181,7 +181,7 @@ public class AchievementUnlocker : MonoBehaviour
             return;
         }
         // PlayerCentered with one row fetches the player's own entry. PlayerScore is null when the
-        // player has no score on the board.
+        // player has no score on the board; the local score is then reported against 0.
         PlayGamesPlatform.Instance.LoadScores(
                                               leaderboardName,
                                               LeaderboardStart.PlayerCentered,
@@ -191,6 +191,7 @@ public class AchievementUnlocker : MonoBehaviour
                                                   {
                                                      if (scores.PlayerScore == null)
                                                      {
+                                                        OnLeaderboardScoreLoaded(0);
                                                         return;
                                                      }
                                                      long score = scores.PlayerScore.value;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Heyzap;
 using UnityEngine;
 
 /// <summary>
@@ -21,16 +22,12 @@ public class AdDisplayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows a rewarded video; onResult gets true only for a completed view. Rewarded ads play even
-    /// with DisableAds (they are the player's choice). An ad that is not ready answers false at once.
+    /// Shows a rewarded video; onResult gets true only for a completed view, false for an ad that
+    /// failed or was not watched to the end. Rewarded ads play even with DisableAds (they are the
+    /// player's choice).
     /// </summary>
     public void ShowRewardedAd(string place, Action<bool> onResult)
     {
-        if (!AdManager.IsRewardedAdReady())
-        {
-            onResult?.Invoke(false);
-            return;
-        }
         // AdManager may report true then false for one ad: only the first result is passed on,
         // ClearRewardedAdComplete drops the handler.
         AdManager.RewardedAdCompleted += completed =>
@@ -48,6 +45,8 @@ public class AdDisplayer : MonoBehaviour
         {
             yield break;
         }
+        // AdManager fetches a video only after showing one, so the first is fetched here.
+        HZVideoAd.Fetch();
         if (delay > 0)
         {
             yield return new WaitForSecondsRealtime(delay);
@@ -55,13 +54,10 @@ public class AdDisplayer : MonoBehaviour
         AdManager.ShowVideoAd(place);
     }
 
-    /// <summary>Shows an interstitial when one is ready, unless ads are disabled.</summary>
+    /// <summary>Shows an interstitial; AdManager skips it when ads are disabled.</summary>
     public IEnumerator ShowInterstitial(string place)
     {
-        if (!Scores.Instance.DisableAds && AdManager.IsInterstitialAdReady())
-        {
-            AdManager.ShowInterstitialAd(place);
-        }
+        AdManager.ShowInterstitialAd(place);
         yield break;
     }
 }

@@ -199,9 +199,9 @@ public class BoxController : MonoBehaviour
 		{
 			if (box.CurrentState != BoxState.UNLOCKED)
 			{
-				// Only "simple" and "gold" (case-sensitive) get reminders. Any other box is
+				// Only "simple" and "gold" (matched in lower case) get reminders. Any other box is
 				// skipped.
-				switch (box.BoxName)
+				switch (box.BoxName.ToLower())
 				{
 					case "simple":
 						NotificationsController.SheduleNotification(NotificationType.SIMPLE_BOX_AVAILABLE, box.NextRewardTime);

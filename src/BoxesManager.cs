@@ -119,8 +119,8 @@ public class BoxesManager : MonoBehaviour {
 					amountOfThisType = Scores.Instance.AvailablesPlatinumBoxes;
 					break;
 			}
-			// With stock on hand the "X" count is shown and the countdown is hidden; with none, an
-			// UNLOCKED box shows its time until reward.
+			// With stock on hand the "X" count is shown and the countdown is hidden; with none, a
+			// waiting box shows its time until reward.
 			var needDisableAll = amountOfThisType <= 0;
 			boxElement.CurrentXText.gameObject.SetActive(!needDisableAll);
 			boxElement.CurrentXText.text = "X"+ amountOfThisType;
@@ -132,7 +132,7 @@ public class BoxesManager : MonoBehaviour {
 			
 			boxElement.TimeGameObject.SetActive(false);
 			switch (boxElement.Box.CurrentState) {
-				case BoxState.UNLOCKED:
+				case BoxState.WAIT_TO_UNLOCK:
 					if (!needDisableAll) {
 						boxElement.TimeGameObject.SetActive(false);
 					} else {

@@ -126,6 +126,11 @@ public class ChallengeManager : MonoBehaviour
     private bool _destroyed;
     
     /// <summary>
+    /// Tag of the last reported collision; the object hit is retagged "Collided" for five seconds.
+    /// </summary>
+    private string _lastCollisionTag;
+    
+    /// <summary>
     /// When it's true, time of game wold be zero.
     /// </summary>
     private bool _zeroTimeScale;
@@ -605,7 +610,7 @@ public class ChallengeManager : MonoBehaviour
 
                     break;
                 case Challenge.DestroyCarByMeteor:
-                    if (!CarDamageManager.Instance.Destroyed || !CarDamageManager.Instance.LastColliderObject.CompareTag("Meteor"))
+                    if (!CarDamageManager.Instance.Destroyed || _lastCollisionTag != "Meteor")
                     {
                         eventNotDone = true;
                     }
@@ -842,6 +847,7 @@ public class ChallengeManager : MonoBehaviour
     /// <param name="tagCol">TagCol.</param>
     private void OnCollisionAction(string tagCol)
     {
+        _lastCollisionTag = tagCol;
         // Each hit raises the count per tag, starting at one.
         if (!_collisions.ContainsKey(tagCol))
         {

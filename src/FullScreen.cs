@@ -45,9 +45,7 @@ public class FullScreen : MonoBehaviour
 
         Directory.CreateDirectory(Folder);
 
-        // No separator is added, so Folder needs a trailing slash. The persistentDataPath branch
-        // has none, so the car name gets joined to the folder name.
-        return Folder + carName + _objectName + format.ToString().ToLower();
+        return Path.Combine(Folder, carName + _objectName + format.ToString().ToLower());
     }
 
     public Texture2D LoadJPG(string carName)

@@ -537,7 +537,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void ShowLeaderBoard() {
-        AchievementUnlocker.ShowLeaderBoard(Scores.Instance.CurrentMap);
+        AchievementUnlocker.ShowLeaderBoard(Scores.Instance.CurrentMap.Replace(" ", string.Empty));
     }
 
     /// <summary>

@@ -146,9 +146,7 @@ public class MainMenuManager : MonoBehaviour
             checkDir = Path.GetFullPath(editorDir);
         }
         Directory.CreateDirectory(checkDir);
-        // Expects the path to end in a separator; in the editor GetFullPath of "dir/../" gives the
-        // parent folder with a trailing slash.
-        var p = checkDir + Scores.Instance.CurrentCar + "_big.jpg";
+        var p = Path.Combine(checkDir, Scores.Instance.CurrentCar + "_big.jpg");
 
         if (!File.Exists(p))
         {

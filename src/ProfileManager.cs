@@ -267,8 +267,8 @@ public class ProfileManager : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(emblemesTransform.gameObject);
 		}
-		// Shows unlocked emblems as the level clamped to 1..count.
-		this.EmblemesUi._currentAvailable.text = string.Concat(Mathf.Clamp(Scores.Instance.Level, 1, this.EmblemesUi.EmblemeImages.Length), "/", (int)this.EmblemesUi.EmblemeImages.Length);
+		// Shows the unlocked emblems: one more than the level, at most count.
+		this.EmblemesUi._currentAvailable.text = string.Concat(Mathf.Clamp(Scores.Instance.Level + 1, 1, this.EmblemesUi.EmblemeImages.Length), "/", (int)this.EmblemesUi.EmblemeImages.Length);
 		for (int i = 0; i < (int)this.EmblemesUi.EmblemeImages.Length; i++)
 		{
 			GameObject emblemePrefab = UnityEngine.Object.Instantiate<GameObject>(this.EmblemesUi.EmblemePrefab, this.EmblemesUi.EmblemesTransform);
@@ -325,8 +325,12 @@ public class ProfileManager : MonoBehaviour
 		this.GeneralsUi.Level.text = Scores.Instance.Level.ToString();
 		GameObject gameObject = Resources.Load<GameObject>("MedalPrefab");
 		int num = 0;
+		foreach (Transform medal in this.GeneralsUi.Medals)
+		{
+			UnityEngine.Object.Destroy(medal.gameObject);
+		}
 		// Walks medals from the last index down and stops after three, so at most the three newest
-		// medal sprites are added. Existing children of Medals are not removed first.
+		// medal sprites are added.
 		for (int i = Scores.Instance.Medals.Count - 1; i >= 0; i--)
 		{
 			UnityEngine.Object.Instantiate<GameObject>(gameObject, this.GeneralsUi.Medals).GetComponent<Image>().sprite = Resources.Load<Sprite>(string.Concat("Medals/medal (", i, ")"));
@@ -351,10 +355,9 @@ public class ProfileManager : MonoBehaviour
 		this.GeneralsUi.BestScoreText.text = Scores.Instance.EnemyDestroyed.ToString();
 		string wordOfCurrentLanguage = LanguageManager.GetWordOfCurrentLanguage("Hours", true, string.Empty);
 		string str = LanguageManager.GetWordOfCurrentLanguage("Minutes", true, string.Empty);
-		// Stored time is multiplied by 1000 and used as ticks; hours and minutes are then taken
-		// from that span, so days are dropped.
-		TimeSpan timeSpan = new TimeSpan((long)(Scores.Instance.Time * 1000));
-		this.GeneralsUi.TimeInGameText.text = string.Format("{0}{1}{2}{3}", new object[] { timeSpan.Hours, wordOfCurrentLanguage, timeSpan.Minutes, str });
+		// Stored time is in seconds; shown as whole hours and minutes.
+		TimeSpan timeSpan = TimeSpan.FromSeconds(Scores.Instance.Time);
+		this.GeneralsUi.TimeInGameText.text = string.Format("{0}{1}{2}{3}", new object[] { (int)timeSpan.TotalHours, wordOfCurrentLanguage, timeSpan.Minutes, str });
 		int num1 = 0;
 		foreach (SelfScore car in Scores.Instance.Cars)
 		{

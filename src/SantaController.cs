@@ -122,10 +122,10 @@ public class SantaController : MonoBehaviour
         }
         _trickModes[(int) _currentTrick].UpdateTrick(_player);
 
-        // A trick that reports it has stopped returns Santa to None, without calling OnDisable on
-        // the stopped trick.
+        // A trick that reports it has stopped is disabled and returns Santa to None.
         if (_trickModes[(int)_currentTrick].CheckOnStop())
         {
+            _trickModes[(int)_currentTrick].OnDisable();
             _currentTrick = TrickType.None;
         }
     }

@@ -159,16 +159,16 @@ public class Scores
             _level = value;
             if (_level > MaxLevel)
             {
-                switch (LevelAwards[value].BoxType)
+                switch (LevelAwards[value - 1].BoxType)
                 {
                     case "simple":
-                        AvailablesSimpleBoxes += LevelAwards[value].BoxNumbers;
+                        AvailablesSimpleBoxes += LevelAwards[value - 1].BoxNumbers;
                         break;
                     case "gold":
-                        AvailablesGoldBoxes += LevelAwards[value].BoxNumbers;
+                        AvailablesGoldBoxes += LevelAwards[value - 1].BoxNumbers;
                         break;
                     case "platinum":
-                        AvailablesPlatinumBoxes += LevelAwards[value].BoxNumbers;
+                        AvailablesPlatinumBoxes += LevelAwards[value - 1].BoxNumbers;
                         break;
                 }
                 SetterForInt(MaxLevel, value, out MaxLevel, ValueType.LEVEL);
@@ -465,7 +465,7 @@ public class Scores
     {
         100,110,121,133,146,161,177,194,214,235,
         259,285,313,345,379,417,459,505,555,611,
-        672,740,814,895,984,1083,1191,1311,1442,1586
+        672,740,814,895,984,1083,1191,1311,1442,1586,1745
     };
     [XmlIgnore]
     public static List<int> LevelSums = new List<int>()

@@ -56,10 +56,9 @@ public class Settings
 	private static string fileName = "MyGameSettings";
 
 	/// <summary>
-	/// No separator is inserted, so the file name is appended directly to the persistent data
-	/// folder string.
+	/// The file in the persistent data folder.
 	/// </summary>
-	private static string path = Application.persistentDataPath + fileName + ".xml";
+	private static string path = Application.persistentDataPath + "/" + fileName + ".xml";
 
 	/// <summary>
 	/// Reading Instance while it is null triggers Load; if Load fails, it stays null and the next

@@ -2,11 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Opens a reward box (prefab "Show Box"): setting Box draws the items, grants the winner to its car
-/// and shows it. The window's button calls Close().
+/// Opens a reward box (prefab "Show Box"): setting Box draws the ten items, shows them and the winner,
+/// grants the winner to its car, saves and cancels the box's reminder. The window's button calls Close().
 /// </summary>
 public class ShowBox : MonoBehaviour
 {
+    [SerializeField] private Text[] _itemTexts;
     [SerializeField] private Text _itemText;
     [SerializeField] private Image _itemImage;
 
@@ -26,9 +27,9 @@ public class ShowBox : MonoBehaviour
     {
         SkinStruct[] items;
         var winner = _box.OpenBox(out items);
-        if (items == null || winner < 0 || winner >= items.Length)
+        for (var i = 0; i < items.Length && i < _itemTexts.Length; i++)
         {
-            return;
+            _itemTexts[i].text = ItemName(items[i]);
         }
         var item = items[winner];
         if (!item.AlreadyExist)
@@ -38,14 +39,25 @@ public class ShowBox : MonoBehaviour
             list.Add(item.Name);
             Scores.Instance.SetCurrentCarScore(car);
         }
-        if (_itemText)
+        Scores.Instance.SaveScore();
+        _itemText.text = ItemName(item);
+        _itemImage.sprite = Resources.Load<Sprite>(item.SkinType + "/" + item.Name);
+        switch (_box.BoxName.ToLower())
         {
-            _itemText.text = LanguageManager.GetWordOfCurrentLanguage(item.CarName) + ": " + LanguageManager.GetWordOfCurrentLanguage(item.Name, true, item.Name);
+            case "simple":
+                NotificationsController.CloseNotification(NotificationType.SIMPLE_BOX_AVAILABLE);
+                break;
+            case "gold":
+                NotificationsController.CloseNotification(NotificationType.GOLD_BOX_AVAILABLE);
+                break;
         }
-        if (_itemImage)
-        {
-            _itemImage.sprite = Resources.Load<Sprite>(item.SkinType + "/" + item.Name);
-        }
+    }
+
+    private static string ItemName(SkinStruct item)
+    {
+        return LanguageManager.GetWordOfCurrentLanguage(item.CarName, true, item.CarName) + ": "
+            + LanguageManager.GetWordOfCurrentLanguage(item.Name, true, item.Name)
+            + " (" + LanguageManager.GetWordOfCurrentLanguage(item.SkinType + " Text") + ")";
     }
 
     public void Close()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The counters of the race in progress (lives in race scenes). UpdateElements adds them to the
@@ -29,7 +30,7 @@ public class StatisticsVariable : MonoBehaviour
     public float CurrentDistance;
     public int CurrentDestroyed;
     public int CurrentRepaired;
-    /// <summary>Money earned in this race.</summary>
+    /// <summary>Money earned in this race (the awards paid into Scores while it runs).</summary>
     public float CurrentMoney;
     public float FlyingTime;
     public float FlyingPerTime;
@@ -38,7 +39,7 @@ public class StatisticsVariable : MonoBehaviour
     public float StayInPlacePerTime;
     public float MaxStayInPlaceTime;
     public int ThrowedWheels;
-    /// <summary>Wheels of the player's car.</summary>
+    /// <summary>Wheels of the player's car (4 until it is there).</summary>
     public int MaxWheels = 4;
     public int PlayersNumber;
     public bool SlowMoModeActive;
@@ -47,35 +48,61 @@ public class StatisticsVariable : MonoBehaviour
 
     #endregion
 
+    private string _map;
+
     private void Awake()
     {
         Instance = this;
+        _map = SceneManager.GetActiveScene().name;
+        Scores.OnValueChanged += OnValueChanged;
+    }
+
+    private void Update()
+    {
+        if (CarDamageManager.Instance)
+        {
+            MaxWheels = CarDamageManager.Instance.WHEELdest.Length;
+        }
+    }
+
+    private void OnValueChanged(ValueType valueType, int lastValue, int newValue)
+    {
+        if (valueType == ValueType.MONEY && newValue > lastValue)
+        {
+            CurrentMoney += newValue - lastValue;
+        }
     }
 
     private void OnDestroy()
     {
+        Scores.OnValueChanged -= OnValueChanged;
         if (Instance == this)
         {
             Instance = null;
         }
     }
 
-    /// <summary>Adds this race's counters to the player's totals and counts the game played.</summary>
+    /// <summary>
+    /// Adds this race's counters to the player's totals and counts the game played. The money was
+    /// paid in as it was earned, so only the best money of one race is kept.
+    /// </summary>
     public void UpdateElements()
     {
         if (Scores.Instance == null)
         {
             return;
         }
-        var map = Scores.Instance.GetCurrentMapScore();
+        Scores.Instance.GamesPlayed++;
+        Scores.Instance.Distance += (int)CurrentDistance;
+        Scores.Instance.Destroyed += CurrentDestroyed;
+        Scores.Instance.Repaired += CurrentRepaired;
+        Scores.Instance.Flying += (int)FlyingTime;
+        Scores.Instance.Time += (int)CurrentTime;
+        Scores.Instance.MaxAddedMoney = Mathf.Max(Scores.Instance.MaxAddedMoney, (int)CurrentMoney);
+        // By now CurrentMap names the scene loading next, so the map is the one this race was on.
+        // Storing its score saves everything at once (saves closer than 5 s apart are skipped).
+        var map = Scores.Instance.GetCurrentMapScore(_map);
         map.GamesPlayed++;
         Scores.Instance.SetCurrentMapScore(map);
-        Scores.Instance.GamesPlayed++;
-        Scores.SetvalueByType(ValueType.DISTANCE, (int)CurrentDistance);
-        Scores.SetvalueByType(ValueType.DESTROYED, CurrentDestroyed);
-        Scores.SetvalueByType(ValueType.REPAIRED, CurrentRepaired);
-        Scores.SetvalueByType(ValueType.FLYING, (int)FlyingTime);
-        Scores.SetvalueByType(ValueType.TIME, (int)CurrentTime);
-        Scores.SetvalueByType(ValueType.MONEY, (int)CurrentMoney);
     }
 }

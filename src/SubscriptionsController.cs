@@ -110,9 +110,7 @@ public class SubscriptionsController : MonoBehaviour
             Subscription newS = s;
             // The date moves by whole days, not to Now, so the leftover part of a day is not lost.
             newS.LastAwardDate = newS.LastAwardDate.AddDays(value);
-            // An expired entry is stored as unbought. Entries still running are never written
-            // back, so their new LastAwardDate is dropped and those days are counted again on the
-            // next run.
+            // An expired entry is stored as unbought.
             if (newS.EndDate <= DateTime.Now)
             {
                 switch (newS.Name.Replace("new_", string.Empty))
@@ -129,8 +127,8 @@ public class SubscriptionsController : MonoBehaviour
                         break;
                 }
                 newS.Buyed = false;
-                Scores.Instance.Subscriptions[index] = newS;
             }
+            Scores.Instance.Subscriptions[index] = newS;
             Scores.SetvalueByType(ValueType.GOLD, value * _dayAwardValue);
         }
     }

@@ -1,15 +1,20 @@
-using UnityEngine;
+using TapjoyUnity;
 
 /// <summary>
-/// Wrapper of the Tapjoy offer wall. The project has no Tapjoy SDK stand-in, so a placement
-/// request is only logged.
+/// Wrapper of the Tapjoy offer wall: a placement is requested by name and shown once its content
+/// is ready.
 /// </summary>
 public class TapJoyManager
 {
     public static readonly TapJoyManager Instance = new TapJoyManager();
 
+    private TapJoyManager()
+    {
+        TJPlacement.OnContentReady += placement => placement.ShowContent();
+    }
+
     public void ConnectToPlacement(string placementName)
     {
-        Debug.Log("Tapjoy: placement " + placementName + " requested (no offer wall available)");
+        TJPlacement.CreatePlacement(placementName).RequestContent();
     }
 }

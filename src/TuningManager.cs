@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Base of the garage tuning tabs (DetailManager, WheelManager). When enabled it builds one card per
-/// item of Skins under SkinsCardsPanel: "Skin Image" shows Resources folder + name, "Cost Text" the
+/// item of Skins under SkinsCardsPanel, named after the item: "Skin Image" shows Resources folder + name, "Cost Text" the
 /// price of an item not owned, "Selected Image" marks the active ones; a click calls ChangeSkin.
 /// </summary>
 public abstract class TuningManager : MonoBehaviour
@@ -41,6 +41,7 @@ public abstract class TuningManager : MonoBehaviour
                 continue;
             }
             var card = Instantiate(_cardPrefab, SkinsCardsPanel).transform;
+            card.name = skin.Name;
             SetChild(card, "Skin Image", image => image.GetComponent<Image>().sprite = Resources.Load<Sprite>(folder + skin.Name));
             SetChild(card, "Cost Text", cost =>
             {
@@ -68,8 +69,16 @@ public abstract class TuningManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Marks the clicked card as the selected one (one active item, as a wheel; DetailManager,
+    /// with several active details, marks them itself and overrides this).
+    /// </summary>
     protected virtual void SetValues(Transform card, SkinStruct skin)
     {
+        foreach (var button in SkinButtons.Values)
+        {
+            SetChild(button.transform, "Selected Image", selected => selected.gameObject.SetActive(button.transform == card));
+        }
     }
 
     public abstract void ChangeSkin(SkinStruct skin);

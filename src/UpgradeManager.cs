@@ -247,9 +247,9 @@ public class UpgradeManager : MonoBehaviour
         // Only speed previews advance the tutorial here.
         TutorialManager.StaticNextState ();
 
-        // The table is indexed with _lastCarScore's stage, which is the one captured before the
-        // increment above.
-        var bufStage = _upgrades.SpeedUpgrades[_lastCarScore.SpeedUpgradeStage];
+        // The table is indexed with the stage before the increment above (_lastCarScore is the
+        // same object, so it holds the incremented stage too).
+        var bufStage = _upgrades.SpeedUpgrades[_lastCarScore.SpeedUpgradeStage - 1];
         SetValues (bufStage);
     }
 
@@ -275,7 +275,7 @@ public class UpgradeManager : MonoBehaviour
                                  LanguageManager.GetWordOfCurrentLanguage ("Stage", true, string.Empty) + " " +
                                  _currentCarScore.NitroTimeUpgradeStage;
 
-        var bufStage = _upgrades.NitroUpgrades[_lastCarScore.NitroTimeUpgradeStage];
+        var bufStage = _upgrades.NitroUpgrades[_lastCarScore.NitroTimeUpgradeStage - 1];
         SetValues (bufStage);
     }
 
@@ -299,7 +299,7 @@ public class UpgradeManager : MonoBehaviour
                                  LanguageManager.GetWordOfCurrentLanguage ("Stage", true, string.Empty) + " " +
                                  _currentCarScore.StrengthUpgradeStage;
 
-        var bufStage = _upgrades.StrengthUpgrades[_lastCarScore.StrengthUpgradeStage];
+        var bufStage = _upgrades.StrengthUpgrades[_lastCarScore.StrengthUpgradeStage - 1];
         SetValues (bufStage);
     }
 

@@ -75,15 +75,15 @@ public class VideoLoad : MonoBehaviour
 
         // First run marks the tutorial passed and grants "Camaro". CurrentCar must be set before
         // the two getters that read it. SetvalueByType gets the negated cost, so the price is
-        // charged.
+        // charged, and saves, so the car is marked bought before it.
         if (!Scores.Instance.TutorialPassed)
         {
             Scores.Instance.TutorialPassed = true;
             Scores.Instance.CurrentCar = "Camaro";
             CarStruct curCar = Scores.Instance.GetCurrentCar();
             SelfScore curCarScore = Scores.Instance.GetCurrentCarScore();
-            Scores.SetvalueByType(curCar.CostType, -curCar.Cost);
             curCarScore.Buyed = true;
+            Scores.SetvalueByType(curCar.CostType, -curCar.Cost);
             _waitTutorial = false;
             _loadTutorial = false;
         }

@@ -39,7 +39,11 @@ public static class Play
                 process.StandardInput.WriteLine(command);
             }
             process.StandardInput.Close();
-            Assert.True(process.WaitForExit(120000), "the player did not end");
+            if (!process.WaitForExit(120000))
+            {
+                process.Kill(true);
+                Assert.Fail("the player did not end");
+            }
             return output.Result + error.Result;
         }
     }

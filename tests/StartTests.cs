@@ -18,6 +18,9 @@ public class StartTests
         Assert.Contains("70", Play.Text(first, "Canvas/Menu/_needKillToUnlockDerbi"));
         Assert.Contains("100", Play.Text(first, "Canvas/Menu/_needKillToUnlockCareer"));
 
+        var saved = Scores.Decrypt(File.ReadAllText(Path.Combine(save, "MyGameScores.xml")));
+        Assert.Matches("<TargetName>Camaro</TargetName>(?:(?!</Car>).)*<Buyed>true</Buyed>", saved.Replace("\n", " "));
+
         var second = Play.FromMenu(save, "frames 120", "texts");
         Assert.DoesNotContain("Load from default", second);
         Assert.Equal("1000", Play.Text(second, "Canvas/UpPanel/_currentMoney"));
@@ -72,7 +75,8 @@ public class ScoresTests
     [Fact]
     public void NoSaveFileLoadsTheDefaultSaveAndSavingIsThrottled()
     {
-        var file = Path.Combine(Host.PersistentDataPath, "MyGameScores.xml");
+        // Scores fixes its file's path once, from the persistent data path it first sees.
+        var file = (string)typeof(Scores).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         File.Delete(file);
         var scores = Scores.Load(string.Empty);
         Assert.True(scores.LoadFromDefault);
@@ -101,6 +105,6 @@ public class ScoresTests
         Assert.Equal(1, scores.Level);
         scores.Points = 16437;
         Assert.Equal(29, scores.Level);
-        Assert.Equal(3, scores.AvailablesPlatinumBoxes);
+        Assert.Equal(1, scores.AvailablesPlatinumBoxes);
     }
 }

@@ -25,6 +25,7 @@ public static class LocalNotification
 
     public static void CancelNotification(int id)
     {
-        if (Pending.RemoveAll(n => n.Id == id) > 0) Debug.Log("Notification " + id + " cancelled");
+        var removed = Pending.RemoveAll(n => n.Id == id) > 0;
+        Debug.Log("Notification " + id + " cancelled" + (removed ? string.Empty : " (none pending)"));
     }
 }

@@ -78,7 +78,7 @@ public class IAPButton : MonoBehaviour
         {
             "gold_100", "gold_250", "gold_1000", "gold_2500", "gold_5000",
             "credits_10000", "credits_25000", "credits_50000", "credits_150000", "credits_250000", "credits_500000",
-            "subs_30day", "subs_365day", "subs_forever"
+            "subs_30day", "subs_365day", "subs_forever", "disable_ads"
         };
 
         readonly IAPButtonStoreManager manager;
@@ -87,7 +87,7 @@ public class IAPButton : MonoBehaviour
         {
             this.manager = manager;
             products = new ProductCollection(Array.ConvertAll(Catalog, id => new Product(
-                new ProductDefinition(id, id == "subs_forever" ? ProductType.NonConsumable
+                new ProductDefinition(id, id == "subs_forever" || id == "disable_ads" ? ProductType.NonConsumable
                     : id.StartsWith("subs_") ? ProductType.Subscription : ProductType.Consumable),
                 new ProductMetadata("$0.01", 0.01m, "USD"))));
         }

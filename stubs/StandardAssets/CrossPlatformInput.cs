@@ -1,4 +1,4 @@
-// Stand-in for Unity Standard Assets' CrossPlatformInput (CrossPlatformInputManager, the project's AxisTouchButton).
+// Stand-in for Unity Standard Assets' CrossPlatformInput (CrossPlatformInputManager, the project's AxisTouchButton, ButtonHandler).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -41,6 +41,16 @@ namespace UnityStandardAssets.CrossPlatformInput
         }
 
         public void OnPointerUp(PointerEventData data) => CrossPlatformInputManager.SetAxis(axisName, 0f);
+    }
+
+    /// <summary>On-screen button holding the virtual button <see cref="Name"/> down while pressed.</summary>
+    public class ButtonHandler : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        public string Name;
+
+        public void OnPointerDown(PointerEventData data) => CrossPlatformInputManager.SetButtonDown(Name);
+
+        public void OnPointerUp(PointerEventData data) => CrossPlatformInputManager.SetButtonUp(Name);
     }
 }
 

@@ -1,12 +1,15 @@
 // Stand-in for Unity's Animator and AnimatorStateInfo: named states per layer that finish 0.5 s (unscaled) after they start.
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
 {
     /// <summary>Play/SetTrigger make the named state (the trigger's name) current on its layer; its normalizedTime
     /// grows from 0 and reaches 1 after <see cref="StateLength"/> seconds of Time.unscaledTime, so it runs while the game
-    /// is paused. A layer never played reports a finished state. Parameters and layer weights are only held.</summary>
+    /// is paused. A layer never played reports a finished state. Parameters and layer weights are only held. Playing a state
+    /// on layer 0 shows the child object named after it and hides the other children named after states, as clips that
+    /// set their screens' active flags do.</summary>
     public class Animator : Behaviour
     {
         public const float StateLength = 0.5f;
@@ -32,6 +35,9 @@ namespace UnityEngine
         public void Play(string stateName, int layer)
         {
             _current = new Dictionary<int, (string, float)>(_current) { [layer] = (stateName, Time.unscaledTime) };
+            if (layer == 0 && states.Contains(stateName))
+                foreach (var child in transform.Cast<Transform>().ToArray())
+                    if (states.Contains(child.name)) child.gameObject.SetActive(child.name == stateName);
             if (behaviours.TryGetValue(stateName, out var behaviour) && behaviour != null)
                 behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(layer), layer);
         }

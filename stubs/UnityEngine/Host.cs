@@ -22,6 +22,11 @@ namespace UnityStub
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool Quiet;
         public static bool QuitRequested;
+        /// Runs after FixedUpdate in each physics step: the player's physics messages (OnCollisionStay, OnTriggerStay).
+        public static Action FixedStep;
+        /// The touches on the screen during this frame (Input.touches).
+        public static Touch[] Touches = new Touch[0];
+        static Touch[] nextTouches = new Touch[0];
         static int seed;
 
         public static int Seed
@@ -56,6 +61,7 @@ namespace UnityStub
         {
             Time.Advance();
             (PreviousKeys, Keys, nextKeys) = (Keys, nextKeys, new HashSet<KeyCode>());
+            (Touches, nextTouches) = (nextTouches, new Touch[0]);
             if (pendingLoad is var (name, mode, operation)) { pendingLoad = null; Load(name, mode, operation); }
             foreach (var mb in Behaviours.ToArray())
                 if (mb.onEnableCalled && !mb.started && !mb.destroyed)
@@ -67,6 +73,7 @@ namespace UnityStub
             {
                 Time.inFixedUpdate = true;
                 Broadcast("FixedUpdate");
+                FixedStep?.Invoke();
                 Time.inFixedUpdate = false;
             }
             Broadcast("Update");
@@ -103,6 +110,9 @@ namespace UnityStub
 
         /// Holds a key down during the next frame only.
         public static void PressKey(KeyCode key) => nextKeys.Add(key);
+
+        /// Puts these touches on the screen during the next frame only.
+        public static void PutTouches(params Touch[] touches) => nextTouches = touches;
 
         /// While building, new components get no Awake/OnEnable; EndBuild runs them in creation order.
         public static void BeginBuild() => building++;
@@ -142,6 +152,7 @@ namespace UnityStub
             Keys.Clear();
             PreviousKeys.Clear();
             nextKeys.Clear();
+            Touches = nextTouches = new Touch[0];
             QuitRequested = false;
             Seed = seed;
             Time.Reset();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: keys pressed through UnityStub.Host.PressKey; no touches, no mouse.
+// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: keys pressed through UnityStub.Host.PressKey, touches put through Host.PutTouches; no mouse.
 using System;
 using UnityStub;
 
@@ -22,9 +22,9 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
-        public static Touch GetTouch(int index) => touches[index];
+        public static int touchCount => Host.Touches.Length;
+        public static Touch[] touches => (Touch[])Host.Touches.Clone();
+        public static Touch GetTouch(int index) => Host.Touches[index];
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetKey(KeyCode key) => Host.Keys.Contains(key);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's particles (ParticleSystem with its Main/Shape modules; legacy ParticleEmitter, EllipsoidParticleEmitter).
+// Stand-in for Unity's particles (ParticleSystem with its Main/Shape modules; legacy ParticleEmitter, EllipsoidParticleEmitter) and WindZone.
 namespace UnityEngine
 {
     /// <summary>Nothing is emitted; Play/Stop switch isPlaying, and the modules write through to the system.</summary>
@@ -36,4 +36,7 @@ namespace UnityEngine
     }
 
     public class EllipsoidParticleEmitter : ParticleEmitter { }
+
+    /// <summary>Blows on particles and trees; nothing is simulated here.</summary>
+    public class WindZone : Component { }
 }

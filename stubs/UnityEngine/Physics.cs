@@ -61,7 +61,8 @@ namespace UnityEngine
     public class MeshCollider : Collider { }
     public class WheelCollider : Collider { }
 
-    /// <summary>Move shifts the transform and sets velocity; isGrounded is only held.</summary>
+    /// <summary>Move shifts the transform, stopping on the ground below it (a downward Physics.Raycast), and sets velocity;
+    /// isGrounded tells whether the last Move ended on the ground. A disabled controller does not move.</summary>
     public class CharacterController : Collider
     {
         public bool isGrounded { get; set; }
@@ -69,8 +70,12 @@ namespace UnityEngine
 
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position += motion;
-            velocity = Time.deltaTime > 0 ? motion * (1f / Time.deltaTime) : Vector3.zero;
+            if (!enabled) return CollisionFlags.None;
+            var end = transform.position + motion;
+            isGrounded = Physics.Raycast(transform.position, Vector3.down, out RaycastHit ground) && motion.y <= 0f && end.y <= ground.point.y;
+            if (isGrounded) end.y = ground.point.y;
+            velocity = Time.deltaTime > 0 ? (end - transform.position) * (1f / Time.deltaTime) : Vector3.zero;
+            transform.position = end;
             return CollisionFlags.None;
         }
     }

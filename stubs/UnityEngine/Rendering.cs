@@ -92,6 +92,7 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Dictionary<int, object> properties = new Dictionary<int, object>();
 
+        private Material() { }  // a material asset loaded from Resources
         public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
