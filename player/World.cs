@@ -15,16 +15,26 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class World
 {
-    /// <summary>Physics.Raycast's handler: the hits on the ground planes below the origin.</summary>
+    /// <summary>A body (a collider with a Rigidbody: a car) is taken as a ball of this radius around its place.</summary>
+    private const float BodyRadius = 1.5f;
+
+    /// <summary>Physics.Raycast's handler: the hits on the ground planes below the origin, and on the bodies that the ray
+    /// passes from outside them (at the point of the ray nearest the body).</summary>
     public static RaycastHit[] Raycast(Vector3 origin, Vector3 direction, float maxDistance)
     {
         var ray = direction.normalized;
-        return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.name == "Ground" && ray.y < 0f && origin.y >= c.transform.position.y)
+        var colliders = Object.FindObjectsOfType<Collider>();
+        var bodies = colliders.Where(c => c.enabled && c.GetComponent<Rigidbody>() && (c.transform.position - origin).magnitude > BodyRadius)
+            .Select(c => (collider: c, distance: Vector3.Dot(c.transform.position - origin, ray)))
+            .Where(b => b.distance > 0f && (origin + ray * b.distance - b.collider.transform.position).magnitude <= BodyRadius)
+            .Select(b => new RaycastHit { point = origin + ray * b.distance, distance = b.distance, collider = b.collider });
+        return colliders.Where(c => c.enabled && c.name == "Ground" && ray.y < 0f && origin.y >= c.transform.position.y)
             .Select(c =>
             {
                 var distance = (origin.y - c.transform.position.y) / -ray.y;
                 return new RaycastHit { point = origin + ray * distance, distance = distance, collider = c };
             })
+            .Concat(bodies)
             .ToArray();
     }
 

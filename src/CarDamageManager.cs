@@ -418,8 +418,8 @@ public class CarDamageManager : Photon.PunBehaviour
             {
                 Scores.Instance.Points += value - _points;
             }
-            EnemyTableController.UpdateTable();
             _points = value;
+            EnemyTableController.UpdateTable();
         }
     }
 
@@ -898,7 +898,7 @@ public class CarDamageManager : Photon.PunBehaviour
             (Instantiate(Resources.Load<GameObject>(
                 "Game Over Dialog Window"),
                 GameManager.Instance.transform) as GameObject).GetComponent<GameOverDialogueWindow>();  
-      endGameMessage.SetDialogueValue(place, _destroyedCars, (int)StatisticsVariable.Instance.CurrentMoney, Points);
+      endGameMessage.SetDialogueValue(place, Instance._destroyedCars, (int)StatisticsVariable.Instance.CurrentMoney, Instance.Points);
 
         endGameMessage.YesAction +=
             () =>

@@ -174,7 +174,7 @@ public class InGameMessages : MonoBehaviour
                 throw new ArgumentOutOfRangeException("networkState", networkState, null);
         }
 
-        var serverMessage = Instantiate(_serverMessagePrefab, _serverMessageTransform).GetComponentInChildren<Text>();
+        var serverMessage = Instantiate(_serverMessagePrefab, _serverMessageTransform).GetComponentInChildren<Text>(true);
         serverMessage.text = message;
         serverMessage.color = color;
     }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One row of the in-race leaderboard (EnemyTableController's leader prefab): place, player name and
-/// points of its car, refreshed every frame.
+/// points of its car, refreshed every frame, the rows in the order of the places.
 /// </summary>
 public class LeaderManager : MonoBehaviour
 {
@@ -28,6 +28,7 @@ public class LeaderManager : MonoBehaviour
         {
             return;
         }
+        transform.SetSiblingIndex(_car.CurrentPlace);
         if (_placeText)
         {
             _placeText.text = (_car.CurrentPlace + 1).ToString();

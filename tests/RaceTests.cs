@@ -147,10 +147,11 @@ public class RaceTests
     public void QuitToTheMenuAddsTheRaceToTheScoresAndSavesThem()
     {
         var save = Save();
-        var output = Race(save, "Cariere", "hold UpArrow 60", "click GameManager.LoadMainMenu", "frames 60", "scene");
+        // A derby: a career race saves its targets at the start, and saves closer than 5 s (of the wall clock) are skipped.
+        var output = Race(save, "Derbi", "hold UpArrow 60", "click GameManager.LoadMainMenu", "frames 60", "scene");
         Assert.Contains("scene MenuScene, state MAIN_MENU", output);
         var scores = Saved(save);
-        Assert.Equal(new[] { "1", "1" }, new[] { scores.Element("GamesPlayed").Value, Level(scores, "Attraction").Element("GamesPlayed").Value });
+        Assert.Equal(new[] { "1", "1" }, new[] { scores.Element("GamesPlayed").Value, Level(scores, "Derbi 1").Element("GamesPlayed").Value });
         Assert.InRange(int.Parse(scores.Element("Time").Value), 4, 8);
     }
 
@@ -254,7 +255,7 @@ public class RaceTests
     [Fact]
     public void AChallengeShowsItsTimeAndTakesTheHitAsItIs()
     {
-        var output = Race(Save(), "Challenges", "scene", "texts", "collide Player Wall 100", "show Player");
+        var output = Race(Save(), "Challenges", "click DialogueWindow.Yes", "frames 60", "scene", "texts", "collide Player Wall 100", "show Player");
         Assert.Contains("scene Deadly Rocks, state GAMEPLAY", output);
         Assert.Equal("0:02", Play.Text(output, Hud + "Challenge Panel/Time"));
         Assert.Contains("Hp=2100 ", output);

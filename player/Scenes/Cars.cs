@@ -36,7 +36,7 @@ public static partial class SceneTable
         {
             new Obj(name, typeof(Rigidbody), typeof(MeshCollider), typeof(TxRigidBody), typeof(PhotonView), typeof(VehicleController),
                 typeof(VehicleDamage), typeof(VehicleStandardInput), typeof(VehicleAudio), typeof(VehicleTireEffects), typeof(VehicleViewConfig),
-                typeof(VehicleVisualEffects), typeof(RigidbodyPause), typeof(VehicleAI_Input), typeof(CarDamageManager), typeof(CarCustomisationManager))
+                typeof(VehicleVisualEffects), typeof(RigidbodyPause), typeof(CarCustomisationManager), typeof(CarDamageManager), typeof(VehicleAI_Input))
                 .Tagged("Player")
                 .With("CarName", name)
                 .With("WHEELdest", WheelSides.Select(side => "@" + name + "/Wheels/Wheel " + side).ToArray())

@@ -96,7 +96,21 @@ namespace EVP
 
     public class VehicleAudio : MonoBehaviour { }
 
-    public class VehicleTireEffects : MonoBehaviour { }
+    /// <summary>No skid marks are drawn. The tires skid while the car turns hard on its wheels at speed (steering over
+    /// half its range above 10 m/s), and each frame the car's scripts hear it as the game's own build of this component
+    /// told them: the message CheckOnDrift(skidding).</summary>
+    public class VehicleTireEffects : MonoBehaviour
+    {
+        void Update()
+        {
+            var controller = GetComponent<VehicleController>();
+            if (controller)
+            {
+                var skidding = controller.OnGround && Math.Abs(controller.steerInput) > 0.5f && Math.Abs(controller.speed) > 10f;
+                UnityStub.Host.SendMessageTo(gameObject, "CheckOnDrift", skidding);
+            }
+        }
+    }
 
     public class VehicleViewConfig : MonoBehaviour { }
 
