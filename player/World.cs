@@ -10,8 +10,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The physics engine's part, plainly: the ground is the level plane of each active collider named
-/// "Ground" (a race map), found by rays going down; collisions, triggers and the resting pose of a
-/// body are events that the player's commands deliver.
+/// "Ground" (a race map), found by rays going down; rays also find the bodies (the cars), each a ball
+/// around its place; collisions, triggers and the resting pose of a body are events that the player's
+/// commands deliver.
 /// </summary>
 public static class World
 {

@@ -135,6 +135,10 @@ public class ConnectToRandomManager : Photon.PunBehaviour
 
     public override void OnJoinedRoom()
     {
+        if (!_joining)
+        {
+            return;
+        }
         _joining = _searching = false;
         if (MainMenuManager.Instance)
         {

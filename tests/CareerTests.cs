@@ -40,7 +40,7 @@ public class CareerTests
     public void ACareerRaceListsTheTargetsAndOneMetShowsItsPopupPaysOnceAndShowsDoneAtTheNextStart()
     {
         var output = Race(Save(0), "Cariere", 1, "texts", "frames 60", "collide Player Wall 20", "frames 20", "texts", "frames 200",
-            "collide Player Wall 20", "frames 20", "click GameManager.LoadMainMenu", "frames 60", "texts",
+            "collide Player Wall 20", "frames 20", "click GameManager.LoadMainMenu", "frames 60", "click MainMenuManager.ToCariere", "frames 30", "texts",
             "click \"Start Game Button\":Button.onClick", "frames 90", "texts", "show \"Place 1/Place Text\"", "show \"Place 2/Place Text\"");
         var runs = output.Split("Event: SelectLevel = Attraction");
         Assert.Contains(Hud + "Targets/Places/Place 5/Place Text: Go over 100 km/h\n" + Hud + "Targets/Places/Place 5/Award Text Cup: 1\n"
@@ -58,15 +58,20 @@ public class CareerTests
     }
 
     [Fact]
-    public void FreeRideShowsTheTargetsAsCirclesThatFillWithProgress()
+    public void AllTargetsDoneOfferFreeRideWhichShowsTheTargetsAsCirclesThatFillWithProgress()
     {
+        var attraction = Race(Save(0, "Attraction", "Flying5Sec", "DestroyOneCar", "Ride1500M", "MoveOver100Kmh"), "Cariere", 1, "frames 90",
+            "collide Player Wall 20", "frames 3", "texts", "click DialogueWindow.Yes", "click GameManager.RestartScene true", "frames 60", "scene");
+        Assert.Equal("Go on in free ride?", Play.Text(attraction, Dialog));
+        Assert.Equal(5, Regex.Matches(attraction, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/For Ok \[").Count);
+
         // Deadly Rocks after its challenges and one target: as many done as it has targets, so it starts in free ride.
         var save = Save(30, "Deadly Rocks", "FastDeadlyRocks1", "FastDeadlyRocks2", "FastDeadlyRocks3", "DestroyCarByMeteor", "CollideWithEarth");
         var output = Race(save, "Cariere", 7, "frames 60", "scene", "click CarDamageManager.set_Nitro true", "hold UpArrow 300", "show \"Fill Circle\"");
         Assert.Equal(2, Regex.Matches(output, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/For Ok \[").Count);
         Assert.Equal(2, Regex.Matches(output, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/Background Circle/Fill Circle \[").Count);
-        // The first circle not done is Ride1500M's: 0.4 of the 1.5 km driven.
-        Assert.Matches(@"fillAmount=0\.2\d ", output);
+        // The first circle not done is Ride1500M's: 0.49 of its 1.5 km driven.
+        Assert.Contains("fillAmount=0.32 ", output);
     }
 
     [Fact]
@@ -74,7 +79,7 @@ public class CareerTests
     {
         var rocks = Race(Save(0), "Challenges", 1, "frames 60", "texts", "click DialogueWindow.Yes", "frames 150", "collide Player Ground 20", "frames 3",
             "texts", "collide Player Wall 3000", "frames 100", "scene", "click GameManager.ShowLeaderBoard");
-        Assert.Equal("Reach the ground as fast as you can, without being destroyed", Play.Text(rocks.Split("Time: 0:00")[0] + "\n", Dialog));
+        Assert.Contains(Dialog + ": Reach the ground as fast as you can, without being destroyed\n", rocks);
         Assert.Contains(Hud + "Challenge Panel/Time: 0:00", rocks);
         Assert.Equal(new[] { "FastDeadlyRocks1", "FastDeadlyRocks2", "FastDeadlyRocks3" }, Done(rocks));
         Assert.Contains("Play Games: score 5 on DeadlyRocks", rocks);

@@ -128,7 +128,7 @@ public class HazardsTests
     [Fact]
     public void SantaChasesThePlayerAndHisSurprisesHitTwiceAsHard()
     {
-        var output = Race("Challenges", 2,
+        var output = Race("Challenges", 2, "click DialogueWindow.Yes",
             "show Santa", "frames 30", "show Santa", "scene", "show CAR", "collide CAR Gift(Clone) 100", "show CAR");
         var santa = Numbers(output, @"\nSanta at \(0.00, 10.00, " + Number);
         Assert.True(santa[1] > santa[0]);
@@ -140,8 +140,9 @@ public class HazardsTests
     [Fact]
     public void SnowmenRiseInFrontOfAFastCarAndAPropBreaksWhenHit()
     {
-        var scenes = Race("Challenges", 2,
-            "frames 60", "scene", "hold UpArrow 45", "frames 10", "scene", "show CAR", "show Snowman(Clone)",
+        // The snowmen's 1 s clock runs from the closing of the intro (time stands still before).
+        var scenes = Race("Challenges", 2, "click DialogueWindow.Yes",
+            "frames 72", "scene", "hold UpArrow 45", "frames 10", "scene", "show CAR", "show Snowman(Clone)",
             "collide CAR \"Christmas Tree\" 30", "show \"Christmas Tree\"", "scene", "frames 100", "scene").Split("scene Christmas");
         Assert.DoesNotContain("Snowman(Clone)", scenes[1]);
         Assert.Contains("  Snow Burst(Clone) [", scenes[2]);
@@ -277,8 +278,9 @@ public class HazardsTests
     [Fact]
     public void SantasTrickThatStopsByItselfGivesBackHisThrowingPace()
     {
-        // Tricks change every 6 s (a mega attack halves the 0.2 s between throws for 2 s): 1 s and 4 s after each change.
-        var paces = Numbers(Race("Challenges", 2, new[] { "frames 135", "show Santa" }
+        // Tricks change every 6 s from the car's coming once the intro is closed (a mega attack halves the 0.2 s between
+        // throws for 2 s): 1 s and 4 s after each change.
+        var paces = Numbers(Race("Challenges", 2, new[] { "click DialogueWindow.Yes", "frames 210", "show Santa" }
             .Concat(Enumerable.Range(0, 9).SelectMany(i => new[] { "frames 90", "show Santa" })).ToArray()), "NeedSurpriseTime=" + Number);
         Assert.Contains(0.1f, paces.Where((pace, i) => i % 2 == 0));
         Assert.All(paces.Where((pace, i) => i % 2 == 1), pace => Assert.Equal(0.2f, pace));

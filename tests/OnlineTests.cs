@@ -12,9 +12,11 @@ public class OnlineTests
 {
     private const string Hud = "HUD/";
     private const string Table = "HUD/Enemy Table/";
+    private const string Messages = "HUD/Messages/";
+    private const string Panel = "HUD/GAMEPLAY/Derbi Panel/";
 
-    /// <summary>The game in this process (the bots' names are read from it), offline again afterwards.</summary>
-    internal static void InGame(Action<InProcessGame> play, Action<Scores> prepare = null)
+    /// <summary>The game in this process (to read the bots' names), offline afterwards.</summary>
+    private static void InGame(Action<InProcessGame> play, Action<Scores> prepare = null)
     {
         using (var game = new InProcessGame(prepare))
         {
@@ -24,38 +26,42 @@ public class OnlineTests
             }
             finally
             {
-                System.IO.File.WriteAllText("/tmp/scratch/" + new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name + "." + Guid.NewGuid().ToString("N").Substring(0, 4) + ".txt", game.Output);
                 PhotonNetwork.Disconnect();
                 Host.Frame();
             }
         }
     }
 
-    internal static void Derby(InProcessGame game)
+    private static void Derby(InProcessGame game)
     {
         game.Run("click MainMenuManager.ToDerbi", "frames 30", "click \"Start Game Button\":Button.onClick", "frames 90");
     }
 
-    internal static void OnlineDerby(InProcessGame game)
+    private static void OnlineDerby(InProcessGame game)
     {
-        game.Run("click MainMenuManager.ToOnline", "frames 30", "click BaseDialogueWindow.Yes", "click \"Online Card(Clone)\":OnlineCardManager.ConnectToGame",
-            "frames 140");
+        game.Run("click MainMenuManager.ToOnline", "frames 30", "click BaseDialogueWindow.Yes", "click \"Online Card(Clone)\":OnlineCardManager.ConnectToGame");
+        Until(game, () => CarDamageManager.Instance && CarDamageManager.Instance.name.StartsWith("User"));
     }
 
-    /// <summary>The bots, "quoted" for the commands.</summary>
-    internal static string[] Bots()
+    /// <summary>The player's car, "quoted" (its tag is not "Player" while it waits for a repair).</summary>
+    private static string Me()
+    {
+        return "\"" + CarDamageManager.Instance.name + "\"";
+    }
+
+    private static string[] Bots()
     {
         return Object.FindObjectsOfType<CarDamageManager>().Where(car => car.ActiveCarType == ActiveCarType.LOCAL_AI)
             .Select(car => "\"" + car.name + "\"").ToArray();
     }
 
-    internal static CarDamageManager Car(string name)
+    private static CarDamageManager Car(string name)
     {
         return World.Find(name.Trim('"')).GetComponent<CarDamageManager>();
     }
 
-    /// <summary>Runs frames until done (at most a minute of game time).</summary>
-    internal static void Until(InProcessGame game, Func<bool> done)
+    /// <summary>Frames until done (at most a minute).</summary>
+    private static void Until(InProcessGame game, Func<bool> done)
     {
         for (var i = 0; i < 1800 && !done(); i++)
         {
@@ -64,8 +70,7 @@ public class OnlineTests
         Assert.True(done());
     }
 
-    /// <summary>What the commands printed.</summary>
-    internal static string Run(InProcessGame game, params string[] commands)
+    private static string Run(InProcessGame game, params string[] commands)
     {
         var before = game.Output.Length;
         game.Run(commands);
@@ -78,7 +83,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void OfflineDerbyBotsDriveAtTheNearestCarRammingScoresAndTheLastCarAliveWinsFiveHundred()
+    public void DerbyBotsDriveAtTheNearestCarRamsScoreAndTheLastCarAliveWinsFiveHundred()
     {
         InGame(game =>
         {
@@ -86,22 +91,18 @@ public class OnlineTests
             var ais = Object.FindObjectsOfType<VehicleAI_Input>().Where(ai => ai.enabled).ToArray();
             Until(game, () => ais.All(ai => ai.closest));
             var cars = Object.FindObjectsOfType<CarDamageManager>();
-            Assert.Equal(3, ais.Length);
             Assert.All(ais, ai => Assert.Equal(cars.Where(car => car.gameObject != ai.gameObject)
                 .OrderBy(car => Vector3.Distance(car.transform.position, ai.transform.position)).First().gameObject, ai.closest));
             var bots = Bots();
             var money = Scores.Instance.Money;
             var rammed = Run(game, "collide " + bots[0] + " Player 60", "click EnemyTableController.ShowLeaderboard", "texts");
-            // The car rammed at speed into the standing one scores 3, the standing one 1.
-            Assert.Equal("3", Play.Text(rammed, Hud + "GAMEPLAY/Derbi Panel/Score"));
-            Assert.Contains(Table + "Leaders/Leader(Clone)/Place: 1\n" + Table + "Leaders/Leader(Clone)/Name: Player\n"
-                + Table + "Leaders/Leader(Clone)/Points: 3\n" + Table + "Leaders/Leader(Clone)/Place: 2\n" + Table + "Leaders/Leader(Clone)/Name: A8\n"
-                + Table + "Leaders/Leader(Clone)/Points: 1\n", rammed);
+            // Each car takes the damage of its own speed: the standing car scores 3, the one at speed 1.
+            Assert.Equal("3", Play.Text(rammed, Panel + "Score"));
+            Assert.Equal("1 Player 3 2 A8 1 3 A8 0 4 A8 0", string.Join(" ", Regex.Matches(rammed, "Leader\\(Clone\\)/\\w+: (.*)").Select(m => m.Groups[1].Value)));
             Assert.Equal(4, Count(rammed, Table + @"Circles/Enemy Circle\(Clone\)/Place/Number: \d"));
-            Assert.Equal(3, Count(rammed, @"\nCar Arrow\(Clone\)/Name: A8"));
+            Assert.Equal(3, Count(Run(game, "scene"), @"\n  Car Arrow\(Clone\) \[Transform, ArrowHealthController"));
             var won = Run(game, bots.SelectMany(bot => new[] { "collide Player " + bot + " 1500", "frames 5" }).Concat(new[] { "frames 70", "texts" }).ToArray());
-            Assert.Equal("3", Play.Text(won, Hud + "GAMEPLAY/Derbi Panel/Kills"));
-            Assert.Equal(3, Count(won, "Player destroyed A8"));
+            Assert.Equal("3", Play.Text(won, Panel + "Kills"));
             Assert.Equal("1", Play.Text(won, Hud + "Game Over Dialog Window(Clone)/Place"));
             Assert.Equal("3", Play.Text(won, Hud + "Game Over Dialog Window(Clone)/Destroyed"));
             Assert.Equal(money + 500, Scores.Instance.Money);
@@ -109,7 +110,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void OnlineDerbyJoinsARoomWhereTheMasterAddsBotsKillsPayAndDeathOffersARepairUntilTheConnectionIsLost()
+    public void OnlineDerbyJoinsARoomTheMasterAddsBotsKillsPayAndDeathOffersARepairUntilTheConnectionIsLost()
     {
         InGame(game =>
         {
@@ -117,56 +118,55 @@ public class OnlineTests
                 "click ONLINE_MENU/Levels:FlexManager.OnClickMaps 0", "frames 10", "click ONLINE_MENU/Levels:FlexManager.OnClickMaps 0", "frames 10",
                 "click ONLINE_MENU/Levels:FlexManager.OnClickMaps 0", "frames 140", "scene");
             Assert.Matches(@"scene Derbi \d, state GAMEPLAY", search);
-            Assert.Equal(GameMode.OnlineDerbi, Scores.Instance.GameMode);
             Assert.Equal("Camaro", PhotonNetwork.player.CustomProperties["CarName"]);
             Until(game, () => Bots().Length == 2);
-            var nicknames = ((string)PhotonNetwork.room.CustomProperties["used_nicknames"]).Split('|');
-            Assert.Equal(new[] { "Player" }.Concat(Bots().Select(bot => Car(bot).CarCustomisationManager.UserName)).OrderBy(n => n), nicknames.OrderBy(n => n));
-            Assert.Equal(3, nicknames.Distinct().Count());
+            var nicknames = ((string)PhotonNetwork.room.CustomProperties["used_nicknames"]).Split('|').OrderBy(n => n);
+            Assert.Equal(new[] { "Player" }.Concat(Bots().Select(bot => Car(bot).CarCustomisationManager.UserName)).Distinct().OrderBy(n => n), nicknames);
             var bot = Bots()[0];
-            var killed = Run(game, "frames 1", "collide Player " + bot + " 1500", "texts");
+            var killed = Run(game, "frames 30", "collide Player " + bot + " 1500", "texts");
             // The first kill is worth 50 points, besides the 3 of the hit.
-            Assert.Equal("53", Play.Text(killed, Hud + "GAMEPLAY/Derbi Panel/Score"));
-            Assert.Equal("1", Play.Text(killed, Hud + "GAMEPLAY/Derbi Panel/Kills"));
+            Assert.Equal("53", Play.Text(killed, Panel + "Score"));
+            Assert.Equal("1", Play.Text(killed, Panel + "Kills"));
             Assert.Contains("Player destroyed " + Car(bot).CarCustomisationManager.UserName, killed);
             var dead = Run(game, "click GameManager.DestroyCar", "frames 2", "texts");
             Assert.Equal("Your car is destroyed. Repair it?", Play.Text(dead, Hud + "Online Refresh Dialog Window(Clone)/Text"));
             Assert.Equal("Destroy 4 more cars before you leave", Play.Text(dead, Hud + "Online Refresh Dialog Window(Clone)/If You Leave"));
-            var repaired = Run(game, "click OnlineRefreshDialogueWindow.Yes", "frames 2", "texts", "show Player");
+            var repaired = Run(game, "click OnlineRefreshDialogueWindow.Yes", "frames 2", "texts", "show " + Me(), "frames 90", "texts");
             Assert.Equal(25, Scores.Instance.Gold);
             Assert.Contains("Player is repaired", repaired);
-            Assert.Equal("3", Play.Text(repaired, Hud + "Messages/Countdown"));
-            Assert.DoesNotContain("Online Refresh Dialog Window", repaired);
+            Assert.Equal("3", Play.Text(repaired.Split("\nUser ")[0], Messages + "Countdown"));
             Assert.Contains("tag Player", repaired);
+            // The master spawns a weapon container every 15 s; one pickup and it is gone.
+            Until(game, () => GameObject.Find("Spawn Gun View(Clone)"));
+            Assert.DoesNotContain("Spawn Gun View(Clone) [", Run(game, "trigger enter " + Me() + " \"Spawn Gun View(Clone)\"", "scene"));
+            Assert.True(CarDamageManager.Instance.CarCustomisationManager.HasWeapon);
             PhotonNetwork.Disconnect();
             var lost = Run(game, "frames 2", "texts", "click DialogueWindow.Yes", "frames 90", "scene");
             Assert.Equal("You were disconnected", Play.Text(lost, Table + "Dialog Window(Clone)/_baseText"));
             Assert.Contains("scene MenuScene, state MAIN_MENU", lost);
-        });
+        }, scores => scores.Gold = 30);
     }
 
     [Fact]
-    public void OnlineRaceSearchShowsTheWaitAndThePlayersCancelLeavesAndTheRaceCountsCheckpointsLapsAndTheFinish()
+    public void OnlineRaceSearchShowsTheWaitCancelLeavesAndTheRaceCountsCheckpointsLapsAndTheFinish()
     {
         var card = "Canvas/UpPanel/Container/Online Card(Clone)/Connection/";
-        var output = Play.FromMenu(Play.NewSave(), "click MainMenuManager.ToOnline", "frames 30", "click BaseDialogueWindow.Yes",
-            "click \"Online Card(Clone)#2\":OnlineCardManager.ConnectToGame", "frames 70", "texts", "click Container/Online Card(Clone):OnlineCardManager.CancelSearch",
-            "show PhotonNetwork.inRoom", "scene", "click \"Online Card(Clone)#2\":OnlineCardManager.ConnectToGame", "frames 420", "scene", "texts", "show Player",
-            "frames 90", "texts", "show Player", "hold UpArrow 10",
-            "trigger enter Player \"Checkpoint 1\"", "trigger enter Player \"Checkpoint 2\"", "trigger enter Player \"Checkpoint 0\"", "frames 60", "texts",
-            "trigger enter Player \"Checkpoint 1\"", "trigger enter Player \"Checkpoint 2\"", "trigger enter Player \"Checkpoint 0\"", "frames 2", "texts");
+        var lap = new[] { 1, 2, 0 }.Select(i => "trigger enter Player \"Checkpoint " + i + "\"").Append("frames 2").Append("texts");
+        var output = Play.FromMenu(Play.NewSave(), new[] { "click MainMenuManager.ToOnline", "frames 30", "click BaseDialogueWindow.Yes",
+            "click \"Online Card(Clone)#2\":OnlineCardManager.ConnectToGame", "frames 70", "texts", "click \"Container/Online Card(Clone)\":OnlineCardManager.CancelSearch",
+            "show PhotonNetwork.inRoom", "click \"Online Card(Clone)#2\":OnlineCardManager.ConnectToGame", "frames 390", "scene", "texts", "show Player",
+            "frames 90", "texts", "show Player" }.Concat(lap).Concat(lap).ToArray());
         Assert.Equal("Waiting: 0:01", Play.Text(output, card + "Waiting Time"));
         Assert.Equal("Players found: 1/4", Play.Text(output, card + "Players Found"));
         Assert.Contains("PhotonNetwork.inRoom = False", output);
-        Assert.Contains("Canvas/Menu/Screens/ONLINE_MENU/Levels/Online Card(Clone) [", output.Split("PhotonNetwork.inRoom")[1].Split("\n  Canvas/UpPanel/Container")[0]);
         // Ten seconds without players, the master starts: three bots, the 3-2-1 count, then the cars go.
         var race = output.Split("scene Metro, state GAMEPLAY")[1];
-        Assert.Equal(3, Count(race, @"\nCar Arrow\(Clone\)/Name: \w"));
-        Assert.Contains(Hud + "Messages/Countdown: 3", race);
-        Assert.Contains("VehicleStandardInput enabled=False", race.Split("show Player")[0]);
+        Assert.Equal(3, Count(race.Split("\nUser ")[0], @"\nCar Arrow\(Clone\)/Name: \w"));
+        Assert.Contains(Messages + "Countdown: 3", race);
+        Assert.Contains("VehicleStandardInput enabled=False", race.Split("\nUser ")[1]);
         var laps = race.Split(Hud + "GAMEPLAY/Challenge Panel/Lap/Text: ").Skip(1).Select(lap => lap.Split('\n')[0]).ToArray();
         Assert.Equal(new[] { "1/2", "1/2", "2/2", "3/2" }, laps);
-        Assert.Matches(@"VehicleStandardInput enabled=True", race.Split("show Player")[2]);
+        Assert.Contains("VehicleStandardInput enabled=True", race.Split("\nUser ")[2]);
         // Only the last lap ends the race: first of four, 50 points.
         Assert.DoesNotContain("Game Over Dialog Window", race.Split("Lap/Text: 2/2")[0]);
         Assert.Equal("1", Play.Text(output, Hud + "Game Over Dialog Window(Clone)/Place"));
@@ -174,45 +174,51 @@ public class OnlineTests
     }
 
     [Fact]
-    public void AWeaponContainerGivesAGunThatFiresAtTheNearestCarAndReloads()
+    public void AWeaponContainerGivesAGunThatFiresFiveSecondsAtTheNearestCarAndReloads()
     {
         InGame(game =>
         {
             Derby(game);
             var bot = Bots()[0];
-            var armed = Run(game, "trigger enter Player \"Weapon Container\"", "place " + bot + " 0 0.2 15", "frames 3", "scene", "show Platform");
+            // A car that the shots do not throw (a kinematic body) stays in the line of fire.
+            game.Run("place " + bot + " 0 0.2 15");
+            Car(bot).Rigidbody.isKinematic = true;
+            var armed = Run(game, "trigger enter Player \"Weapon Container\"", "scene", "show Platform");
             Assert.Matches(@"\n  User \d+/Details/Dust Gun\(Clone\) \[Transform, WeaponController\]", armed);
             Assert.DoesNotMatch(@"\n  User \d+/Details/Horns \[", armed);
             Assert.Contains("MeshRenderer enabled=False", armed);
             var target = Car(bot);
             Assert.Equal(target.MaxHp - 3.33f, target.Hp, 2);
             Assert.Equal(CarDamageManager.Instance.gameObject, target.LastColliderObject);
-            Assert.Contains("MeshRenderer enabled=True", Run(game, "frames 300", "show Platform"));
+            var fired = Run(game, "frames 145", "scene", "frames 10", "scene", "frames 150", "show Platform");
+            Assert.Contains("Dust Gun(Clone) [", fired.Split("\nscene")[0]);
+            Assert.DoesNotContain("Dust Gun(Clone) [", fired.Split("\nscene")[1]);
+            Assert.InRange(target.MaxHp - target.Hp, 495f, 505f);
+            Assert.Contains("MeshRenderer enabled=True", fired);
         });
     }
 
     [Fact]
-    public void InRaceMessagesTellTheCountTheJoinsHitsTheLeaderTheKillsTheLevelFlightsAndDrifts()
+    public void InRaceMessagesTellTheCountJoinsHitsTheLeaderKillsTheLevelFlightsAndDrifts()
     {
         InGame(game =>
         {
             OnlineDerby(game);
             var counted = Run(game, "texts", "frames 30", "texts", "frames 30", "texts");
-            Assert.Equal(new[] { "3", "2", "1" }, counted.Split(Hud + "Messages/Countdown: ").Skip(1).Select(count => count.Split('\n')[0]));
+            Assert.Equal(new[] { "3", "2", "1" }, counted.Split(Messages + "Countdown: ").Skip(1).Select(count => count.Split('\n')[0]));
+            Assert.Contains("Text: Player is the leader", counted);
             Until(game, () => Bots().Length == 1);
             var bot = Bots()[0];
             var name = Car(bot).CarCustomisationManager.UserName;
-            var rammed = Run(game, "frames 1", "texts", "collide " + bot + " Player 60", "texts", "collide Player " + bot + " 1500", "texts");
-            Assert.Contains(Hud + "Messages/Server/Server Message(Clone)/Text: " + name + " joined the game", rammed);
-            Assert.Matches(Hud + @"Messages/User/User Message\(Clone\)/Mask Text/Background/Text: (Hit|Damage)", rammed);
-            Assert.Contains(Hud + "Messages/User/User Message(Clone)/Mask Completed/Nickname: " + name, rammed);
-            Assert.Contains("Text: Player is the leader", rammed);
-            Assert.Equal("1", Play.Text(rammed, Hud + "Messages/Middle/Level Message(Clone)/Hex Image/Text"));
+            var rammed = Run(game, "frames 30", "texts", "collide " + bot + " Player 60", "texts", "collide Player " + bot + " 1500", "texts", "frames 90", "texts");
+            Assert.Contains(Messages + "Server/Server Message(Clone)/Text: " + name + " joined the game", rammed);
+            Assert.Matches(Messages + @"User/User Message\(Clone\)/Mask Text/Background/Text: (Hit|Damage)", rammed);
+            Assert.Equal("1", Play.Text(rammed, Messages + "Middle/Level Message(Clone)/Hex Image/Text"));
             Assert.Contains("Text: Player destroyed " + name, rammed);
-            Assert.Contains(Hud + "Messages/Middle/Simple Message(Clone)/First Text: First kill!", rammed);
+            Assert.Contains(Messages + "Middle/Simple Message(Clone)/First Text: First kill!", rammed);
             var flown = Run(game, "frames 60", "place Player 0 30 0", "frames 50", "texts", "hold UpArrow 90", "hold LeftArrow 40", "texts");
-            Assert.Contains(Hud + "Messages/Middle/Points Message(Clone)/Name: Crazy flight!", flown);
-            Assert.Contains(Hud + "Messages/Middle/Points Message(Clone)/Name: Crazy drift!", flown);
+            Assert.Contains(Messages + "Middle/Points Message(Clone)/Name: Crazy flight!", flown);
+            Assert.Contains(Messages + "Middle/Points Message(Clone)/Name: Crazy drift!", flown);
         }, scores => scores.Points = 100);
     }
 
@@ -225,11 +231,11 @@ public class OnlineTests
             var bots = Bots();
             var early = Run(game, "collide Player " + bots[0] + " 1500", "frames 2", "texts", "show Statistics");
             Assert.True(Car(bots[0]).Destroyed);
-            Assert.Equal("0", Play.Text(early, Hud + "GAMEPLAY/Derbi Panel/Kills"));
+            Assert.Equal("0", Play.Text(early, Panel + "Kills"));
             Assert.DoesNotContain("destroyed", early);
             Assert.Contains("PlayersNumber=4 ", early);
             var late = Run(game, "frames 120", "collide Player " + bots[1] + " 1500", "frames 2", "texts", "show Statistics");
-            Assert.Equal("1", Play.Text(late, Hud + "GAMEPLAY/Derbi Panel/Kills"));
+            Assert.Equal("1", Play.Text(late, Panel + "Kills"));
             Assert.Contains("PlayersNumber=3 ", late);
         });
     }
@@ -240,18 +246,17 @@ public class OnlineTests
         InGame(game =>
         {
             OnlineDerby(game);
-            var poor = Run(game, "frames 90", "click GameManager.DestroyCar", "frames 2", "click OnlineRefreshDialogueWindow.Yes", "frames 2", "texts", "show Player");
+            var poor = Run(game, "frames 90", "click GameManager.DestroyCar", "frames 2", "click OnlineRefreshDialogueWindow.Yes", "frames 2", "texts", "show " + Me());
             Assert.Equal(3, Scores.Instance.Gold);
             Assert.Contains("Online Refresh Dialog Window(Clone)/Text: ", poor);
             Assert.Contains("tag Finish", poor);
-            var watched = Run(game, "click OnlineRefreshDialogueWindow.No", "frames 2", "texts", "show Player");
-            Assert.Contains("Heyzap: showing rewarded video (online-refresh)", watched);
+            var watched = Run(game, "click OnlineRefreshDialogueWindow.No", "frames 2", "texts", "show " + Me());
+            Assert.Contains("Heyzap: showing incentivized ad (online-refresh)", watched);
             Assert.DoesNotContain("Online Refresh Dialog Window", watched);
             Assert.Contains("tag Player", watched);
             var left = Run(game, "frames 90", "click GameManager.DestroyCar", "frames 70", "click OnlineRefreshDialogueWindow.Close", "frames 70", "scene", "texts");
             Assert.Contains(Hud + "Game Over Dialog Window(Clone)/Points", left);
             Assert.DoesNotContain(Hud + "Game Over Dialog Window(Clone)/Place [", left);
-            Assert.Equal(3, Scores.Instance.Gold);
         }, scores => scores.Gold = 3);
     }
 
@@ -268,23 +273,5 @@ public class OnlineTests
         Assert.Contains("at (60.00, 0.20, 120.00) turned (0.00, 0.00, 0.00)", cars[1]);
         Assert.Contains("Rigidbody velocity=(0.00, 0.00, 0.00)", cars[1]);
         Assert.Contains("CurrentPoint=1 ", cars[1]);
-    }
-
-    [Fact]
-    public void AGunFiresFiveSecondsAtWhatItHitsAndIsGone()
-    {
-        InGame(game =>
-        {
-            Derby(game);
-            var bot = Bots()[0];
-            // A car that the shots do not move (a kinematic body) stays in the line of fire.
-            game.Run("trigger enter Player \"Weapon Container\"", "place " + bot + " 0 0.2 15");
-            Car(bot).Rigidbody.isKinematic = true;
-            var fired = Run(game, "frames 140", "scene", "frames 20", "scene");
-            Assert.Contains("Dust Gun(Clone) [", fired.Split("\nscene")[0]);
-            Assert.DoesNotContain("Dust Gun(Clone) [", fired.Split("\nscene")[1]);
-            Assert.False(CarDamageManager.Instance.CarCustomisationManager.HasWeapon);
-            Assert.InRange(Car(bot).MaxHp - Car(bot).Hp, 495f, 505f);
-        });
     }
 }

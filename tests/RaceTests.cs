@@ -264,21 +264,18 @@ public class RaceTests
     [Fact]
     public void SlowMotionIsRefusedInAnOnlineRace()
     {
-        var output = new StringWriter();
-        Shell.Start(Program.ProjectRoot(), Play.NewSave());
-        Shell.Execute("frames 300", output);
-        // As the online menu (the online issue's) leaves it: connected, in a room, the map and mode set.
-        PhotonNetwork.ConnectUsingSettings("1");
-        PhotonNetwork.CreateRoom("race");
-        Scores.Instance.CurrentMap = "Attraction";
-        Scores.Instance.GameMode = GameMode.OnlineRace;
-        GameControllers.Instance.StartCoroutine(GameControllers.Instance.LoadLoadScene());
-        foreach (var line in new[] { "frames 60", "key T", "show Time.timeScale", "scene" })
+        using (var game = new InProcessGame())
         {
-            Shell.Execute(line, output);
+            // As the online menu leaves it: connected, in a room, the map and mode set.
+            PhotonNetwork.ConnectUsingSettings("1");
+            PhotonNetwork.CreateRoom("race");
+            Scores.Instance.CurrentMap = "Attraction";
+            Scores.Instance.GameMode = GameMode.OnlineRace;
+            GameControllers.Instance.StartCoroutine(GameControllers.Instance.LoadLoadScene());
+            game.Run("frames 60", "key T", "show Time.timeScale", "scene");
+            PhotonNetwork.Disconnect();
+            Assert.Contains("Time.timeScale = 1\nscene Attraction, state ", game.Output);
+            Assert.DoesNotContain(Hud + "Slow [", game.Output);
         }
-        PhotonNetwork.Disconnect();
-        Assert.Contains("Time.timeScale = 1\nscene Attraction, state ", output.ToString());
-        Assert.DoesNotContain(Hud + "Slow [", output.ToString());
     }
 }

@@ -58,10 +58,13 @@ public class StartTests
 /// <summary>The rules the start rests on: the save's encryption, the default save, the save throttle, the level.</summary>
 public class ScoresTests
 {
+    /// <summary>The persistent data path of the tests that run the game in this process: Scores keeps the first it sees.</summary>
+    internal static readonly string Folder = Play.NewSave();
+
     static ScoresTests()
     {
         Host.ResourcesPath = Path.Combine(Program.ProjectRoot(), "Resources");
-        Host.PersistentDataPath = Play.NewSave();
+        Host.PersistentDataPath = Folder;
     }
 
     [Fact]

@@ -230,8 +230,7 @@ internal sealed class InProcessGame : IDisposable
     {
         Console.SetOut(_output);
         // Scores keeps the save path it first sees: let it be the folder of ScoresTests (which deletes its file first) and keep it.
-        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ScoresTests).TypeHandle);
-        var folder = Host.PersistentDataPath;
+        var folder = ScoresTests.Folder;
         var scores = Scores.Load(File.ReadAllText(Path.Combine(Program.ProjectRoot(), "Resources", "MyGameScoresDefault.txt")));
         prepare?.Invoke(scores);
         Scores.Instance = scores;

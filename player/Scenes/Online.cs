@@ -57,9 +57,13 @@ public static partial class SceneTable
         Checkpoint(2, new Vector3(-60f, 0f, 120f)),
     };
 
+    /// <summary>A derby map's weapon container, ahead of the start, loaded again 10 s after a pickup.</summary>
+    private static readonly Obj[] DerbiContainer = Container("Weapon Container", 10f)
+        .Append(new Obj("Weapon Container").With("localPosition", new Vector3(-5f, 0f, 25f))).ToArray();
+
     public static readonly Dictionary<string, Obj[]> OnlineScenes = MessageMaps
         .ToDictionary(map => map, map => OnlineHud
-            .Concat(map.StartsWith("Derbi") ? Container("Weapon Container", 10f).Append(new Obj("Weapon Container").With("localPosition", new Vector3(-5f, 0f, 25f))) : new Obj[0])
+            .Concat(map.StartsWith("Derbi") ? DerbiContainer : new Obj[0])
             .Concat(map == "Metro" ? RaceTrack : new Obj[0]).ToArray())
         .Concat(new Dictionary<string, Obj[]>
         {
@@ -173,17 +177,18 @@ public static partial class SceneTable
             .With("localPosition", position);
     }
 
-    /// <summary>A notice in the middle of the screen (MiddleMessageController: three at once, two seconds each) with its
-    /// texts; the points notice's are its name, points and multiplier.</summary>
+    /// <summary>A notice in the middle of the screen (MiddleMessageController: three at once, two seconds each) and its
+    /// texts; the points notice's three are its name, points and multiplier.</summary>
     private static Obj[] MiddleMessage(string name, params string[] texts)
     {
-        var message = new Obj(name, typeof(RectTransform), typeof(MiddleMessageController)).With("_maxMessages", 3);
-        if (texts.Length == 3)
+        return new[]
         {
-            message.With("_nameText", "@" + name + "/" + texts[0]).With("_xpText", "@" + name + "/" + texts[1])
-                .With("_multiplierText", "@" + name + "/" + texts[2]);
+            new Obj(name, typeof(RectTransform), typeof(MiddleMessageController)).With("_maxMessages", 3)
+                .With("_nameText", "@" + name + "/" + texts[0]).With("_xpText", "@" + name + "/" + texts[Math.Min(1, texts.Length - 1)])
+                .With("_multiplierText", "@" + name + "/" + texts.Last()),
         }
-        return new[] { message }.Concat(texts.Select(text => new Obj(name + "/" + text, typeof(Text)))).ToArray();
+        .Concat(texts.Select(text => new Obj(name + "/" + text, typeof(Text))))
+        .ToArray();
     }
 
     private static Func<object> OnlineAsset(string path)

@@ -1,4 +1,4 @@
-// Stand-in for Edy's Vehicle Physics (EVP) components: holders of the driving inputs with a plain drive model, and the keyboard and touch input.
+// Stand-in for Edy's Vehicle Physics (EVP) components: holders of the driving inputs with a plain drive model, the tires' skids, and the keyboard and touch input.
 using System;
 using UnityEngine;
 using UnityStandardAssets.CrossPlatformInput;
@@ -97,8 +97,8 @@ namespace EVP
     public class VehicleAudio : MonoBehaviour { }
 
     /// <summary>No skid marks are drawn. The tires skid while the car turns hard on its wheels at speed (steering over
-    /// half its range above 10 m/s), and each frame the car's scripts hear it as the game's own build of this component
-    /// told them: the message CheckOnDrift(skidding).</summary>
+    /// half its range above 10 m/s); each frame it tells the car's scripts, by the message CheckOnDrift(skidding) that
+    /// the car's statistics count drifts from.</summary>
     public class VehicleTireEffects : MonoBehaviour
     {
         void Update()
