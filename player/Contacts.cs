@@ -39,8 +39,8 @@ public static class Contacts
                 var b = World.Find(args[1]);
                 Track(command == "contact", a, b, false);
                 var message = command == "contact" ? "OnCollisionEnter" : "OnCollisionExit";
-                Deliver(a, message, new Collision(b, Vector3.zero));
-                Deliver(b, message, new Collision(a, Vector3.zero));
+                World.Deliver(a, message, new Collision(b, Vector3.zero));
+                World.Deliver(b, message, new Collision(a, Vector3.zero));
                 break;
             case "touch":
                 Host.PutTouches(Enumerable.Range(0, args.Length / 3).Select(i => new Touch
@@ -74,25 +74,14 @@ public static class Contacts
         {
             if (trigger)
             {
-                Deliver(a, "OnTriggerStay", b.GetComponentInChildren<Collider>());
-                Deliver(b, "OnTriggerStay", a.GetComponentInChildren<Collider>());
+                World.Deliver(a, "OnTriggerStay", b.GetComponentInChildren<Collider>());
+                World.Deliver(b, "OnTriggerStay", a.GetComponentInChildren<Collider>());
             }
             else
             {
-                Deliver(a, "OnCollisionStay", new Collision(b, Vector3.zero));
-                Deliver(b, "OnCollisionStay", new Collision(a, Vector3.zero));
+                World.Deliver(a, "OnCollisionStay", new Collision(b, Vector3.zero));
+                World.Deliver(b, "OnCollisionStay", new Collision(a, Vector3.zero));
             }
-        }
-    }
-
-    /// <summary>To the object and to the body it belongs to, as the physics engine does.</summary>
-    private static void Deliver(GameObject target, string message, object arg)
-    {
-        Host.SendMessageTo(target, message, arg);
-        var body = target.GetComponentInParent<Rigidbody>();
-        if (body && body.gameObject != target)
-        {
-            Host.SendMessageTo(body.gameObject, message, arg);
         }
     }
 

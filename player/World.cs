@@ -111,7 +111,8 @@ public static class World
         return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
-    private static void Deliver(GameObject target, string message, object arg)
+    /// <summary>To the object and to the body it belongs to, as the physics engine does.</summary>
+    public static void Deliver(GameObject target, string message, object arg)
     {
         Host.SendMessageTo(target, message, arg);
         var body = target.GetComponentInParent<Rigidbody>();

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using System.Xml.Serialization;
 using UnityStub;
 using Xunit;
 
@@ -154,14 +153,7 @@ public class BoxesTests
     /// <summary>The save after the first start: the default save with the Camaro bought (1000 money, 30 gold left).</summary>
     private static Scores Default()
     {
-        var scores = Scores.Load(File.ReadAllText(Path.Combine(Host.ResourcesPath, "MyGameScoresDefault.txt")));
-        scores.ResetAllCars();
-        scores.ResetAllLevels();
-        scores.Money = 1000;
-        scores.Gold = 30;
-        scores.TutorialPassed = true;
-        scores.GetCurrentCarScore("Camaro").Buyed = true;
-        return scores;
+        return Play.FirstStartScores(1000, 30);
     }
 
     /// <summary>A new save folder holding that save as the test changes it, last saved long ago.</summary>
@@ -170,11 +162,7 @@ public class BoxesTests
         var scores = Default();
         change(scores);
         scores.LastSaveDate = DateTime.MinValue;
-        var text = new StringWriter();
-        new XmlSerializer(typeof(Scores)).Serialize(text, scores);
-        var save = Play.NewSave();
-        File.WriteAllText(Path.Combine(save, "MyGameScores.xml"), Scores.Encrypt(text.ToString()));
-        return save;
+        return Play.NewSave(scores);
     }
 
     private static void BoxTime(Scores scores, string name, DateTime time)

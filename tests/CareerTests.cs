@@ -12,22 +12,12 @@ public class CareerTests
     /// <summary>A save after a first start with these cups and, on the map, these targets done.</summary>
     private static string Save(int cups, string map = null, params string[] done)
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save, "quit");
-        StoreTests.EditSave(save, scores =>
+        return Play.EditedSave(scores =>
         {
             scores.Element("Cups").Value = cups.ToString();
             scores.Element("Levels").Elements().FirstOrDefault(level => level.Element("TargetName").Value == map)?.Element("AchievementsSuccess")
                 .Add(done.Select(name => new XElement("Achievement", name)));
         });
-        return save;
-    }
-
-    /// <summary>From the main menu: a mode's screen, the N-th card's start button, the loading, then the commands.</summary>
-    private static string Race(string save, string screen, int card, params string[] commands)
-    {
-        return Play.FromMenu(save, new[] { "click MainMenuManager.To" + screen, "frames 30", "click \"Start Game Button#" + card + "\":Button.onClick", "frames 90" }
-            .Concat(commands).ToArray());
     }
 
     /// <summary>The targets and challenges completed, in order.</summary>
@@ -39,7 +29,7 @@ public class CareerTests
     [Fact]
     public void ACareerRaceListsTheTargetsAndOneMetShowsItsPopupPaysOnceAndShowsDoneAtTheNextStart()
     {
-        var output = Race(Save(0), "Cariere", 1, "texts", "frames 60", "collide Player Wall 20", "frames 20", "texts", "frames 200",
+        var output = Play.Race(Save(0), "Cariere", 1, "texts", "frames 60", "collide Player Wall 20", "frames 20", "texts", "frames 200",
             "collide Player Wall 20", "frames 20", "click GameManager.LoadMainMenu", "frames 60", "click MainMenuManager.ToCariere", "frames 30", "texts",
             "click \"Start Game Button\":Button.onClick", "frames 90", "texts", "show \"Place 1/Place Text\"", "show \"Place 2/Place Text\"");
         var runs = output.Split("Event: SelectLevel = Attraction");
@@ -60,14 +50,14 @@ public class CareerTests
     [Fact]
     public void AllTargetsDoneOfferFreeRideWhichShowsTheTargetsAsCirclesThatFillWithProgress()
     {
-        var attraction = Race(Save(0, "Attraction", "Flying5Sec", "DestroyOneCar", "Ride1500M", "MoveOver100Kmh"), "Cariere", 1, "frames 90",
+        var attraction = Play.Race(Save(0, "Attraction", "Flying5Sec", "DestroyOneCar", "Ride1500M", "MoveOver100Kmh"), "Cariere", 1, "frames 90",
             "collide Player Wall 20", "frames 3", "texts", "click DialogueWindow.Yes", "click GameManager.RestartScene true", "frames 60", "scene");
         Assert.Equal("Go on in free ride?", Play.Text(attraction, Dialog));
         Assert.Equal(5, Regex.Matches(attraction, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/For Ok \[").Count);
 
         // Deadly Rocks after its challenges and one target: as many done as it has targets, so it starts in free ride.
         var save = Save(30, "Deadly Rocks", "FastDeadlyRocks1", "FastDeadlyRocks2", "FastDeadlyRocks3", "DestroyCarByMeteor", "CollideWithEarth");
-        var output = Race(save, "Cariere", 7, "frames 60", "scene", "click CarDamageManager.set_Nitro true", "hold UpArrow 300", "show \"Fill Circle\"");
+        var output = Play.Race(save, "Cariere", 7, "frames 60", "scene", "click CarDamageManager.set_Nitro true", "hold UpArrow 300", "show \"Fill Circle\"");
         Assert.Equal(2, Regex.Matches(output, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/For Ok \[").Count);
         Assert.Equal(2, Regex.Matches(output, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/Background Circle/Fill Circle \[").Count);
         // The first circle not done is Ride1500M's: 0.49 of its 1.5 km driven.
@@ -77,7 +67,7 @@ public class CareerTests
     [Fact]
     public void AChallengeHoldsTimeUntilItsIntroIsClosedReportsItsLeaderboardAndPausesWithTheLeaderboardButton()
     {
-        var rocks = Race(Save(0), "Challenges", 1, "frames 60", "texts", "click DialogueWindow.Yes", "frames 150", "collide Player Ground 20", "frames 3",
+        var rocks = Play.Race(Save(0), "Challenges", 1, "frames 60", "texts", "click DialogueWindow.Yes", "frames 150", "collide Player Ground 20", "frames 3",
             "texts", "collide Player Wall 3000", "frames 100", "scene", "click GameManager.ShowLeaderBoard");
         Assert.Contains(Dialog + ": Reach the ground as fast as you can, without being destroyed\n", rocks);
         Assert.Contains(Hud + "Challenge Panel/Time: 0:00", rocks);
@@ -86,7 +76,7 @@ public class CareerTests
         Assert.Contains("  HUD/PAUSE/Leaderboard [", rocks);
         Assert.Contains("Play Games leaderboard DeadlyRocks: 5, 5", rocks);
 
-        var christmas = Race(Save(0), "Challenges", 2, "click DialogueWindow.Yes", "frames 300", "show \"Fill Circle\"", "collide Player Wall 3000",
+        var christmas = Play.Race(Save(0), "Challenges", 2, "click DialogueWindow.Yes", "frames 300", "show \"Fill Circle\"", "collide Player Wall 3000",
             "frames 100", "click GameManager.ShowLeaderBoard");
         Assert.Contains("fillAmount=0.17 ", christmas);
         Assert.Contains("Heyzap: showing video ad (career-challenge-death)", christmas);
@@ -96,7 +86,7 @@ public class CareerTests
     [Fact]
     public void TheTutorialRemovesItselfAndTheCallsToItDoNothing()
     {
-        var output = Race(Save(0), "Cariere", 1, "scene", "collide Player Wall 1800", "scene", "texts");
+        var output = Play.Race(Save(0), "Cariere", 1, "scene", "collide Player Wall 1800", "scene", "texts");
         Assert.DoesNotContain("HUD/Tutorial", output);
         // The destroy button shows (GameManager calls TutorialManager.StaticNextState) and the map keeps its five targets.
         Assert.Contains("  HUD/GAMEPLAY/Destroy [", output);
@@ -108,7 +98,7 @@ public class CareerTests
     public void HitsCountPerTagAndAnObjectHitTwiceWithinFiveSecondsCountsOnce()
     {
         // Time Loop's three pillars: the first again at once, then after five seconds, and the second again.
-        var output = Race(Save(30), "Cariere", 6, "collide Player \"Pillar 1\" 20", "collide Player \"Pillar 1\" 20", "collide Player \"Pillar 2\" 20",
+        var output = Play.Race(Save(30), "Cariere", 6, "collide Player \"Pillar 1\" 20", "collide Player \"Pillar 1\" 20", "collide Player \"Pillar 2\" 20",
             "collide Player \"Pillar 3\" 20", "frames 155", "collide Player \"Pillar 1\" 20", "frames 3", "texts", "collide Player \"Pillar 2\" 20",
             "frames 3", "texts");
         var counts = output.Split(Hud + "Targets/Count: ").Skip(1).Select(line => line.Split('\n')[0]).ToArray();
@@ -120,7 +110,7 @@ public class CareerTests
     public void FlyingSlowMotionInAFallAHitInFlightAndFlipsCount()
     {
         var flips = Enumerable.Range(0, 17).Select(i => "place Player 0 60 0 0 0 " + 45 * i);
-        var output = Race(Save(30), "Cariere", 2, new[] { "frames 90", "place Player 0 60 0", "key T", "frames 1", "key T", "collide Player Wall 20" }
+        var output = Play.Race(Save(30), "Cariere", 2, new[] { "frames 90", "place Player 0 60 0", "key T", "frames 1", "key T", "collide Player Wall 20" }
             .Concat(flips).Concat(new[] { "frames 90" }).ToArray());
         Assert.Equal(new[] { "UseSlowMotionInFall", "CollideInFly", "Make1Takeover", "Flying5Sec" }, Done(output));
     }
@@ -128,7 +118,7 @@ public class CareerTests
     [Fact]
     public void TopSpeedCountsAtOnceAndSpeedHeldForTenSeconds()
     {
-        var output = Race(Save(30), "Cariere", 3, "click CarDamageManager.set_Nitro true", "hold UpArrow 150", "texts", "hold UpArrow 240", "texts");
+        var output = Play.Race(Save(30), "Cariere", 3, "click CarDamageManager.set_Nitro true", "hold UpArrow 150", "texts", "hold UpArrow 240", "texts");
         var runs = output.Split(Hud + "Targets/Count: ");
         Assert.Equal(new[] { "MoveOver200Kmh" }, Done(runs[0]));
         Assert.Equal(new[] { "Falling10Sec" }, Done(runs[1]));
@@ -137,7 +127,7 @@ public class CareerTests
     [Fact]
     public void DrivingOneAndAHalfKilometresCounts()
     {
-        var output = Race(Save(30), "Cariere", 1, "click CarDamageManager.set_Nitro true", "hold UpArrow 600", "show Statistics", "hold UpArrow 300",
+        var output = Play.Race(Save(30), "Cariere", 1, "click CarDamageManager.set_Nitro true", "hold UpArrow 600", "show Statistics", "hold UpArrow 300",
             "show Statistics");
         Assert.Equal(new[] { "MoveOver100Kmh", "Ride1500M" }, Done(output));
         Assert.Matches(@"CurrentDistance=1\.[0-4]\d .*\n[^\n]*CompleteChallenge = Ride1500M", output);
@@ -146,8 +136,8 @@ public class CareerTests
     [Fact]
     public void OnlyACarDestroyedByAMeteorCountsForTheMeteorTarget()
     {
-        var wall = Race(Save(30), "Cariere", 7, "frames 90", "collide Player Wall 3000", "frames 10");
-        var meteor = Race(Save(30), "Cariere", 7, "frames 90", "collide Player Meteor(Clone) 3000", "frames 10");
+        var wall = Play.Race(Save(30), "Cariere", 7, "frames 90", "collide Player Wall 3000", "frames 10");
+        var meteor = Play.Race(Save(30), "Cariere", 7, "frames 90", "collide Player Meteor(Clone) 3000", "frames 10");
         Assert.Empty(Done(wall));
         Assert.Equal(new[] { "DestroyCarByMeteor" }, Done(meteor));
     }
@@ -155,7 +145,7 @@ public class CareerTests
     [Fact]
     public void ALostWheelCountsAndAWreckHasLostThemAll()
     {
-        var output = Race(Save(30), "Cariere", 5, "frames 90", "collide Player Wall 1700", "frames 3", "texts", "collide Player Wall 3000", "frames 3");
+        var output = Play.Race(Save(30), "Cariere", 5, "frames 90", "collide Player Wall 1700", "frames 3", "texts", "collide Player Wall 3000", "frames 3");
         var runs = output.Split(Hud + "Targets/Count: ");
         Assert.Equal(new[] { "ThrowOneWheel" }, Done(runs[0]));
         Assert.Equal(new[] { "ThrowAllWheels", "DestroyCarBy1Minute" }, Done(runs[1]));
@@ -164,7 +154,7 @@ public class CareerTests
     [Fact]
     public void StandingStillUnharmedAndAliveCountAfterTheirTimes()
     {
-        var output = Race(Save(30), "Cariere", 6, "frames 180", "texts", "frames 60", "texts", "frames 1500");
+        var output = Play.Race(Save(30), "Cariere", 6, "frames 180", "texts", "frames 60", "texts", "frames 1500");
         var runs = output.Split(Hud + "Targets/Count: ");
         Assert.Empty(Done(runs[0]));
         Assert.Equal(new[] { "NotDamage10Sec", "Stay10SecInplace" }, Done(runs[1]));
@@ -174,7 +164,7 @@ public class CareerTests
     [Fact]
     public void CompleteAllCountsTheOthersAndAllDoneOffersFreeRideOrPause()
     {
-        var output = Race(Save(30, "Metro", "MoveOver100Kmh", "Falling10Sec"), "Cariere", 8, "frames 90", "collide Player Wall 1700", "frames 3",
+        var output = Play.Race(Save(30, "Metro", "MoveOver100Kmh", "Falling10Sec"), "Cariere", 8, "frames 90", "collide Player Wall 1700", "frames 3",
             "texts", "click DialogueWindow.No", "frames 20", "scene");
         Assert.Equal(new[] { "ThrowOneWheel", "CompleteAllChallenges" }, Done(output));
         Assert.Equal("Go on in free ride?", Play.Text(output, Dialog));

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using UnityStub;
 using Xunit;
 
@@ -11,16 +10,8 @@ public class GarageTests
     /// <summary>A save past the first start that owns Camaro (the current car) and these cars, with this money and gold.</summary>
     private static string Save(int money, int gold, Action<SelfScore> camaro = null, params string[] cars)
     {
-        Host.ResourcesPath = Path.Combine(Program.ProjectRoot(), "Resources");
-        var serializer = new XmlSerializer(typeof(Scores));
-        var text = Scores.Decrypt(File.ReadAllText(Path.Combine(Host.ResourcesPath, "MyGameScoresDefault.txt")));
-        var scores = (Scores)serializer.Deserialize(new StringReader(text));
-        scores.ResetAllCars();
-        scores.ResetAllLevels();
-        scores.TutorialPassed = true;
-        scores.Money = money;
-        scores.Gold = gold;
-        foreach (var car in cars.Prepend("Camaro"))
+        var scores = Play.FirstStartScores(money, gold);
+        foreach (var car in cars)
         {
             scores.GetCurrentCarScore(car).Buyed = true;
         }
@@ -28,13 +19,7 @@ public class GarageTests
         var police = scores.GetCurrentCarScore("Police");
         police.ActiveWheel = "Wheel_03";
         police.ActiveDetails.Add("Spoiler");
-        var save = Play.NewSave();
-        using (var writer = new StringWriter())
-        {
-            serializer.Serialize(writer, scores);
-            File.WriteAllText(Path.Combine(save, "MyGameScores.xml"), Scores.Encrypt(writer.ToString()));
-        }
-        return save;
+        return Play.NewSave(scores);
     }
 
     /// <summary>From the main menu into the garage by the menu's button, then the commands; no script fails on the way.</summary>

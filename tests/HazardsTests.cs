@@ -2,7 +2,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Xml.Linq;
 using UnityEngine;
 using UnityStub;
 using Xunit;
@@ -14,16 +13,10 @@ public class HazardsTests
     /// player's car, named after the user id).</summary>
     private static string Race(string screen, int card, params string[] commands)
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save, "quit");
-        var file = Path.Combine(save, "MyGameScores.xml");
-        var scores = XElement.Parse(Scores.Decrypt(File.ReadAllText(file)));
-        scores.Element("Cups").Value = "100";
-        scores.Element("LastSaveDateTime").Value = "2000-01-01T00:00:00";
-        File.WriteAllText(file, Scores.Encrypt(scores.ToString()));
+        var save = Play.EditedSave(scores => scores.Element("Cups").Value = "100");
         Directory.Delete(Path.Combine(save, "PlayGamesSaves"), true);
-        return Play.FromMenu(save, new[] { "click MainMenuManager.To" + screen, "frames 30", "click \"Start Game Button#" + card + "\":Button.onClick", "frames 90" }
-            .Concat(commands.Select(command => command.Replace("CAR", "\"User " + scores.Element("UserID").Value + "\""))).ToArray());
+        var user = Play.Saved(save).Element("UserID").Value;
+        return Play.Race(save, screen, card, commands.Select(command => command.Replace("CAR", "\"User " + user + "\"")).ToArray());
     }
 
     /// <summary>The first group of each match.</summary>

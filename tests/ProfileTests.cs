@@ -14,9 +14,7 @@ public class ProfileTests
     /// <summary>A save a while into the game: level 1 (half of it done), cups, kills, earnings, two cars and the medals given.</summary>
     private static string PlayedSave(params int[] medals)
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save);
-        StoreTests.EditSave(save, scores =>
+        return Play.EditedSave(scores =>
         {
             scores.Element("Points").Value = "155";
             scores.Element("UserLevel").Value = "1";
@@ -29,7 +27,6 @@ public class ProfileTests
                 car.Element("Buyed").Value = "true";
             }
         });
-        return save;
     }
 
     private static string[] ToProfile(params string[] commands)
@@ -112,9 +109,7 @@ public class ProfileTests
     [Fact]
     public void AStartLoadsTheCloudSaveAndCloudSaveWritesItAndTheFile()
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save);
-        StoreTests.EditSave(save, scores => { });
+        var save = Play.EditedSave(scores => { });
         File.Delete(Path.Combine(save, "MyGameScores.xml"));
         var output = Play.FromMenu(save, ToProfile("click ProfileManager.ChangeSettingsMode 1", "click CurrentNicknameText:Text.set_text Cloudy",
             "click ProfileManager.SetNickname", "click ProfileManager.CloudSave", "frames 100", "texts"));
@@ -167,9 +162,7 @@ public class ProfileRulesTests
     [Fact]
     public void TheUserTabCountsTheTimeInSecondsAndShowsEachMedalOnce()
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save);
-        StoreTests.EditSave(save, scores =>
+        var save = Play.EditedSave(scores =>
         {
             scores.Element("Time").Value = "90060";
             scores.Element("Medals").Add(new XElement("Medal", 0), new XElement("Medal", 1));

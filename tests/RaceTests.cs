@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -13,15 +12,7 @@ public class RaceTests
     /// <summary>A save after a first start, changed, with an old save time (the next save is written).</summary>
     private static string Save(Action<XElement> change = null)
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save, "quit");
-        StoreTests.EditSave(save, change ?? (scores => { }));
-        return save;
-    }
-
-    private static XElement Saved(string save)
-    {
-        return XElement.Parse(Scores.Decrypt(File.ReadAllText(Path.Combine(save, "MyGameScores.xml"))));
+        return Play.EditedSave(change ?? (scores => { }));
     }
 
     private static XElement Level(XElement scores, string name)
@@ -32,8 +23,7 @@ public class RaceTests
     /// <summary>From the main menu: a mode's screen, the first card's start button, the loading, then the commands.</summary>
     private static string Race(string save, string screen, params string[] commands)
     {
-        return Play.FromMenu(save, new[] { "click MainMenuManager.To" + screen, "frames 30", "click \"Start Game Button\":Button.onClick", "frames 90" }
-            .Concat(commands).ToArray());
+        return Play.Race(save, screen, 1, commands);
     }
 
     private static string Career(params string[] commands)
@@ -56,7 +46,7 @@ public class RaceTests
         // Bought for 20 of the 30 gold, Tornado Zone opens; with 10 left Highway To Hell stays locked.
         Assert.DoesNotContain(Cards + "Not Opening/Need To Unlock: 3", menus[3]);
         Assert.Contains(Cards + "Not Opening/Need To Unlock: 7", menus[4]);
-        Assert.Equal("10", Saved(save).Element("Gold").Value);
+        Assert.Equal("10", Play.Saved(save).Element("Gold").Value);
         Assert.Contains("Load Screen(Clone) [", output);
         Assert.Contains("scene Attraction, state GAMEPLAY", output);
     }
@@ -150,7 +140,7 @@ public class RaceTests
         // A derby: a career race saves its targets at the start, and saves closer than 5 s (of the wall clock) are skipped.
         var output = Race(save, "Derbi", "hold UpArrow 60", "click GameManager.LoadMainMenu", "frames 60", "scene");
         Assert.Contains("scene MenuScene, state MAIN_MENU", output);
-        var scores = Saved(save);
+        var scores = Play.Saved(save);
         Assert.Equal(new[] { "1", "1" }, new[] { scores.Element("GamesPlayed").Value, Level(scores, "Derbi 1").Element("GamesPlayed").Value });
         Assert.InRange(int.Parse(scores.Element("Time").Value), 4, 8);
     }

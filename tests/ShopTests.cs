@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using Xunit;
 
 /// <summary>The car shop: browse the cars, buy one, take a test drive, go to the garage.</summary>
@@ -16,24 +15,17 @@ public class ShopTests
     /// <summary>A save after a first start with this money and gold, only these cars bought, and an old save time (the next save is written).</summary>
     private static string Save(int money, int gold, params string[] bought)
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save, "quit");
-        var xml = Saved(save);
-        xml.Root.Element("Money").Value = money.ToString();
-        xml.Root.Element("Gold").Value = gold.ToString();
-        xml.Root.Element("LastSaveDateTime").Value = "2000-01-01T00:00:00";
-        foreach (var car in xml.Root.Element("Cars").Elements())
+        var save = Play.EditedSave(scores =>
         {
-            car.Element("Buyed").Value = bought.Contains(car.Element("TargetName").Value) ? "true" : "false";
-        }
-        File.WriteAllText(Path.Combine(save, "MyGameScores.xml"), Scores.Encrypt(xml.ToString()));
+            scores.Element("Money").Value = money.ToString();
+            scores.Element("Gold").Value = gold.ToString();
+            foreach (var car in scores.Element("Cars").Elements())
+            {
+                car.Element("Buyed").Value = bought.Contains(car.Element("TargetName").Value) ? "true" : "false";
+            }
+        });
         Directory.Delete(Path.Combine(save, "PlayGamesSaves"), true);
         return save;
-    }
-
-    private static XDocument Saved(string save)
-    {
-        return XDocument.Parse(Scores.Decrypt(File.ReadAllText(Path.Combine(save, "MyGameScores.xml"))));
     }
 
     private static string Shop(string save, params string[] commands)
@@ -91,7 +83,7 @@ public class ShopTests
         var cards = Cards(output).TakeLast(14).ToArray();
         Assert.Equal(new[] { "Police", "VAZ 2106", "Camaro" }, new[] { cards[0], cards[12], cards[13] });
         Assert.Equal("Police", Play.Text(output, "Canvas/Shop/_currentCarNameText"));
-        Assert.Equal(14000, (int)Saved(save).Root.Element("Money"));
+        Assert.Equal(14000, (int)Play.Saved(save).Element("Money"));
         // It is the current car: the garage, left with an unbought car selected, shows it, not the one selected.
         var garage = output.Substring(output.IndexOf("scene GarageScene"));
         Assert.Contains("  Cars/Vaz 2106(Clone) ", garage);
@@ -109,7 +101,7 @@ public class ShopTests
         Assert.Contains("scene ShopScene, state GAMEPLAY", output);
         Assert.Contains("Load Screen(Clone)/background [Transform, Image Attraction]", output);
         Assert.Matches("scene Attraction|Scene 'Attraction' couldn't be loaded", output);
-        Assert.Equal(19500, (int)Saved(save).Root.Element("Money"));
+        Assert.Equal(19500, (int)Play.Saved(save).Element("Money"));
     }
 
     [Fact]
@@ -134,7 +126,7 @@ public class ShopTests
         Assert.Equal("10", Play.Text(output, "Canvas/UpPanel/_currentACs"));
         Assert.Equal("20000", Play.Text(output, "Canvas/UpPanel/_currentMoney"));
         Assert.DoesNotContain("Dialog Window(Clone)", output.Substring(output.LastIndexOf("scene ShopScene")));
-        Assert.Equal(10, (int)Saved(save).Root.Element("Gold"));
+        Assert.Equal(10, (int)Play.Saved(save).Element("Gold"));
     }
 
     [Fact]
@@ -156,7 +148,7 @@ public class ShopTests
         Assert.Contains("Canvas/Shop/Dialog Window(Clone)/_baseText: Not enough money", output);
         Assert.Contains("scene ShopScene, state SHOP", output);
         Assert.DoesNotContain("Load Screen", output.Substring(output.LastIndexOf("scene ShopScene")));
-        Assert.Equal(499, (int)Saved(save).Root.Element("Money"));
+        Assert.Equal(499, (int)Play.Saved(save).Element("Money"));
     }
 
     [Fact]

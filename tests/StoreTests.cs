@@ -39,9 +39,7 @@ public class StoreTests
     [Fact]
     public void RewardedAdAddsTheScreensAwardAndSavesItOfferWallAndCloseGiveNothing()
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save);
-        EditSave(save, scores => { });
+        var save = Play.EditedSave(scores => { });
         var output = Play.FromMenu(save, "click MainMenuManager.ToGold", "click GoldManager.ByReward", "texts", "click DialogueWindow.No",
             "click CreditsManager.ByReward", "click DialogueWindow.Yes", "click DialogueWindow.Close", "frames 100", "scene", "texts");
         Assert.Equal("Watch a video or complete an offer to get a reward", Play.Text(output, "Canvas/Menu/Screens/Gold/Dialog Window(Clone)/_baseText"));
@@ -50,7 +48,7 @@ public class StoreTests
         Assert.DoesNotContain("Dialog Window(Clone)", output.Substring(output.LastIndexOf("scene MenuScene")));
         Assert.Equal("40", Play.Text(output, "Canvas/UpPanel/_currentACs"));
         Assert.Equal("1000", Play.Text(output, "Canvas/UpPanel/_currentMoney"));
-        Assert.Equal("40", ReadSave(save).Element("Gold").Value);
+        Assert.Equal("40", Play.Saved(save).Element("Gold").Value);
     }
 
     [Fact]
@@ -59,11 +57,11 @@ public class StoreTests
         var save = Play.NewSave();
         Play.FromMenu(save);
         var start = DateTime.Now.AddDays(-1.5);
-        EditSave(save, scores => scores.Elements("NewSubscriptions").Last().AddAfterSelf(Subscription("Surprise", start, start.AddDays(7))));
+        Play.EditSave(save, scores => scores.Elements("NewSubscriptions").Last().AddAfterSelf(Subscription("Surprise", start, start.AddDays(7))));
         var first = Play.FromMenu(save, "frames 100", "click MainMenuManager.ToShop", "texts");
         Assert.Equal("60", Play.Text(first, "Canvas/UpPanel/_currentACs"));
         Assert.Equal("1 active subscription(s)", Play.Text(first, "Canvas/Menu/Screens/Shop/_activeSubscriptionText"));
-        var surprise = ReadSave(save).Elements("NewSubscriptions").Single(s => s.Element("Name").Value == "Surprise");
+        var surprise = Play.Saved(save).Elements("NewSubscriptions").Single(s => s.Element("Name").Value == "Surprise");
         Assert.Equal(start.AddDays(1), XmlConvert.ToDateTime(surprise.Element("LastAwardDate").Value, XmlDateTimeSerializationMode.Local));
 
         var second = Play.FromMenu(save, "frames 100", "texts");
@@ -134,26 +132,6 @@ public class StoreTests
         }
     }
 
-    private static string SaveFile(string save)
-    {
-        return Path.Combine(save, "MyGameScores.xml");
-    }
-
-    private static XElement ReadSave(string save)
-    {
-        return XElement.Parse(Scores.Decrypt(File.ReadAllText(SaveFile(save))));
-    }
-
-    /// <summary>Changes the save (local and cloud) and dates its last save back, as when the player comes back later.</summary>
-    internal static void EditSave(string save, Action<XElement> edit)
-    {
-        var scores = ReadSave(save);
-        edit(scores);
-        scores.Element("LastSaveDateTime").Value = Date(DateTime.Now.AddHours(-1));
-        File.WriteAllText(SaveFile(save), Scores.Encrypt(scores.ToString()));
-        File.Copy(SaveFile(save), Path.Combine(save, "PlayGamesSaves", "MyGameScores"), true);
-    }
-
     private static XElement Subscription(string name, DateTime start, DateTime end)
     {
         return new XElement("NewSubscriptions", new XElement("Name", name), new XElement("Buyed", "true"), new XElement("StartDate", Date(start)),
@@ -203,9 +181,7 @@ public class StoreRulesTests
     [Fact]
     public void WithAdsDisabledARewardedAdStillPlaysAndOneThatFailsGivesNothing()
     {
-        var save = Play.NewSave();
-        Play.FromMenu(save);
-        StoreTests.EditSave(save, scores => scores.Element("DisableAds").Value = "true");
+        var save = Play.EditedSave(scores => scores.Element("DisableAds").Value = "true");
         // Nothing was fetched at the start: the first ad fails and the dialog stays; the failed show fetches the next.
         var output = Play.FromMenu(save, "click MainMenuManager.ToCredits", "click CreditsManager.ByReward", "click DialogueWindow.No",
             "frames 100", "texts", "click DialogueWindow.No", "frames 100", "scene", "texts");
