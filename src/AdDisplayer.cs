@@ -33,12 +33,17 @@ public class AdDisplayer : MonoBehaviour
         AdManager.RewardedAdCompleted += completed =>
         {
             AdManager.ClearRewardedAdComplete();
-            onResult?.Invoke(completed);
+            if (onResult != null)
+            {
+                onResult(completed);
+            }
         };
         AdManager.ShowRewardedAd(place);
     }
 
-    /// <summary>Shows a video ad after delay seconds of real time, unless ads are disabled.</summary>
+    /// <summary>
+    /// Shows a video ad after delay seconds of real time, unless ads are disabled.
+    /// </summary>
     public IEnumerator ShowVideoAds(string place, float delay = 0)
     {
         if (Scores.Instance.DisableAds)
@@ -54,7 +59,9 @@ public class AdDisplayer : MonoBehaviour
         AdManager.ShowVideoAd(place);
     }
 
-    /// <summary>Shows an interstitial; AdManager skips it when ads are disabled.</summary>
+    /// <summary>
+    /// Shows an interstitial; AdManager skips it when ads are disabled.
+    /// </summary>
     public IEnumerator ShowInterstitial(string place)
     {
         AdManager.ShowInterstitialAd(place);

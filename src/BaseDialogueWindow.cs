@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Base of the modal dialog windows. Its buttons call Yes(), No() and Close(): each runs its action;
-/// Yes and No then destroy the window when _needClose is set, Close always does.
+/// Base of the modal dialog windows. Its buttons call Yes(), No() and Close(): each runs its
+/// action; Yes and No then destroy the window when _needClose is set, Close always does.
 /// </summary>
 public class BaseDialogueWindow : MonoBehaviour
 {
@@ -18,10 +18,14 @@ public class BaseDialogueWindow : MonoBehaviour
     [SerializeField] protected Text _titleText;
     protected bool _needClose = true;
 
-    /// <summary>True while a dialog is open (the Back button is then ignored).</summary>
+    /// <summary>
+    /// True while a dialog is open (the Back button is then ignored).
+    /// </summary>
     public static bool DialogActive { get; set; }
 
-    /// <summary>Destroys the dialog opened last, if it is still open.</summary>
+    /// <summary>
+    /// Destroys the dialog opened last, if it is still open.
+    /// </summary>
     public static void DestroyCurrentDialogue()
     {
         if (_current)
@@ -61,7 +65,10 @@ public class BaseDialogueWindow : MonoBehaviour
 
     public void Yes()
     {
-        YesAction?.Invoke();
+        if (YesAction != null)
+        {
+            YesAction();
+        }
         if (_needClose)
         {
             Destroy(gameObject);
@@ -70,7 +77,10 @@ public class BaseDialogueWindow : MonoBehaviour
 
     public void No()
     {
-        NoAction?.Invoke();
+        if (NoAction != null)
+        {
+            NoAction();
+        }
         if (_needClose)
         {
             Destroy(gameObject);
@@ -79,7 +89,10 @@ public class BaseDialogueWindow : MonoBehaviour
 
     public void Close()
     {
-        CloseAction?.Invoke();
+        if (CloseAction != null)
+        {
+            CloseAction();
+        }
         Destroy(gameObject);
     }
 }

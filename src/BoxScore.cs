@@ -1,8 +1,8 @@
 using System.Xml.Serialization;
 
 /// <summary>
-/// Saved state of one reward box, matched to Box.BoxName by Name. A struct: a missing box reads
-/// as default.
+/// Saved state of one reward box, matched to Box.BoxName by Name. A struct: a missing box reads as
+/// default.
 /// </summary>
 public struct BoxScore
 {

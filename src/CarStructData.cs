@@ -4,8 +4,8 @@ using System.Xml.Serialization;
 // CarStruct lives here because src/CarStruct.cs holds the other records of the "Cars" data.
 
 /// <summary>
-/// One car of the "Cars" data: price and base stats. Cost -1 means not for sale (award car),
-/// 0 means owned from the start.
+/// One car of the "Cars" data: price and base stats. Cost -1 means not for sale (award car), 0
+/// means owned from the start.
 /// </summary>
 public struct CarStruct
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// Level targets and challenges checked by ChallengeManager; the names are data (Cars XML, save) and translation keys.
+/// Level targets and challenges checked by ChallengeManager; the names are data (Cars XML, save)
+/// and translation keys.
 /// </summary>
 public enum Challenge
 {

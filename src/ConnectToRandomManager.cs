@@ -6,11 +6,12 @@ using UnityEngine.SceneManagement;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Photon matchmaking of the online modes, on an object of its own that outlives the scenes: connects, joins a
-/// random open room of the mode or creates one (its map and the "used_nicknames" of the players and bots in it),
-/// publishes the player's car as custom properties, loads the map when the game starts (a derby at once, a race
-/// when the master starts it), spawns the player's car in its slot and leaves rooms. In a race the master fills
-/// the free seats with bots and the cars go after the 3-2-1 count.
+/// Photon matchmaking of the online modes, on an object of its own that outlives the scenes:
+/// connects, joins a random open room of the mode or creates one (its map and the "used_nicknames"
+/// of the players and bots in it), publishes the player's car as custom properties, loads the map
+/// when the game starts (a derby at once, a race when the master starts it), spawns the player's
+/// car in its slot and leaves rooms. In a race the master fills the free seats with bots and the
+/// cars go after the 3-2-1 count.
 /// </summary>
 public class ConnectToRandomManager : Photon.PunBehaviour
 {
@@ -20,7 +21,9 @@ public class ConnectToRandomManager : Photon.PunBehaviour
     private const string NicknamesKey = "used_nicknames";
     private const byte MaxPlayers = 4;
 
-    /// <summary>Seconds the master of a race room waits for players before it starts the race with bots.</summary>
+    /// <summary>
+    /// Seconds the master of a race room waits for players before it starts the race with bots.
+    /// </summary>
     private const float WaitForPlayersTime = 10f;
 
     private static readonly string[] DerbiMaps = { "Derbi 1", "Derbi 2", "Derbi 3" };
@@ -54,7 +57,9 @@ public class ConnectToRandomManager : Photon.PunBehaviour
         SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
-    /// <summary>b: Photon's offline mode (a room of this device only).</summary>
+    /// <summary>
+    /// b: Photon's offline mode (a room of this device only).
+    /// </summary>
     public static void Connect(bool b)
     {
         PhotonNetwork.offlineMode = b;
@@ -77,14 +82,18 @@ public class ConnectToRandomManager : Photon.PunBehaviour
         manager.JoinRoom();
     }
 
-    /// <summary>The master closes the room and everyone in it loads the map.</summary>
+    /// <summary>
+    /// The master closes the room and everyone in it loads the map.
+    /// </summary>
     public static void StartAnyGame()
     {
         PhotonNetwork.room.IsOpen = false;
         Instance.LoadMap();
     }
 
-    /// <summary>b: then join a new room of the same mode (the online restart).</summary>
+    /// <summary>
+    /// b: then join a new room of the same mode (the online restart).
+    /// </summary>
     public static void LeaveRooms(bool b)
     {
         var manager = Instance;
@@ -117,7 +126,9 @@ public class ConnectToRandomManager : Photon.PunBehaviour
         JoinRoom();
     }
 
-    /// <summary>No open room of the mode: this player makes one, on a map of the mode, and is its master.</summary>
+    /// <summary>
+    /// No open room of the mode: this player makes one, on a map of the mode, and is its master.
+    /// </summary>
     public override void OnPhotonRandomJoinFailed(object[] codeAndMsg)
     {
         if (!_joining)
@@ -175,7 +186,9 @@ public class ConnectToRandomManager : Photon.PunBehaviour
         }
     }
 
-    /// <summary>A joining player takes a bot's seat.</summary>
+    /// <summary>
+    /// A joining player takes a bot's seat.
+    /// </summary>
     public override void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
     {
         if (PhotonNetwork.isMasterClient && RespawnCar.Instance)
@@ -184,7 +197,9 @@ public class ConnectToRandomManager : Photon.PunBehaviour
         }
     }
 
-    /// <summary>The master frees the nickname of a player who left.</summary>
+    /// <summary>
+    /// The master frees the nickname of a player who left.
+    /// </summary>
     public override void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
     {
         if (PhotonNetwork.isMasterClient)
@@ -203,7 +218,9 @@ public class ConnectToRandomManager : Photon.PunBehaviour
         GameControllers.Instance.StartCoroutine(GameControllers.Instance.LoadLoadScene());
     }
 
-    /// <summary>On the room's map: the player's car in the slot of its number in the room; a race starts.</summary>
+    /// <summary>
+    /// On the room's map: the player's car in the slot of its number in the room; a race starts.
+    /// </summary>
     private void OnSceneLoaded(Scene scene, LoadSceneMode loadMode)
     {
         if (!PhotonNetwork.inRoom || scene.name != (string)PhotonNetwork.room.CustomProperties[MapKey] || !RespawnCar.Instance)

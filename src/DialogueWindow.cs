@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The general dialog (prefab "Dialog Window"): text, title, an optional price and the button
-/// group of its DialogueMode (OK and Apply call Yes(), Cancel calls No(); REWARD: No = video,
-/// Yes = offer wall).
+/// The general dialog (prefab "Dialog Window"): text, title, an optional price and the button group
+/// of its DialogueMode (OK and Apply call Yes(), Cancel calls No(); REWARD: No = video, Yes = offer
+/// wall).
 /// </summary>
 public class DialogueWindow : BaseDialogueWindow
 {

@@ -5,17 +5,21 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The persistent controller on the "GameControllers" prefab (FirstScreen instantiates it once).
-/// It holds the global GameState, loads levels through the loading screen and logs analytics.
+/// The persistent controller on the "GameControllers" prefab (FirstScreen instantiates it once). It
+/// holds the global GameState, loads levels through the loading screen and logs analytics.
 /// </summary>
 public class GameControllers : MonoBehaviour
 {
     #region Fields
 
-    /// <summary>Resources path of the loading screen prefab (it carries a LoadManager).</summary>
+    /// <summary>
+    /// Resources path of the loading screen prefab (it carries a LoadManager).
+    /// </summary>
     public const string LoadScreenPrefab = "Load Screen";
 
-    /// <summary>Raised on every GameState assignment with (newState, lastState).</summary>
+    /// <summary>
+    /// Raised on every GameState assignment with (newState, lastState).
+    /// </summary>
     public static event Action<GameState, GameState> GameStateChanged = delegate { };
 
     public static GameControllers Instance { get; private set; }
@@ -58,9 +62,9 @@ public class GameControllers : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the animator state named like newState on layer 0 and waits until it has finished,
-    /// in unscaled time so it also runs while the game is paused. lastState is not used: screens
-    /// play their own closing states. An animator without that state is left alone.
+    /// Plays the animator state named like newState on layer 0 and waits until it has finished, in
+    /// unscaled time so it also runs while the game is paused. lastState is not used: screens play
+    /// their own closing states. An animator without that state is left alone.
     /// </summary>
     public static IEnumerator PlayAnim(GameState newState, GameState lastState, Animator animator)
     {
@@ -110,7 +114,9 @@ public class GameControllers : MonoBehaviour
         StartCoroutine(LoadLoadScene());
     }
 
-    /// <summary>Hides the picture grown by ImageToFullscreen once loading has started.</summary>
+    /// <summary>
+    /// Hides the picture grown by ImageToFullscreen once loading has started.
+    /// </summary>
     public void DisableSubImage()
     {
         if (_subImage)
@@ -121,8 +127,8 @@ public class GameControllers : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets target.sprite to the Sprite at the Resources path. The extension is ignored:
-    /// Resources paths carry none.
+    /// Sets target.sprite to the Sprite at the Resources path. The extension is ignored: Resources
+    /// paths carry none.
     /// </summary>
     public IEnumerator LoadSprite(Image target, string path, string extension = ".png")
     {
@@ -142,13 +148,15 @@ public class GameControllers : MonoBehaviour
         Debug.Log("Event: " + name + (value == string.Empty ? string.Empty : " = " + value) + (flag ? " (flag)" : string.Empty));
     }
 
-    /// <summary>Hands the event to AppsFlyer (whose stand-in logs it).</summary>
+    /// <summary>
+    /// Hands the event to AppsFlyer (whose stand-in logs it).
+    /// </summary>
     public static void TrackRichEvent(string name, Dictionary<string, string> values)
     {
         AppsFlyer.trackRichEvent(name, values);
     }
 
-    public static string GetEnumName<T>(T value) where T : struct, Enum
+    public static string GetEnumName<T>(T value) where T : struct
     {
         return value.ToString();
     }

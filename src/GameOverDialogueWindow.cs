@@ -12,7 +12,9 @@ public class GameOverDialogueWindow : BaseDialogueWindow
     [SerializeField] private Text _moneyText;
     [SerializeField] private Text _pointsText;
 
-    /// <summary>place counts from 1; -1 (no place) hides it.</summary>
+    /// <summary>
+    /// place counts from 1; -1 (no place) hides it.
+    /// </summary>
     public void SetDialogueValue(int place, int destroyedCars, int money, int points)
     {
         if (_placeText)

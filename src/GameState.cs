@@ -1,5 +1,6 @@
 /// <summary>
-/// Screen or phase of the game; GameControllers.GameState drives scene loads, menus and music. NONE is the "no previous state" placeholder.
+/// Screen or phase of the game; GameControllers.GameState drives scene loads, menus and music. NONE
+/// is the "no previous state" placeholder.
 /// </summary>
 public enum GameState
 {

@@ -3,22 +3,36 @@ using System.Xml.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Localisation: the words of every language come from Resources/Languages.xml, one
-/// &lt;Word Key="..." English="..." Russian="..."/&gt; element per key. A plain class, so Settings can
-/// set the language while it is being deserialised, before any scene object exists.
+/// Localisation: the words of every language come from Resources/Languages.xml, one &lt;Word
+/// Key="..." English="..." Russian="..."/&gt; element per key. A plain class, so Settings can set
+/// the language while it is being deserialised, before any scene object exists.
 /// </summary>
 public class LanguageManager
 {
     private static LanguageManager _instance;
     private Dictionary<string, XElement> _words;
+    private string _currentLanguage = "English";
 
     public static LanguageManager Instance
     {
-        get { return _instance ?? (_instance = new LanguageManager()); }
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new LanguageManager();
+            }
+            return _instance;
+        }
     }
 
-    /// <summary>"English" or "Russian" (the names of the attributes in the language file).</summary>
-    public string CurrentLanguage { get; set; } = "English";
+    /// <summary>
+    /// "English" or "Russian" (the names of the attributes in the language file).
+    /// </summary>
+    public string CurrentLanguage
+    {
+        get { return _currentLanguage; }
+        set { _currentLanguage = value; }
+    }
 
     /// <summary>
     /// The word for key in the current language; fallback when the key or its translation is
@@ -31,10 +45,17 @@ public class LanguageManager
         {
             return fallback;
         }
-        return (string)word.Attribute(Instance.CurrentLanguage) ?? fallback;
+        XAttribute translation = word.Attribute(Instance.CurrentLanguage);
+        if (translation == null)
+        {
+            return fallback;
+        }
+        return translation.Value;
     }
 
-    /// <summary>Loaded on first use, so the file is read only once the Resources are reachable.</summary>
+    /// <summary>
+    /// Loaded on first use, so the file is read only once the Resources are reachable.
+    /// </summary>
     private Dictionary<string, XElement> Words
     {
         get

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One row of the in-race leaderboard (EnemyTableController's leader prefab): place, player name and
-/// points of its car, refreshed every frame, the rows in the order of the places.
+/// One row of the in-race leaderboard (EnemyTableController's leader prefab): place, player name
+/// and points of its car, refreshed every frame, the rows in the order of the places.
 /// </summary>
 public class LeaderManager : MonoBehaviour
 {

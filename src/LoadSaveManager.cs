@@ -7,8 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// Google Play Games sign-in and cloud save (lives in the boot scene beside FirstScreen and is kept
-/// across scenes). On start it signs in and, when a cloud save exists, sets Scores.Instance from
-/// it before FirstScreen falls back to the local file.
+/// across scenes). On start it signs in and, when a cloud save exists, sets Scores.Instance from it
+/// before FirstScreen falls back to the local file.
 /// </summary>
 public class LoadSaveManager : MonoBehaviour
 {
@@ -26,7 +26,9 @@ public class LoadSaveManager : MonoBehaviour
         return PlayGamesPlatform.Instance.IsAuthenticated();
     }
 
-    /// <summary>Gives a player without a nickname the name of the signed-in account.</summary>
+    /// <summary>
+    /// Gives a player without a nickname the name of the signed-in account.
+    /// </summary>
     public static void RequestNickname()
     {
         if (Scores.Instance != null && IsLogined() && string.IsNullOrEmpty(Scores.Instance.Nickname))
@@ -50,7 +52,9 @@ public class LoadSaveManager : MonoBehaviour
         });
     }
 
-    /// <summary>Uploads the saved Scores (the encrypted text as UTF-8 bytes).</summary>
+    /// <summary>
+    /// Uploads the saved Scores (the encrypted text as UTF-8 bytes).
+    /// </summary>
     public void SaveGame(byte[] data)
     {
         Open(save => SavedGames.CommitUpdate(save,

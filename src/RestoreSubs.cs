@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using IAPButtonStoreManager = UnityEngine.Purchasing.IAPButton.IAPButtonStoreManager;
+using UnityEngine.Purchasing.IAPButton;
 using UnityEngine.Purchasing.Security;
 
 /// <summary>

@@ -97,7 +97,7 @@ public class Scores
     #region Methods
 
     #region Construstor
-    public Scores() { }
+    public Scores() { Achievements = new List<string>(); }
 
     public static Scores Instance
     {
@@ -280,7 +280,7 @@ public class Scores
 
     #region General records
     [XmlArray("Achievements"), XmlArrayItem("Achievement")]
-    public List<string> Achievements { get; private set; } = new List<string>();
+    public List<string> Achievements { get; private set; }
 
     [XmlElement("MaxDistance")]
     public int MaxDistance { get; set; }

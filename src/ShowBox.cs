@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Opens a reward box (prefab "Show Box"): setting Box draws the ten items, shows them and the winner,
-/// grants the winner to its car, saves and cancels the box's reminder. The window's button calls Close().
+/// Opens a reward box (prefab "Show Box"): setting Box draws the ten items, shows them and the
+/// winner, grants the winner to its car, saves and cancels the box's reminder. The window's button
+/// calls Close().
 /// </summary>
 public class ShowBox : MonoBehaviour
 {

@@ -13,7 +13,9 @@ public class StatisticsVariable : MonoBehaviour
 
     #region Counters
 
-    /// <summary>Speed in km/h; MaxSpeed follows its highest value.</summary>
+    /// <summary>
+    /// Speed in km/h; MaxSpeed follows its highest value.
+    /// </summary>
     public float CurrentSpeed
     {
         get { return _currentSpeed; }
@@ -26,11 +28,15 @@ public class StatisticsVariable : MonoBehaviour
 
     public float MaxSpeed { get; private set; }
     public float CurrentTime;
-    /// <summary>Kilometres driven.</summary>
+    /// <summary>
+    /// Kilometres driven.
+    /// </summary>
     public float CurrentDistance;
     public int CurrentDestroyed;
     public int CurrentRepaired;
-    /// <summary>Money earned in this race (the awards paid into Scores while it runs).</summary>
+    /// <summary>
+    /// Money earned in this race (the awards paid into Scores while it runs).
+    /// </summary>
     public float CurrentMoney;
     public float FlyingTime;
     public float FlyingPerTime;
@@ -39,11 +45,15 @@ public class StatisticsVariable : MonoBehaviour
     public float StayInPlacePerTime;
     public float MaxStayInPlaceTime;
     public int ThrowedWheels;
-    /// <summary>Wheels of the player's car (4 until it is there).</summary>
+    /// <summary>
+    /// Wheels of the player's car (4 until it is there).
+    /// </summary>
     public int MaxWheels = 4;
     public int PlayersNumber;
     public bool SlowMoModeActive;
-    /// <summary>Seconds a test drive lasts (a rewarded video adds 30).</summary>
+    /// <summary>
+    /// Seconds a test drive lasts (a rewarded video adds 30).
+    /// </summary>
     public float TestDriveTime = 60f;
 
     #endregion

@@ -2,8 +2,8 @@ using System;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Saved state of one subscription. A struct: callers copy an entry, change it and write it back
-/// by index.
+/// Saved state of one subscription. A struct: callers copy an entry, change it and write it back by
+/// index.
 /// </summary>
 public struct Subscription
 {

@@ -1,8 +1,8 @@
 using TapjoyUnity;
 
 /// <summary>
-/// Wrapper of the Tapjoy offer wall: a placement is requested by name and shown once its content
-/// is ready.
+/// Wrapper of the Tapjoy offer wall: a placement is requested by name and shown once its content is
+/// ready.
 /// </summary>
 public class TapJoyManager
 {

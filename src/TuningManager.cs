@@ -4,9 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Base of the garage tuning tabs (DetailManager, WheelManager). When enabled it builds one card per
-/// item of Skins under SkinsCardsPanel, named after the item: "Skin Image" shows Resources folder + name, "Cost Text" the
-/// price of an item not owned, "Selected Image" marks the active ones; a click calls ChangeSkin.
+/// Base of the garage tuning tabs (DetailManager, WheelManager). When enabled it builds one card
+/// per item of Skins under SkinsCardsPanel, named after the item: "Skin Image" shows Resources
+/// folder + name, "Cost Text" the price of an item not owned, "Selected Image" marks the active
+/// ones; a click calls ChangeSkin.
 /// </summary>
 public abstract class TuningManager : MonoBehaviour
 {
@@ -16,11 +17,15 @@ public abstract class TuningManager : MonoBehaviour
     protected string folder;
     protected List<SkinStruct> Skins;
     protected List<string> AvaivableSkins;
-    /// <summary>The active item (DetailManager: the active details joined with ';').</summary>
+    /// <summary>
+    /// The active item (DetailManager: the active details joined with ';').
+    /// </summary>
     protected string ActiveSkin;
     protected readonly Dictionary<string, Button> SkinButtons = new Dictionary<string, Button>();
 
-    /// <summary>The scene's GarageManager, which shows the items on the car.</summary>
+    /// <summary>
+    /// The scene's GarageManager, which shows the items on the car.
+    /// </summary>
     protected GarageManager GarageManager
     {
         get { return global::GarageManager.Instance; }
@@ -33,8 +38,8 @@ public abstract class TuningManager : MonoBehaviour
             Destroy(old.gameObject);
         }
         SkinButtons.Clear();
-        var active = (ActiveSkin ?? string.Empty).Split(';');
-        foreach (var skin in Skins ?? new List<SkinStruct>())
+        var active = (ActiveSkin == null ? string.Empty : ActiveSkin).Split(';');
+        foreach (var skin in Skins == null ? new List<SkinStruct>() : Skins)
         {
             if (string.IsNullOrEmpty(skin.Name) || SkinButtons.ContainsKey(skin.Name))
             {
@@ -70,8 +75,8 @@ public abstract class TuningManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks the clicked card as the selected one (one active item, as a wheel; DetailManager,
-    /// with several active details, marks them itself and overrides this).
+    /// Marks the clicked card as the selected one (one active item, as a wheel; DetailManager, with
+    /// several active details, marks them itself and overrides this).
     /// </summary>
     protected virtual void SetValues(Transform card, SkinStruct skin)
     {

@@ -1,5 +1,6 @@
 /// <summary>
-/// In-game notice kinds. Hit and Damage must be 8 and 9: CarDamageManager picks one of them by number.
+/// In-game notice kinds. Hit and Damage must be 8 and 9: CarDamageManager picks one of them by
+/// number.
 /// </summary>
 public enum UserNetworkState
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// Currency or statistic kind. Global on purpose: it shadows System.ValueType in files that import System.
+/// Currency or statistic kind. Global on purpose: it shadows System.ValueType in files that import
+/// System.
 /// </summary>
 public enum ValueType
 {

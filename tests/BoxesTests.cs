@@ -84,12 +84,21 @@ public class BoxesTests
     [Fact]
     public void AnAchievementIsUnlockedOnceAndReportedAndTheBestScoreGoesToTheLeaderboard()
     {
-        var output = Play.FromMenu(SaveWith(scores => { scores.Gold = 600; scores.Points = 500; }), "click UpPanelManager.ToBoxes", "frames 60",
-            "click Platinum/BoxPanel:Button.onClick", "click DialogueWindow.Yes", "click ShowBox.Close",
-            "click Platinum/BoxPanel:Button.onClick", "click DialogueWindow.Yes");
-        Assert.Contains("Play Games: score 500 on YOUR_LEADERBOARD_ID", output);
-        Assert.Single(output.Split('\n'), line => line.StartsWith("Play Games: achievement achievement_rich at 100%"));
+        // Two days of a subscription raise the gold from 470 to 530, past RICH's 500; a platinum box then leaves 505, still past it.
+        var save = SaveWith(scores =>
+        {
+            scores.Gold = 470;
+            scores.Points = 500;
+            scores.Subscriptions[0] = new Subscription { Name = "subs_30day", Buyed = true, EndDate = DateTime.Now.AddDays(27), LastAwardDate = DateTime.Now.AddDays(-2.5) };
+        });
+        var output = Play.FromMenu(save, "texts", "click UpPanelManager.ToBoxes", "frames 60",
+            "click Platinum/BoxPanel:Button.onClick", "click DialogueWindow.Yes", "frames 100", "texts");
+        Assert.Equal("505", Play.Text(output, "Canvas/UpPanel/_currentACs"));
+        // The new value unlocks it, before the box is bought (the old value, 470, would not); once.
         Assert.Single(output.Split('\n'), line => line.StartsWith("Event: UnlockAchievement"));
+        Assert.True(output.IndexOf("Event: UnlockAchievement = RICH") < output.IndexOf("Canvas/UpPanel/_currentACs: 530"));
+        Assert.Single(output.Split('\n'), line => line.StartsWith("Play Games: achievement achievement_rich at 100%"));
+        Assert.Contains("Play Games: score 500 on YOUR_LEADERBOARD_ID", output);
     }
 
     [Fact]
@@ -105,16 +114,6 @@ public class BoxesTests
         Assert.Contains("Notification 5 scheduled in 6.23:59:5", output);
         Assert.Contains("Notification 2 cancelled", output);
         Assert.Contains("Notification 0 cancelled\n", output.Replace("\r", string.Empty));
-    }
-
-    [Fact]
-    public void AnAchievementFollowsTheNewValueNotTheOldOne()
-    {
-        // Gold falls from 510 to 485, below RICH's 500: nothing unlocks.
-        var output = Play.FromMenu(SaveWith(scores => scores.Gold = 510), "click UpPanelManager.ToBoxes", "frames 60",
-            "click Platinum/BoxPanel:Button.onClick", "click DialogueWindow.Yes", "frames 100", "texts");
-        Assert.Equal("485", Play.Text(output, "Canvas/UpPanel/_currentACs"));
-        Assert.DoesNotContain("UnlockAchievement", output);
     }
 
     [Fact]

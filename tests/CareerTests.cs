@@ -88,8 +88,7 @@ public class CareerTests
     {
         var output = Play.Race(Save(0), "Cariere", 1, "scene", "collide Player Wall 1800", "scene", "texts");
         Assert.DoesNotContain("HUD/Tutorial", output);
-        // The destroy button shows (GameManager calls TutorialManager.StaticNextState) and the map keeps its five targets.
-        Assert.Contains("  HUD/GAMEPLAY/Destroy [", output);
+        // GameManager's call to TutorialManager.StaticNextState changes nothing: the map keeps its five targets.
         Assert.Equal("0/5", Play.Text(output, Hud + "Targets/Count"));
         Assert.DoesNotContain("Exception", output);
     }

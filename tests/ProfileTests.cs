@@ -124,8 +124,15 @@ public class ProfileTests
     [Fact]
     public void RestorePurchasesChecksTheSubscriptionsAndTellsSo()
     {
-        var output = Play.FromMenu(Play.NewSave(), ToProfile("click ProfileManager.RestorePurchases", "frames 100", "texts"));
-        Assert.Equal("Purchases restored", Play.Text(output, Profile + "Dialog Window(Clone)/_baseText"));
+        using (var game = new InProcessGame())
+        {
+            // The store holds a receipt of the 30-day subscription that no key can verify: the check leaves the subscription unbought.
+            IAPButton.IAPButtonStoreManager.Instance.SimulatePurchaseComplete("subs_30day");
+            game.Run(ToProfile("click ProfileManager.RestorePurchases", "frames 100", "texts"));
+            Assert.Contains("Not valid", game.Output);
+            Assert.DoesNotContain(Scores.Instance.Subscriptions, subscription => subscription.Buyed);
+            Assert.Equal("Purchases restored", Play.Text(game.Output, Profile + "Dialog Window(Clone)/_baseText"));
+        }
     }
 }
 

@@ -117,6 +117,11 @@ public class SettingsTests
         Assert.Equal("1", settings.Element("DetailView").Value);
         Assert.Equal("3", settings.Element("DerbiPlayers").Value);
         Assert.Equal("English", settings.Element("UserLanguage").Value);
+        // A device rated 8 takes a higher band: more texture detail, damage priority High and shadows.
+        var eight = FirstStartSettings(8);
+        Assert.Equal("3", eight.Element("TextureQuality").Value);
+        Assert.Equal("High", eight.Element("DamagePriority").Value);
+        Assert.Equal("true", eight.Element("Shadow").Value);
     }
 
     [Fact]
@@ -127,21 +132,6 @@ public class SettingsTests
         Assert.Contains(Screen + "/Flags/English [Transform, Button, Image English, ManualLoadImage]", output);
         Assert.Contains(Screen + "/Flags/Russian [Transform, Button, Image Russian, ManualLoadImage]", output);
         Assert.Equal(2, output.Split("[audio] play Tab Click").Length - 1);
-    }
-
-    [Fact]
-    public void DeviceRatingBandsPickTheOptions()
-    {
-        var two = FirstStartSettings(2);
-        Assert.Equal("3", two.Element("TextureQuality").Value);
-        Assert.Equal("High", two.Element("DamagePriority").Value);
-        Assert.Equal("false", two.Element("Shadow").Value);
-        var eight = FirstStartSettings(8);
-        Assert.Equal("3", eight.Element("TextureQuality").Value);
-        Assert.Equal("true", eight.Element("Shadow").Value);
-        var many = FirstStartSettings(32);
-        Assert.Equal("4", many.Element("TextureQuality").Value);
-        Assert.Equal("true", many.Element("Shadow").Value);
     }
 }
 

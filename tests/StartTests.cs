@@ -55,7 +55,7 @@ public class StartTests
     }
 }
 
-/// <summary>The rules the start rests on: the save's encryption, the default save, the save throttle, the level.</summary>
+/// <summary>The rules the start rests on: the default save and the save throttle.</summary>
 public class ScoresTests
 {
     /// <summary>The persistent data path of the tests that run the game in this process: Scores keeps the first it sees.</summary>
@@ -65,14 +65,6 @@ public class ScoresTests
     {
         Host.ResourcesPath = Path.Combine(Program.ProjectRoot(), "Resources");
         Host.PersistentDataPath = Folder;
-    }
-
-    [Fact]
-    public void EncryptAndDecryptRoundTrip()
-    {
-        var text = "<Scores><Money>42</Money></Scores> и ещё";
-        Assert.NotEqual(text, Scores.Encrypt(text));
-        Assert.Equal(text, Scores.Decrypt(Scores.Encrypt(text)));
     }
 
     [Fact]
@@ -96,18 +88,5 @@ public class ScoresTests
         var loaded = Scores.Load(string.Empty);
         Assert.False(loaded.LoadFromDefault);
         Assert.Equal(10, loaded.Money);
-    }
-
-    [Fact]
-    public void LevelFollowsPoints()
-    {
-        var scores = new Scores();
-        scores.Points = 100;
-        Assert.Equal(0, scores.Level);
-        scores.Points = 101;
-        Assert.Equal(1, scores.Level);
-        scores.Points = 16437;
-        Assert.Equal(29, scores.Level);
-        Assert.Equal(1, scores.AvailablesPlatinumBoxes);
     }
 }

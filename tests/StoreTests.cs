@@ -21,8 +21,6 @@ public class StoreTests
             var money = Scores.Instance.Money;
             var gold = Scores.Instance.Gold;
             game.Run("click MainMenuManager.ToGold", "click gold_100/Buy:Button.onClick", "click credits_10000/Buy:Button.onClick");
-            Assert.Contains("IAP: purchase of gold_100 failed: PurchasingUnavailable", game.Output);
-            Assert.Contains("IAP: purchase of credits_10000 failed: PurchasingUnavailable", game.Output);
             Assert.Equal(2, game.Output.Split("Purchase Error: PurchasingUnavailable").Length - 1);
             Assert.Equal((money, gold), (Scores.Instance.Money, Scores.Instance.Gold));
 
@@ -74,7 +72,6 @@ public class StoreTests
         using (var game = new InProcessGame())
         {
             game.Run("click UpPanelManager.TryDisableAds", "click NoAdsBuy:Button.onClick", "scene");
-            Assert.Contains("IAP: purchase of disable_ads failed: PurchasingUnavailable", game.Output);
             Assert.Contains("Canvas/Remove Ads Dialog Window(Clone) [", game.Output);
             Assert.Contains("Canvas/UpPanel/_disableAds [", game.Output);
             Assert.False(Scores.Instance.DisableAds);

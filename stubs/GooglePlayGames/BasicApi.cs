@@ -62,14 +62,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public struct SavedGameMetadataUpdate
     {
         public string UpdatedDescription { get; private set; }
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
 
         public class Builder
         {
             SavedGameMetadataUpdate update;
             public Builder WithUpdatedDescription(string description) { update.UpdatedDescription = description; return this; }
-            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { update.UpdatedPlayedTime = playedTime; return this; }
-            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage) => this;
             public SavedGameMetadataUpdate Build() => update;
         }
     }

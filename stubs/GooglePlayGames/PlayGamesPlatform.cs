@@ -54,7 +54,6 @@ namespace GooglePlayGames
             savedGames = new LocalSavedGameClient(this);
         }
 
-        public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) => PlayGamesPlatform.configuration = configuration;
@@ -82,10 +81,6 @@ namespace GooglePlayGames
         }
 
         public bool IsAuthenticated() => signedIn;
-
-        public void SignOut() => signedIn = false;
-
-        public string GetUserId() => signedIn ? localUser.id : "0";
 
         public string GetUserDisplayName() => signedIn ? localUser.userName : string.Empty;
 

@@ -62,7 +62,7 @@ namespace GooglePlayGames
             {
                 Filename = save.Filename,
                 Description = updateForMetadata.UpdatedDescription ?? save.Description,
-                TotalTimePlayed = updateForMetadata.UpdatedPlayedTime ?? save.TotalTimePlayed,
+                TotalTimePlayed = save.TotalTimePlayed,
                 LastModifiedTimestamp = File.GetLastWriteTime(save.Path)
             });
         }

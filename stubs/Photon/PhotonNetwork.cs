@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -15,7 +14,6 @@ using Object = UnityEngine.Object;
 public static class PhotonNetwork
 {
     public static bool autoJoinLobby = true;
-    public static bool automaticallySyncScene;
     public static bool InstantiateInRoomOnly = true;
 
     static bool offline;
@@ -29,9 +27,6 @@ public static class PhotonNetwork
     public static Room room { get; private set; }
     public static bool inRoom => room != null;
     public static bool isMasterClient => offline || inRoom;
-    public static PhotonPlayer masterClient => inRoom ? player : null;
-    public static PhotonPlayer[] playerList => inRoom ? new[] { player } : new PhotonPlayer[0];
-    public static PhotonPlayer[] otherPlayers => new PhotonPlayer[0];
     public static int countOfPlayers => connected && !offline ? 1 : 0;
     public static int countOfRooms => inRoom && !offline ? 1 : 0;
     public static double time => Time.unscaledTime;
@@ -68,23 +63,12 @@ public static class PhotonNetwork
         Callback("OnDisconnectedFromPhoton");
     }
 
-    public static bool JoinLobby()
-    {
-        if (!connected || offline || inRoom) return false;
-        insideLobby = true;
-        Callback("OnJoinedLobby");
-        return true;
-    }
-
     public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
     {
         if (!connected || inRoom) { Debug.LogError("PhotonNetwork: CreateRoom needs a connection and no room."); return false; }
         Enter(new Room(roomName ?? Guid.NewGuid().ToString(), roomOptions ?? new RoomOptions()), true);
         return true;
     }
-
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) =>
-        CreateRoom(roomName, roomOptions, typedLobby);
 
     /// <summary>Offline this makes a room, as PUN does; online no other peer has a room, so the join fails.</summary>
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0)
@@ -113,8 +97,6 @@ public static class PhotonNetwork
     }
 
     public static void SetPlayerCustomProperties(Hashtable customProperties) => player.SetCustomProperties(customProperties);
-
-    public static void LoadLevel(string levelName) => SceneManager.LoadScene(levelName);
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
     {

@@ -42,13 +42,11 @@ public class PhotonPlayer
     public int ID { get; internal set; }
     public string NickName { get; set; }
     public bool IsLocal { get; }
-    public bool IsMasterClient => PhotonNetwork.masterClient == this;
     public Hashtable CustomProperties { get; } = new Hashtable();
 
     public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
     {
         CustomProperties.Apply(propertiesToSet);
-        PhotonNetwork.Callback("OnPhotonPlayerPropertiesChanged", new object[] { this, propertiesToSet });
     }
 
     public override string ToString() => "#" + ID + " '" + NickName + "'";
@@ -95,7 +93,6 @@ public class Room : RoomInfo
     public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
     {
         CustomProperties.Apply(propertiesToSet);
-        PhotonNetwork.Callback("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
     }
 }
 
@@ -124,7 +121,6 @@ public class PhotonStream
     }
 
     public bool isWriting { get; }
-    public bool isReading => !isWriting;
     public int Count => data.Count;
     public void SendNext(object obj) => data.Add(obj);
     public object ReceiveNext() => data[read++];
@@ -185,7 +181,5 @@ namespace Photon
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
         public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
-        public virtual void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged) { }
-        public virtual void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps) { }
     }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine.Purchasing
         }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public bool availableToPurchase => true;
         /// <summary>The store's receipt; null until the store has reported this product purchased.</summary>
         public string receipt { get; internal set; }
         public bool hasReceipt => !string.IsNullOrEmpty(receipt);
