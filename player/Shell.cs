@@ -154,9 +154,14 @@ public static class Shell
             .FirstOrDefault(m => parts.Length == 1 || Converts(parts[1], m.GetParameters()[0].ParameterType));
         if (method == null)
         {
-            // A button wired at run time (a card): click Name:Button.onClick presses it.
+            // A button wired at run time (a card): click Name:Button.onClick presses it, unless it is not interactable.
             if (component.GetType().GetProperty(methodName)?.GetValue(component) is UnityEngine.Events.UnityEvent pressed)
             {
+                if (component is Selectable locked && !locked.interactable)
+                {
+                    output.WriteLine(PathOf(component.transform) + " is not interactable");
+                    return;
+                }
                 pressed.Invoke();
                 return;
             }

@@ -200,6 +200,15 @@ public class GarageTests
     }
 
     [Fact]
+    public void OneFingerTurnsTheStandAndAPinchMovesTheGarageCamera()
+    {
+        var output = Garage(Save(1000, 30), "ToGarageScene", "touch Began 100,100 0,0", "touch Moved 120,100 20,0", "touch Ended 120,100 0,0",
+            "frames 10", "show Cars", "touch Moved 110,100 10,0 Moved 290,100 -10,0", "show \"Garage Camera\"");
+        Assert.Matches(@"\nCars at \(0.00, 0.00, 0.00\) turned \(0.00, [1-9]", output);
+        Assert.Matches(@"\nGarage Camera at \(0.00, 0.00, -0.[1-9]", output);
+    }
+
+    [Fact]
     public void BackGoesToTheMenuAndTheShopButtonToTheShop()
     {
         var output = Garage(Save(1000, 30), "ToGarageScene", "click UpPanelManager.ToLastState", "frames 90", "scene",

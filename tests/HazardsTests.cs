@@ -102,7 +102,7 @@ public class HazardsTests
     public void TheUfoRoamsChasesLiftsTheCarInItsBeamLetsItGoAndIsShotDownByAHitOnItsWeakPart()
     {
         var output = Race("Cariere", 4,
-            "show UFO", "frames 30", "show UFO", "frames 570", "show UFO", "show Beam",
+            "show \"Main Camera\"", "show UFO", "frames 30", "show UFO", "frames 570", "show UFO", "show Beam",
             "trigger enter CAR Beam", "show UFO", "show Physics.gravity", "frames 30", "show CAR", "show \"Main Camera\"",
             "frames 120", "show UFO", "show Physics.gravity", "trigger enter CAR \"Weak Part\"", "show UFO", "scene");
         Assert.Equal(new[] { "Free", "Free", "Follow", "Catched", "AfterCatched", "AfterCatched" }, All(output, @"CurType=(\w+)"));
@@ -111,7 +111,8 @@ public class HazardsTests
         Assert.Contains("MeshRenderer enabled=True material=Red Beam{}", output);
         Assert.Equal(new[] { "(0.00, 9.81, 0.00)", "(0.00, -9.81, 0.00)" }, All(output, Gravity));
         Assert.True(Numbers(output, CarHeight)[0] > 2f);
-        Assert.Contains("CameraFilterPack_FX_Glitch3 enabled=True", output);
+        // The glitch filter, off when the race starts, flickers on in the beam.
+        Assert.Equal(new[] { "False", "True" }, All(output, @"CameraFilterPack_FX_Glitch3 enabled=(\w+)"));
         // Shot down: it stops, falls to physics and explodes.
         Assert.Contains("isKinematic=False useGravity=True", output.Split("\nUFO at").Last());
         Assert.Contains("NoEffectBeamTime=5 enabled=False", output);
@@ -153,9 +154,9 @@ public class HazardsTests
     {
         var output = Race("Cariere", 1, new[]
         {
-            "show Carousel", "touch Began 100,100 0,0", "touch Moved 120,100 20,0", "touch Ended 120,100 0,0", "frames 10", "show Carousel",
+            "touch Began 100,100 0,0", "touch Moved 120,100 20,0", "touch Ended 120,100 0,0", "frames 10",
             "show \"Orbit Rig\"", "touch Moved 100,100 -10,0 Moved 300,100 10,0", "show Pivot/Camera",
-            "place Billboard 0 2 6", "show Billboard", "scene", "hold UpArrow 10", "show \"Ferris Wheel\"",
+            "scene", "hold UpArrow 10", "show \"Ferris Wheel\"",
         }.Concat(Enumerable.Range(0, 7).SelectMany(i => new[] { "frames 1", "show Bulbs" }))
             .Concat(Enumerable.Range(0, 8).SelectMany(i => new[] { "frames 8", "show Fireworks(Clone)", "show Flash" }))
             .Concat(new[]
@@ -165,14 +166,10 @@ public class HazardsTests
                 "click AutoType.SetText Welcome to the fair", "frames 3", "texts", "frames 30", "texts",
                 "collide CAR Wall 150", "show \"Main Camera\"", "show Windshield", "show \"Rear Window\"", "frames 30", "show \"Main Camera\"", "scene",
             }).ToArray());
-        // One finger turns the carousel and orbits the rig; two fingers moving apart zoom in.
-        var carousel = All(output, @"Carousel at \(30.00, 0.00, 60.00\) turned \((.*?)\)");
-        Assert.True(carousel[0] == "0.00, 0.00, 0.00" && carousel[1] != carousel[0]);
+        // One finger orbits the rig; two fingers moving apart zoom in.
         Assert.Matches(@"Orbit Rig at \(-30.00, 10.00, 50.00\) turned \(0.00, [1-9]", output);
         Assert.True(Numbers(output, @"Pivot/Camera at \(.*?, .*?, " + Number)[0] > 44.01f);
-        // Near the camera the billboard's lamps come on; the cube turns its panels; the wheel spins up with the gas.
-        Assert.Contains("CameraAct Act=True chield=Lamps", output);
-        Assert.Contains("  Billboard/Lamps/Lamp [", output);
+        // The cube turns its panels; the wheel spins up with the gas.
         var last = output.Split("scene Attraction").Last();
         Assert.True(last.Contains("  Ad Cube/Panels/Panel 3 [") && !last.Contains("  Ad Cube/Panels/Panel 1 ["));
         Assert.True(Numbers(output, @"angularVelocity=\(" + Number)[0] < -1f);

@@ -233,7 +233,9 @@ public class RaceTests
             "click GameManager.Gameplay", "frames 10", "scene", "texts", "click GameOverDialogueWindow.Yes", "frames 60", "scene");
         Assert.Contains("  HUD/GAMEPLAY/Derbi Panel/Kills [", output);
         Assert.DoesNotContain("  HUD/GAMEPLAY/Slow [", output);
-        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(output.Split("scene Derbi 1, state")[1], @"\n  AI \d+ \[").Count);
+        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(output.Split("scene Derbi 1, state")[1], @"\n  AI \d+ \[[^\n]*CameraAct").Count);
+        // CarDamageManager takes the car prefab's CameraAct from the player's car.
+        Assert.DoesNotMatch(@"\n  User \d+ \[[^\n]*CameraAct", output);
         // A hit counts double in derby, and a third of that when it is not a car: 100 * 2 * 0.33.
         Assert.Contains("Hp=2134 ", output);
         Assert.Contains("scene Derbi 1, state PAUSE", output);

@@ -45,8 +45,8 @@ public class SettingsTests
         Assert.Equal("Тени", Play.Text(first, Screen + "/Graphics/Shadows/Text"));
         Assert.Equal("Russian", SettingsFile(save).Element("UserLanguage").Value);
 
-        var second = Play.FromMenu(save, "click MainMenuManager.ToSettings", "frames 30", "texts");
-        Assert.Equal("Уничтожьте ещё 70 машин, чтобы открыть", Play.Text(second, "Canvas/Menu/_needKillToUnlockDerbi"));
+        var second = Play.FromMenu(save, "texts", "click MainMenuManager.ToSettings", "frames 30", "texts");
+        Assert.Equal("Уничтожьте ещё 70 машин, чтобы открыть", Play.Text(second, "Canvas/Menu/Screens/MAIN_MENU/Derbi/Need Kill"));
         Assert.Equal("Настройки", Play.Text(second, Screen + "/Settings"));
     }
 

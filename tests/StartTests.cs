@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityStub;
 using Xunit;
 
@@ -10,13 +11,17 @@ public class StartTests
     public void FirstStartMakesTheDefaultSaveAndASecondStartKeepsIt()
     {
         var save = Play.NewSave();
-        var first = Play.FromMenu(save, "frames 120", "scene", "texts");
+        var first = Play.FromMenu(save, "frames 120", "click Derbi:Button.onClick", "click Career:Button.onClick", "frames 30", "scene", "texts");
         Assert.Contains("Load from default", first);
         Assert.Contains("scene MenuScene, state MAIN_MENU", first);
         Assert.Equal("1000", Play.Text(first, "Canvas/UpPanel/_currentMoney"));
         Assert.Equal("30", Play.Text(first, "Canvas/UpPanel/_currentACs"));
-        Assert.Contains("70", Play.Text(first, "Canvas/Menu/_needKillToUnlockDerbi"));
-        Assert.Contains("100", Play.Text(first, "Canvas/Menu/_needKillToUnlockCareer"));
+        // The modes are locked until enough cars are destroyed; the main menu shows no store screen.
+        Assert.Contains("Canvas/Menu/Screens/MAIN_MENU/Derbi is not interactable", first);
+        Assert.Contains("Canvas/Menu/Screens/MAIN_MENU/Career is not interactable", first);
+        Assert.Contains("70", Play.Text(first, "Canvas/Menu/Screens/MAIN_MENU/Derbi/Need Kill"));
+        Assert.Contains("100", Play.Text(first, "Canvas/Menu/Screens/MAIN_MENU/Career/Need Kill"));
+        Assert.DoesNotContain("$0.01", first);
 
         var saved = Scores.Decrypt(File.ReadAllText(Path.Combine(save, "MyGameScores.xml")));
         Assert.Matches("<TargetName>Camaro</TargetName>(?:(?!</Car>).)*<Buyed>true</Buyed>", saved.Replace("\n", " "));
@@ -39,9 +44,31 @@ public class StartTests
         Assert.StartsWith("PROFILE_MENU", scenes[1]);
         Assert.Contains("Animator Back Box Money", scenes[1]);
         Assert.StartsWith("GOLD_MENU", scenes[2]);
+        Assert.Contains("  Canvas/Menu/Screens/GOLD_MENU/gold_100/Buy [", scenes[2]);
+        Assert.DoesNotContain("CREDITS_MENU/", scenes[2]);
+        Assert.DoesNotContain("SHOP_MENU/", scenes[2]);
         Assert.StartsWith("MAIN_MENU", scenes[3]);
         Assert.Contains("Animator User Box Money", scenes[3]);
         Assert.Equal(4, scenes.Length);
+    }
+
+    [Fact]
+    public void DerbyOpensAtSeventyKillsCareerAtAHundred()
+    {
+        var output = Play.FromMenu(Play.EditedSave(scores => scores.Element("EnemyDestroyed").Value = "85"),
+            "click Career:Button.onClick", "click Derbi:Button.onClick", "frames 30", "scene");
+        Assert.Contains("Canvas/Menu/Screens/MAIN_MENU/Career is not interactable", output);
+        Assert.Contains("scene MenuScene, state DERBI_MENU", output);
+    }
+
+    [Fact]
+    public void ASwipeOfAFifthOfTheScreenMovesTheMainMenuToTheShopOrTheGarage()
+    {
+        var output = Play.FromMenu(Play.NewSave(), "touch Began 800,300 0,0", "touch Moved 500,300 -300,0", "frames 30", "scene",
+            "click MainMenuManager.ToMainMenu", "frames 30", "touch Began 400,300 0,0", "touch Moved 600,300 200,0", "frames 30", "scene",
+            "touch Began 400,300 0,0", "touch Moved 700,300 300,0", "frames 30", "scene");
+        var states = output.Split("scene MenuScene, state ").Skip(1).Select(s => s.Substring(0, s.IndexOf('\n')).Trim());
+        Assert.Equal(new[] { "SHOP_MENU", "MAIN_MENU", "GARAGE_MENU" }, states);
     }
 
     [Fact]

@@ -20,17 +20,18 @@ public class StoreTests
         {
             var money = Scores.Instance.Money;
             var gold = Scores.Instance.Gold;
-            game.Run("click MainMenuManager.ToGold", "click gold_100/Buy:Button.onClick", "click credits_10000/Buy:Button.onClick");
+            // The table names the packs "new_credits_10000", ...: the buttons sell the plain ids.
+            game.Run("click MainMenuManager.ToGold", "frames 30", "click gold_100/Buy:Button.onClick");
+            StoreManager.Instance.SimulatePurchaseComplete("gold_100");
+            Assert.Equal(gold, Scores.Instance.Gold);
+            game.Run("click MainMenuManager.ToCredits", "frames 30", "click credits_10000/Buy:Button.onClick");
             Assert.Contains("IAP: purchase of gold_100 failed: PurchasingUnavailable", game.Output);
             Assert.Contains("IAP: purchase of credits_10000 failed: PurchasingUnavailable", game.Output);
             Assert.Equal(2, game.Output.Split("Purchase Error: PurchasingUnavailable").Length - 1);
-            Assert.Equal((money, gold), (Scores.Instance.Money, Scores.Instance.Gold));
+            Assert.Equal(money, Scores.Instance.Money);
 
-            // The table names the packs "new_credits_10000", ...: the buttons sell the plain ids.
             StoreManager.Instance.SimulatePurchaseComplete("credits_10000");
             Assert.Equal(money + 10000, Scores.Instance.Money);
-            StoreManager.Instance.SimulatePurchaseComplete("gold_100");
-            Assert.Equal(gold, Scores.Instance.Gold);
             Assert.Contains("AppsFlyer event af_purchase {af_currency=USD, af_revenue=$0.01, af_quantity=1}", game.Output);
             Assert.Contains("FB app event fb_mobile_purchase {fb_content_id=gold_100, fb_currency=0.01}", game.Output);
         }
@@ -40,9 +41,10 @@ public class StoreTests
     public void RewardedAdAddsTheScreensAwardAndSavesItOfferWallAndCloseGiveNothing()
     {
         var save = Play.EditedSave(scores => { });
-        var output = Play.FromMenu(save, "click MainMenuManager.ToGold", "click GoldManager.ByReward", "texts", "click DialogueWindow.No",
-            "click CreditsManager.ByReward", "click DialogueWindow.Yes", "click DialogueWindow.Close", "frames 100", "scene", "texts");
-        Assert.Equal("Watch a video or complete an offer to get a reward", Play.Text(output, "Canvas/Menu/Screens/Gold/Dialog Window(Clone)/_baseText"));
+        var output = Play.FromMenu(save, "click MainMenuManager.ToGold", "frames 30", "click GoldManager.ByReward", "texts", "click DialogueWindow.No",
+            "click MainMenuManager.ToCredits", "frames 30", "click CreditsManager.ByReward", "click DialogueWindow.Yes", "click DialogueWindow.Close",
+            "frames 100", "scene", "texts");
+        Assert.Equal("Watch a video or complete an offer to get a reward", Play.Text(output, "Canvas/Menu/Screens/GOLD_MENU/Dialog Window(Clone)/_baseText"));
         Assert.Contains("Heyzap: showing incentivized ad (get-money)", output);
         Assert.Contains("Tapjoy: offer wall shows placement get-money", output);
         Assert.DoesNotContain("Dialog Window(Clone)", output.Substring(output.LastIndexOf("scene MenuScene")));
@@ -58,9 +60,9 @@ public class StoreTests
         Play.FromMenu(save);
         var start = DateTime.Now.AddDays(-1.5);
         Play.EditSave(save, scores => scores.Elements("NewSubscriptions").Last().AddAfterSelf(Subscription("Surprise", start, start.AddDays(7))));
-        var first = Play.FromMenu(save, "frames 100", "click MainMenuManager.ToShop", "texts");
+        var first = Play.FromMenu(save, "frames 100", "click MainMenuManager.ToShop", "frames 30", "texts");
         Assert.Equal("60", Play.Text(first, "Canvas/UpPanel/_currentACs"));
-        Assert.Equal("1 active subscription(s)", Play.Text(first, "Canvas/Menu/Screens/Shop/_activeSubscriptionText"));
+        Assert.Equal("1 active subscription(s)", Play.Text(first, "Canvas/Menu/Screens/SHOP_MENU/_activeSubscriptionText"));
         var surprise = Play.Saved(save).Elements("NewSubscriptions").Single(s => s.Element("Name").Value == "Surprise");
         Assert.Equal(start.AddDays(1), XmlConvert.ToDateTime(surprise.Element("LastAwardDate").Value, XmlDateTimeSerializationMode.Local));
 
@@ -73,7 +75,9 @@ public class StoreTests
     {
         using (var game = new InProcessGame())
         {
-            game.Run("click UpPanelManager.TryDisableAds", "click NoAdsBuy:Button.onClick", "scene");
+            game.Run("click UpPanelManager.TryDisableAds", "texts", "click NoAdsBuy:Button.onClick", "scene");
+            Assert.Equal("Remove all ads from the game forever", Play.Text(game.Output, "Canvas/Remove Ads Dialog Window(Clone)/Text"));
+            Assert.Equal("$0.01", Play.Text(game.Output, "Canvas/Remove Ads Dialog Window(Clone)/NoAdsBuy/Price"));
             Assert.Contains("IAP: purchase of disable_ads failed: PurchasingUnavailable", game.Output);
             Assert.Contains("Canvas/Remove Ads Dialog Window(Clone) [", game.Output);
             Assert.Contains("Canvas/UpPanel/_disableAds [", game.Output);
@@ -97,11 +101,11 @@ public class StoreTests
     public void ShopPageCountsSubscriptionsItsTeasersAndMoreMoneyMoveBetweenScreens()
     {
         var output = Play.FromMenu(Play.NewSave(), "click MainMenuManager.ToShop", "frames 30", "texts",
-            "click Shop/Gold/Buy(Clone):Button.onClick", "scene", "click Shop/Money/Buy(Clone):Button.onClick", "scene",
+            "click SHOP_MENU/Gold/Buy(Clone):Button.onClick", "scene", "click SHOP_MENU/Money/Buy(Clone):Button.onClick", "scene",
             "click MoreMoneyManager.ToSubscriptions", "frames 30", "scene", "click MoreMoneyManager.ToBoxes", "scene",
             "click MoreMoneyManager.ToCredits", "scene", "click MoreMoneyManager.ToGold", "frames 30", "scene");
-        Assert.Equal("No active subscription", Play.Text(output, "Canvas/Menu/Screens/Shop/_activeSubscriptionText"));
-        Assert.Equal("$0.01", Play.Text(output, "Canvas/Menu/Screens/Shop/Gold/Buy(Clone)/Cost"));
+        Assert.Equal("No active subscription", Play.Text(output, "Canvas/Menu/Screens/SHOP_MENU/_activeSubscriptionText"));
+        Assert.Equal("$0.01", Play.Text(output, "Canvas/Menu/Screens/SHOP_MENU/Gold/Buy(Clone)/Cost"));
         var scenes = output.Split("scene MenuScene, state ");
         Assert.Equal(new[] { "GOLD_MENU", "CREDITS_MENU", "SUBSCRIPTIONS", "BOXES", "CREDITS_MENU", "GOLD_MENU" },
             scenes.Skip(1).Select(s => s.Substring(0, s.IndexOf('\n')).Trim()));
@@ -172,6 +176,7 @@ public class StoreRulesTests
             Assert.Equal(now.AddDays(-0.5), Scores.Instance.Subscriptions[1].LastAwardDate);
 
             // A subscription bought on its screen is reported to analytics.
+            game.Run("click MainMenuManager.ToSubscriptions", "frames 30");
             StoreManager.Instance.SimulatePurchaseComplete("subs_30day");
             Assert.Contains("AppsFlyer event af_purchase {af_content_id=subs_30day, af_content_type=Subscriptions, af_revenue=0.01, af_currency=USD}",
                 game.Output);
@@ -183,7 +188,7 @@ public class StoreRulesTests
     {
         var save = Play.EditedSave(scores => scores.Element("DisableAds").Value = "true");
         // Nothing was fetched at the start: the first ad fails and the dialog stays; the failed show fetches the next.
-        var output = Play.FromMenu(save, "click MainMenuManager.ToCredits", "click CreditsManager.ByReward", "click DialogueWindow.No",
+        var output = Play.FromMenu(save, "click MainMenuManager.ToCredits", "frames 30", "click CreditsManager.ByReward", "click DialogueWindow.No",
             "frames 100", "texts", "click DialogueWindow.No", "frames 100", "scene", "texts");
         var failed = output.IndexOf("Event: AdIncentivized = Failed");
         Assert.True(failed > 0 && failed < output.IndexOf("Heyzap: showing incentivized ad (get-money)"));

@@ -55,6 +55,8 @@ public static partial class SceneTable
         {
             new Obj(name + "/Triggers").Inactive(),
             new Obj(name + "/Lens"),
+            // Near the camera a car's lights (under Lens) come on; CarDamageManager removes it from the player's car and from wrecks.
+            new Obj(name, typeof(CameraAct)).With("chield", "@" + name + "/Lens"),
             new Obj(name + "/ScaleCollider", typeof(MeshCollider)),
             // A race's: the smoke shown at low health starts off; no collider has been hit yet; the AI drives bots only.
             new Obj(name).With("_smokeEffect", "@" + name + "/Smoke").With("LastColliderObject", null).With("VehicleAI_Input.enabled", false),

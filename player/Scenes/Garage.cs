@@ -30,7 +30,10 @@ public static partial class SceneTable
         ["GarageScene"] = CarNames.SelectMany(car => new[] { new Obj("Cars/" + car + "Pos"), new Obj("Cars/" + car + "Pos/Camera") })
             .Concat(new[]
             {
-                new Obj("Garage Camera", typeof(Camera), typeof(FullScreen)),
+                new Obj("Garage Camera", typeof(Camera), typeof(FullScreen)).Tagged("MainCamera"),
+                // The turntable: one finger turns the cars' stand, a pinch moves the garage camera; not a touch that starts on the UI.
+                new Obj("Cars", typeof(RotateCircle)),
+                new Obj("EventSystem", typeof(UnityEngine.EventSystems.EventSystem)),
                 new Obj("Big Screen Camera", typeof(Camera), typeof(FullScreen)).With("_objectName", "_big.").Inactive(),
                 new Obj("Canvas", typeof(Canvas)),
                 StatBars(new Obj("Canvas/Garage", typeof(GarageManager), typeof(Animator))

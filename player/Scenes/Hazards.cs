@@ -10,8 +10,8 @@ using UnityStandardAssets.CrossPlatformInput;
 /// <summary>
 /// The maps' hazards and scene effects, added to the race scenes: boost pads, the gravity zones,
 /// the dust storm, the ship, traffic, the UFO, oil tanks, pillars, meteors, Santa with his
-/// surprises and snowmen; the fairground's decorations (touch-turned carousel, camera orbit,
-/// lights, fireworks, banner, announcer) and the robot of PlayerMove with its on-screen controls;
+/// surprises and snowmen; the fairground's decorations (camera orbit, lights, fireworks, banner,
+/// announcer) and the robot of PlayerMove with its on-screen controls;
 /// the cars' windows that crack.
 /// </summary>
 public static partial class SceneTable
@@ -25,14 +25,11 @@ public static partial class SceneTable
             new Obj("Ferris Wheel", typeof(Rigidbody), typeof(ExampleWheelController)).HazardAt(-30f, 10f, 50f)
                 .With("acceleration", 20f).With("motionVectorRenderer", "@Ferris Wheel/Rim"),
             new Obj("Ferris Wheel/Rim", typeof(MeshRenderer)).With("materials", HazardMaterials("Rim")),
-            new Obj("Carousel", typeof(RotateCircle)).HazardAt(30f, 0f, 60f),
             new Obj("Orbit Rig", typeof(CameraTransition)).With("LookObject", "@Ferris Wheel").With("MPivot", "@Orbit Rig/Pivot")
                 .With("MainCamera", "@Orbit Rig/Pivot/Camera"),
             new Obj("Orbit Rig/Pivot/Camera", typeof(Camera)).HazardAt(0f, 0f, -6f),
             new Obj("EventSystem", typeof(EventSystem)),
-            new Obj("Billboard", typeof(RotateOnCam), typeof(CameraAct)).HazardAt(20f, 5f, 40f).With("UiCamera", HazardCamera)
-                .With("chield", "@Billboard/Lamps"),
-            new Obj("Billboard/Lamps/Lamp", typeof(Light)).Inactive(),
+            new Obj("Billboard", typeof(RotateOnCam)).HazardAt(20f, 5f, 40f).With("UiCamera", HazardCamera),
             new Obj("Ad Cube", typeof(RectTransform)).HazardAt(-20f, 5f, 30f).With("sizeDelta", new Vector2(8f, 4f)),
             new Obj("Ad Cube/Panels", typeof(RotatePlane)),
             new Obj("Ad Cube/Panels/Panel 1", typeof(Image)),

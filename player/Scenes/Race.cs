@@ -91,7 +91,8 @@ public static partial class SceneTable
         new Obj("RespawnCar", typeof(RespawnCar)),
         new Obj("RespawnCar/Camera Rig", typeof(VehicleCameraController)),
         new Obj("RespawnCar/Camera Rig/Main Camera", typeof(Camera), typeof(CameraFilterPack_Blur_Focus),
-            typeof(CameraFilterPack_Color_GrayScale), typeof(CameraFilterPack_FX_Glitch3)).Tagged("MainCamera"),
+            typeof(CameraFilterPack_Color_GrayScale), typeof(CameraFilterPack_FX_Glitch3)).Tagged("MainCamera")
+            .With("CameraFilterPack_FX_Glitch3.enabled", false),
         new Obj("Start Positions/Start").Tagged("StartPosition"),
         new Obj("Start Positions/Enemy 1").Tagged("StartPosition").With("localPosition", new Vector3(-10f, 0f, 10f)),
         new Obj("Start Positions/Enemy 2").Tagged("StartPosition").With("localPosition", new Vector3(10f, 0f, 10f)),

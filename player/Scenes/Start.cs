@@ -35,7 +35,8 @@ public static partial class SceneTable
             new Obj("Canvas/UpPanel", typeof(UpPanelManager), typeof(Animator)).With("states", (Func<object>)(() => TopBarLayouts
                 .SelectMany(name => new[] { name, name + " 0" }).ToList())),
             new Obj("Canvas/News", typeof(Text), typeof(NewsManager)),
-        },
+        }
+        .Concat(ModeButton("Derbi", menu => menu.ToDerbi())).Concat(ModeButton("Career", menu => menu.ToCariere())).ToArray(),
     };
 
     public static readonly Dictionary<string, Obj[]> StartPrefabs = new Dictionary<string, Obj[]>
@@ -66,6 +67,25 @@ public static partial class SceneTable
     {
         "User Box Money", "Back Box Money", "Back Box", "Back Box Cart Money", "User Ranks Money", "User Money", "Back Money",
     };
+
+    /// <summary>A mode button of the main menu screen, locked until MainMenuManager counts enough destroyed cars, with its tint and text.</summary>
+    private static Obj[] ModeButton(string name, Action<MainMenuManager> press)
+    {
+        var path = "Canvas/Menu/Screens/MAIN_MENU/" + name;
+        return new[]
+        {
+            new Obj("Canvas/Menu").With("_" + name.ToLower() + "Button", "@" + path)
+                .With("_needKillToUnlock" + name, "@" + path + "/Need Kill").With("_needKillToUnlock" + name + "Tint", "@" + path + "/Tint"),
+            new Obj(path, typeof(Button)).With("interactable", false).With("onClick", (Func<object>)(() =>
+            {
+                var clicked = new Button.ButtonClickedEvent();
+                clicked.AddListener(() => press(MainMenuManager.Instance));
+                return clicked;
+            })),
+            new Obj(path + "/Tint"),
+            new Obj(path + "/Need Kill", typeof(Text)),
+        };
+    }
 
     public static void Register()
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's IAPButton and its IAPButtonStoreManager: no payment can be taken here, so every purchase fails.
+// Stand-in for Unity IAP's IAPButton and its IAPButtonStoreManager: no payment can be taken here, so every purchase fails; a button shows its product's price.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Buys <see cref="productId"/> when the Button on the same object is clicked (or <see cref="PurchaseProduct"/> is called).
-/// The store answers unpaid: <see cref="onPurchaseFailed"/> is raised.
+/// The store answers unpaid: <see cref="onPurchaseFailed"/> is raised. Enabled, it shows its product's price in <see cref="priceText"/>.
 /// </summary>
 public class IAPButton : MonoBehaviour
 {
@@ -26,7 +26,12 @@ public class IAPButton : MonoBehaviour
         if (button) button.onClick.AddListener(PurchaseProduct);
     }
 
-    void OnEnable() => IAPButtonStoreManager.Instance.buttons.Add(this);
+    void OnEnable()
+    {
+        IAPButtonStoreManager.Instance.buttons.Add(this);
+        var product = IAPButtonStoreManager.Instance.StoreController.products.WithID(productId);
+        if (priceText && product != null) priceText.text = product.metadata.localizedPriceString;
+    }
 
     void OnDisable() => IAPButtonStoreManager.Instance.buttons.Remove(this);
 
