@@ -22,6 +22,7 @@ public static class Program
                 break;
             }
         }
+        UnityStub.Host.Quit();
     }
 
     /// <summary>The checkout that holds Resources/, as the build recorded it.</summary>

@@ -51,6 +51,23 @@ public class GameControllers : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    /// <summary>
+    /// Saves the Scores when the application is paused or quits, past SaveScore's five-second rule.
+    /// </summary>
+    private void OnApplicationPause(bool paused)
+    {
+        if (paused)
+        {
+            Scores.Instance.LastSaveDate = DateTime.MinValue;
+            Scores.Instance.SaveScore();
+        }
+    }
+
+    private void OnApplicationQuit()
+    {
+        OnApplicationPause(true);
+    }
+
     public IEnumerator ChangeStateByTime(GameState state, float delay)
     {
         yield return new WaitForSecondsRealtime(delay);

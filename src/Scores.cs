@@ -366,7 +366,7 @@ public class Scores
     #endregion
 
     #region Tournament
-    [XmlElement("EnemyDestroyed")]
+    [XmlIgnore]
     public int EnemyDestroyed
     {
         get { return _enemyDestroyed; }
@@ -391,7 +391,7 @@ public class Scores
         }
     }
 
-    [XmlElement("SelfDestroyed")]
+    [XmlIgnore]
     public int SelfDestroyed
     {
         get { return _selfDestroyed; }
@@ -403,6 +403,14 @@ public class Scores
             TotalDestroyed++;
         }
     }
+
+    /// <summary>
+    /// The kill counts as the save holds them: loading restores them without counting a kill there.
+    /// </summary>
+    [XmlElement("EnemyDestroyed")]
+    public int SavedEnemyDestroyed { get { return _enemyDestroyed; } set { _enemyDestroyed = value; } }
+    [XmlElement("SelfDestroyed")]
+    public int SavedSelfDestroyed { get { return _selfDestroyed; } set { _selfDestroyed = value; } }
 
     [XmlElement("TotalDestroyedInBlock")]
     public int TotalDestroyedInBlock

@@ -39,6 +39,8 @@ public class ShowBox : MonoBehaviour
             list.Add(item.Name);
             Scores.Instance.SetCurrentCarScore(car);
         }
+        // The box's next state (a taken box's next time) goes in the same save as the prize.
+        _box.CheckState();
         Scores.Instance.SaveScore();
         _itemText.text = ItemName(item);
         _itemImage.sprite = Resources.Load<Sprite>(item.SkinType + "/" + item.Name);

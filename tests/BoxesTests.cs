@@ -150,6 +150,21 @@ public class BoxesTests
         Assert.True(scores.GetCurrentCarScore("Hambry").Buyed);
     }
 
+    [Fact]
+    public void LoadingASaveRestoresTheKillsWithoutCountingOne()
+    {
+        var scores = Default();
+        for (var i = 0; i < 7; i++)
+        {
+            scores.EnemyDestroyed++;
+        }
+        scores.SelfDestroyed++;
+        scores.SelfDestroyed++;
+        var loaded = Scores.Load(File.ReadAllText(Path.Combine(Play.NewSave(scores), "MyGameScores.xml")));
+        Assert.Equal(new[] { 7, 2, 7, 2, 9, 9 }, new[] { loaded.EnemyDestroyed, loaded.SelfDestroyed, loaded.EnemyDestroyedInBlock,
+            loaded.SelfDestroyedInBlock, loaded.TotalDestroyedInBlock, loaded.TotalDestroyed });
+    }
+
     /// <summary>The save after the first start: the default save with the Camaro bought (1000 money, 30 gold left).</summary>
     private static Scores Default()
     {

@@ -116,6 +116,15 @@ public class ShopTests
     }
 
     [Fact]
+    public void ACarBoughtJustBeforeQuittingIsOwnedAtTheNextStart()
+    {
+        // The car's save follows the payment's within SaveScore's five seconds: the quit saves it.
+        var save = Save(20000, 200, "Camaro");
+        Shop(save, "click ShopManager.BuyCar", "click DialogueWindow.Yes", "quit");
+        Assert.Equal(new[] { "VAZ 2106", "Camaro" }, Cards(Shop(save, "texts")).TakeLast(2));
+    }
+
+    [Fact]
     public void GoldPricesArePaidInGoldAndTooLittleIsRefused()
     {
         var save = Save(20000, 160, AllBut("A8", "GazMuscle"));

@@ -55,7 +55,15 @@ namespace UnityStub
         /// All live root objects, those kept by DontDestroyOnLoad included.
         public static IEnumerable<GameObject> SceneObjects => LiveObjects.Where(go => go.transform.parent is null);
 
-        public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
+        public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
+
+        /// What the engine sends when the application quits: OnApplicationQuit to the live scripts, then their OnDisable and OnDestroy.
+        public static void Quit()
+        {
+            foreach (var mb in Behaviours.ToArray())
+                if (mb.onEnableCalled && !mb.destroyed) Messages.Call(mb, "OnApplicationQuit");
+            foreach (var go in SceneObjects.ToArray()) DestroyNow(go);
+        }
 
         public static void Frame()
         {
