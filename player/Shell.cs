@@ -10,7 +10,7 @@ using UnityStub;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The player's typed commands: frames, click, key, texts, scene, the physics events, quit.
+/// The player's typed commands: frames, click, key, texts, scene, the physics events, the network's loss, quit.
 /// </summary>
 public static class Shell
 {
@@ -75,12 +75,20 @@ public static class Shell
                 {
                     output.WriteLine(e.Message);
                 }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+                {
+                    output.WriteLine("usage: " + Usage[words[0]]);
+                }
                 break;
             case "contact":
             case "separate":
             case "touch":
             case "show":
                 Contacts.Command(words[0], World.Words(rest), output);
+                break;
+            case "disconnect":
+                PhotonNetwork.Disconnect();
+                Host.Frame();
                 break;
             case "quit":
                 return false;
@@ -90,6 +98,15 @@ public static class Shell
         }
         return !Host.QuitRequested;
     }
+
+    /// <summary>How the physics events are typed, told when a word is missing or is not a number.</summary>
+    private static readonly Dictionary<string, string> Usage = new Dictionary<string, string>
+    {
+        ["collide"] = "collide A B SPEED",
+        ["trigger"] = "trigger enter|leave A B",
+        ["hold"] = "hold KEY-or-BUTTON N",
+        ["place"] = "place NAME X Y Z [RX RY RZ]",
+    };
 
     /// <summary>
     /// The physics engine's events (names in "quotes" may hold spaces): collide A B SPEED, trigger

@@ -77,13 +77,19 @@ public static class World
         button.GetComponents<IPointerUpHandler>().ToList().ForEach(h => h.OnPointerUp(pointer));
     }
 
-    /// <summary>place NAME X Y Z [RX RY RZ]: the pose a body has come to rest in (a car on its roof is RZ 180).</summary>
+    /// <summary>place NAME X Y Z [RX RY RZ]: the pose a body has come to rest in (a car on its roof is RZ 180), at rest there.</summary>
     public static void Place(GameObject target, float[] pose)
     {
         target.transform.position = new Vector3(pose[0], pose[1], pose[2]);
         if (pose.Length >= 6)
         {
             target.transform.rotation = Quaternion.Euler(pose[3], pose[4], pose[5]);
+        }
+        var body = target.GetComponent<Rigidbody>();
+        if (body)
+        {
+            body.velocity = Vector3.zero;
+            body.angularVelocity = Vector3.zero;
         }
     }
 

@@ -57,7 +57,7 @@ public class CareerTests
 
         // Deadly Rocks after its challenges and one target: as many done as it has targets, so it starts in free ride.
         var save = Save(30, "Deadly Rocks", "FastDeadlyRocks1", "FastDeadlyRocks2", "FastDeadlyRocks3", "DestroyCarByMeteor", "CollideWithEarth");
-        var output = Play.Race(save, "Cariere", 7, "frames 60", "scene", "click CarDamageManager.set_Nitro true", "hold UpArrow 300", "show \"Fill Circle\"");
+        var output = Play.Race(save, "Cariere", 7, "frames 60", "scene", "click Nitro:NitroButton.OnPointerDown tap", "hold UpArrow 300", "show \"Fill Circle\"");
         Assert.Equal(2, Regex.Matches(output, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/For Ok \[").Count);
         Assert.Equal(2, Regex.Matches(output, @"  HUD/GAMEPLAY/ChallengesTop/Circle\(Clone\)/Background Circle/Fill Circle \[").Count);
         // The first circle not done is Ride1500M's: 0.49 of its 1.5 km driven.
@@ -118,7 +118,7 @@ public class CareerTests
     [Fact]
     public void TopSpeedCountsAtOnceAndSpeedHeldForTenSeconds()
     {
-        var output = Play.Race(Save(30), "Cariere", 3, "click CarDamageManager.set_Nitro true", "hold UpArrow 150", "texts", "hold UpArrow 240", "texts");
+        var output = Play.Race(Save(30), "Cariere", 3, "click Nitro:NitroButton.OnPointerDown tap", "hold UpArrow 150", "texts", "hold UpArrow 240", "texts");
         var runs = output.Split(Hud + "Targets/Count: ");
         Assert.Equal(new[] { "MoveOver200Kmh" }, Done(runs[0]));
         Assert.Equal(new[] { "Falling10Sec" }, Done(runs[1]));
@@ -127,7 +127,7 @@ public class CareerTests
     [Fact]
     public void DrivingOneAndAHalfKilometresCounts()
     {
-        var output = Play.Race(Save(30), "Cariere", 1, "click CarDamageManager.set_Nitro true", "hold UpArrow 600", "show Statistics", "hold UpArrow 300",
+        var output = Play.Race(Save(30), "Cariere", 1, "click Nitro:NitroButton.OnPointerDown tap", "hold UpArrow 600", "show Statistics", "hold UpArrow 300",
             "show Statistics");
         Assert.Equal(new[] { "MoveOver100Kmh", "Ride1500M" }, Done(output));
         Assert.Matches(@"CurrentDistance=1\.[0-4]\d .*\n[^\n]*CompleteChallenge = Ride1500M", output);

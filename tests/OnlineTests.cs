@@ -140,8 +140,7 @@ public class OnlineTests
             Until(game, () => GameObject.Find("Spawn Gun View(Clone)"));
             Assert.DoesNotContain("Spawn Gun View(Clone) [", Run(game, "trigger enter " + Me() + " \"Spawn Gun View(Clone)\"", "scene"));
             Assert.True(CarDamageManager.Instance.CarCustomisationManager.HasWeapon);
-            PhotonNetwork.Disconnect();
-            var lost = Run(game, "frames 2", "texts", "click DialogueWindow.Yes", "frames 90", "scene");
+            var lost = Run(game, "disconnect", "frames 2", "texts", "click DialogueWindow.Yes", "frames 90", "scene");
             Assert.Equal("You were disconnected", Play.Text(lost, Table + "Dialog Window(Clone)/_baseText"));
             Assert.Contains("scene MenuScene, state MAIN_MENU", lost);
         }, scores => scores.Gold = 30);
@@ -180,9 +179,8 @@ public class OnlineTests
         {
             Derby(game);
             var bot = Bots()[0];
-            // A car that the shots do not throw (a kinematic body) stays in the line of fire.
+            // The bot drives off; the player follows it, to keep it in the line of fire.
             game.Run("place " + bot + " 0 0.2 15");
-            Car(bot).Rigidbody.isKinematic = true;
             var armed = Run(game, "trigger enter Player \"Weapon Container\"", "scene", "show Platform");
             Assert.Matches(@"\n  User \d+/Details/Dust Gun\(Clone\) \[Transform, WeaponController\]", armed);
             Assert.DoesNotMatch(@"\n  User \d+/Details/Horns \[", armed);
@@ -190,7 +188,7 @@ public class OnlineTests
             var target = Car(bot);
             Assert.Equal(target.MaxHp - 3.33f, target.Hp, 2);
             Assert.Equal(CarDamageManager.Instance.gameObject, target.LastColliderObject);
-            var fired = Run(game, "frames 145", "scene", "frames 10", "scene", "frames 150", "show Platform");
+            var fired = Run(game, "hold UpArrow 145", "scene", "hold UpArrow 10", "scene", "frames 150", "show Platform");
             Assert.Contains("Dust Gun(Clone) [", fired.Split("\nscene")[0]);
             Assert.DoesNotContain("Dust Gun(Clone) [", fired.Split("\nscene")[1]);
             Assert.InRange(target.MaxHp - target.Hp, 495f, 505f);

@@ -84,16 +84,18 @@ public class RaceTests
     }
 
     [Fact]
-    public void NitroPushesTheCarAndEmptiesThenRefills()
+    public void HoldingTheNitroButtonPushesTheCarAndEmptiesThenRefills()
     {
-        var output = Career("click CarDamageManager.set_Nitro true", "frames 30", "texts", "show Nitro/Value", "frames 180", "show Player",
-            "frames 90", "show Player");
+        var output = Career("hold Nitro 30", "texts", "show Nitro/Value", "show Player", "hold Nitro 180", "show Player", "frames 90", "show Player");
         Assert.NotEqual("0", Play.Text(output, Hud + "Career Panel/Speed"));
         Assert.Contains("fillAmount=0.17 ", output);
         var cars = output.Split("CarDamageManager Hp=").Skip(1).ToArray();
+        // Let go after a second: off, 5 of 6 s left; held on, it runs out and refills while still held.
         Assert.Contains("Nitro=False", cars[0]);
-        Assert.Contains("CurrentNitroTime=0.29 ", cars[0]);
-        Assert.Contains("CurrentNitroTime=1.29 ", cars[1]);
+        Assert.Contains("CurrentNitroTime=5 ", cars[0]);
+        Assert.Contains("Nitro=False", cars[1]);
+        Assert.Contains("CurrentNitroTime=0.28 ", cars[1]);
+        Assert.Contains("CurrentNitroTime=1.28 ", cars[2]);
     }
 
     [Fact]
@@ -114,11 +116,11 @@ public class RaceTests
     }
 
     [Fact]
-    public void PauseStopsTimeFreezesAndMutesTheCarAndSettingsGoBackToPause()
+    public void PauseStopsTimeFreezesAndMutesTheCarAndTheBackKeyGoesFromSettingsToPauseAndResumes()
     {
         var output = Career("hold UpArrow 30", "click GameManager.Pause", "frames 30", "scene", "show Time.timeScale", "show Player", "show skidAudio",
-            "click GameManager.ToSettings", "frames 20", "scene", "click GameManager.ToLastState", "frames 20", "scene",
-            "click GameManager.Gameplay", "frames 20", "scene", "show Time.timeScale", "show skidAudio");
+            "click GameManager.ToSettings", "frames 20", "scene", "key Escape", "frames 20", "scene",
+            "key Escape", "frames 20", "scene", "show Time.timeScale", "show skidAudio");
         var states = output.Split("scene Attraction, state ").Skip(1).ToArray();
         Assert.StartsWith("PAUSE", states[0]);
         Assert.Contains("  HUD/PAUSE/Resume [", states[0]);
@@ -169,11 +171,19 @@ public class RaceTests
     [Fact]
     public void ACarStuckOffTheGroundIsPutBackOnItsWheelsAfterACount()
     {
-        var output = Career("place Player 0 0.2 0 0 0 180", "frames 40", "texts", "frames 30", "texts", "frames 40", "texts", "frames 60", "show Player");
+        var output = Career("hold UpArrow 30", "place Player 0 0.2 0 0 0 180", "frames 40", "texts", "frames 30", "texts", "frames 40", "texts", "frames 60", "show Player");
         Assert.Equal(new[] { "3", "2", "1" }, output.Split(Hud + "Reverse Count: ").Skip(1).Select(line => line.Split('\n')[0]));
         var car = output.Split("\nUser ").Last();
         Assert.Contains("turned (0.00, 0.00, 0.00)", car);
         Assert.Contains("OnGround=True", car);
+    }
+
+    [Fact]
+    public void ACarRightedFromItsSideFacesItsOldHeadingAndDrives()
+    {
+        var output = FreeRide("place Player 0 0.2 0 0 40 90", "key R", "frames 5", "hold UpArrow 30", "show Player");
+        Assert.Contains("turned (0.00, 40.00, 0.00)", output);
+        Assert.Contains("speed=7.68 ", output);
     }
 
     [Fact]
@@ -191,8 +201,9 @@ public class RaceTests
     [Fact]
     public void CrashesTakeHealthShowSmokeThrowWheelsAndDestroyTheCar()
     {
-        var output = Career("collide Player Wall 9", "show Player", "collide Player Wall 1700", "scene", "show Health/Value", "collide Player Wall 3000",
+        var output = Career("collide Player Wall", "collide Player Wall 9", "show Player", "collide Player Wall 1700", "scene", "show Health/Value", "collide Player Wall 3000",
             "frames 20", "show \"Main Camera\"", "frames 60", "scene", "show Time.timeScale");
+        Assert.Contains("usage: collide A B SPEED", output);
         Assert.StartsWith("2200 ", output.Split("CarDamageManager Hp=")[1]);
         Assert.Contains("/Smoke [", output);
         Assert.Matches(@"  Wheel [FB][LR]\(Clone\) \[", output);

@@ -39,6 +39,7 @@ public static partial class SceneTable
                 typeof(VehicleVisualEffects), typeof(RigidbodyPause), typeof(CarCustomisationManager), typeof(CarDamageManager), typeof(VehicleAI_Input))
                 .Tagged("Player")
                 .With("CarName", name)
+                .With("mass", 1200f)
                 .With("WHEELdest", WheelSides.Select(side => "@" + name + "/Wheels/Wheel " + side).ToArray())
                 .With("wheel_point", WheelSides.Select(side => "@" + name + "/WheelColliders/" + side).ToArray())
                 .With("_destroyCollider", "@" + name + "/ScaleCollider")

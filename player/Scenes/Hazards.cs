@@ -152,15 +152,16 @@ public static partial class SceneTable
         return new[] { new Obj("Boost Pad", typeof(MeshCollider), typeof(SpeedBooster)).HazardAt(0f, 0f, 15f) };
     }
 
-    /// <summary>An oil tank near the start and one further off.</summary>
+    /// <summary>An oil tank near the start and one further off, each with a blast that throws a car of 1200 kg (the
+    /// script's default of 1200 would move it by 2 cm/s at most).</summary>
     private static Obj[] OilTanks()
     {
         return new[]
         {
             new Obj("Oil Tank", typeof(MeshCollider), typeof(PhotonView), typeof(OilTankController)).HazardAt(5f, 0f, 20f)
-                .With("_particleSystem", HazardAsset("Effects/Explosion")),
+                .With("_particleSystem", HazardAsset("Effects/Explosion")).With("_power", 1440000f),
             new Obj("Far Oil Tank", typeof(MeshCollider), typeof(PhotonView), typeof(OilTankController)).HazardAt(-30f, 0f, 90f)
-                .With("_particleSystem", HazardAsset("Effects/Explosion")),
+                .With("_particleSystem", HazardAsset("Effects/Explosion")).With("_power", 1440000f),
         };
     }
 

@@ -50,7 +50,7 @@ public static partial class SceneTable
         new Obj("HUD/GAMEPLAY/Refresh").Inactive(),
         new Obj("HUD/GAMEPLAY/Destroy").Inactive(),
         new Obj("HUD/GAMEPLAY/Camera", typeof(RectTransform)),
-        new Obj("HUD/GAMEPLAY/Nitro", typeof(RectTransform)),
+        new Obj("HUD/GAMEPLAY/Nitro", typeof(RectTransform), typeof(NitroButton)),
         new Obj("HUD/GAMEPLAY/Nitro/Circle", typeof(Image)),
         new Obj("HUD/GAMEPLAY/Nitro/Value", typeof(Image)),
         new Obj("HUD/GAMEPLAY/Health", typeof(HealthController)).With("_healthValue", "@HUD/GAMEPLAY/Health/Value"),
@@ -82,6 +82,9 @@ public static partial class SceneTable
         new Obj("HUD/PAUSE/Leaderboard").Inactive(),
         new Obj("HUD/PAUSE/Next").Inactive(),
         new Obj("HUD/SETTINGS_GAME").Inactive(),
+        // The top bar, as in the menus: its back key (Escape) sends ToLastStateAction to GameManager.
+        new Obj("HUD/UpPanel", typeof(UpPanelManager), typeof(Animator))
+            .With("states", (Func<object>)(() => TopBarLayouts.SelectMany(name => new[] { name, name + " 0" }).ToList())),
         new Obj("Statistics", typeof(StatisticsVariable)),
         new Obj("InGamePrefabs", typeof(InGamePrefabs))
             .With("SoundAudioMixer", (Func<object>)(() => new AudioMixerGroup { name = "Sound" }))

@@ -11,8 +11,11 @@ namespace UnityEngine
         Transform parentTransform;
         readonly List<Transform> children = new List<Transform>();
 
+        Quaternion rotationValue = Quaternion.identity;
+
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        /// <summary>Stored normalised, as Unity does (a quaternion whose x and z were zeroed keeps its heading).</summary>
+        public Quaternion localRotation { get => rotationValue; set => rotationValue = Quaternion.Normalize(value); }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
