@@ -104,7 +104,7 @@ public class CarCustomisationManager : Photon.MonoBehaviour
                 }
                 break;
             case ActiveCarType.LOCAL_PLAYER:
-                SelfScore selfScore = Scores.Instance.GetCurrentCarScore(Scores.Instance.CurrentCar);
+                SelfScore selfScore = Scores.Instance.GetCurrentCarScore(CarName);
                 CarName = selfScore.TargetName;
                 _skinName = selfScore.ActiveSkin;
                 _detailsName = selfScore.ActiveDetails;

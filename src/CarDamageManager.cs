@@ -805,7 +805,7 @@ public class CarDamageManager : Photon.PunBehaviour
                 {
                     if (_lastCarCollided)
                     {
-                        InGameMessages.ShowMessage(UserNetworkState.Destroy, _lastCarCollided.CarCustomisationManager.UserName, CarCustomisationManager.UserName);
+                        InGameMessages.ShowMessage(UserNetworkState.Destroy, CarCustomisationManager.UserName, _lastCarCollided.CarCustomisationManager.UserName);
                         _lastCarCollided._destroyedCars++;
                     }
                     StatisticsVariable.Instance.PlayersNumber--;

@@ -301,7 +301,7 @@ public class GarageManager : MonoBehaviour
         var mat = Resources.Load<Material>(@"Skins/" + Scores.Instance.CurrentCar + "/" +
                                  (string.IsNullOrEmpty(skinName) ? _currentCarScore.ActiveSkin : skinName));
         mat.name = Scores.Instance.CurrentCar;
-        foreach (var carRenderer in _currentCar.GetComponentsInChildren<Renderer>()) {
+        foreach (var carRenderer in _currentCar.GetComponentsInChildren<Renderer>(true)) {
             var materials = carRenderer.materials;
             for (int i = 0; i < materials.Length; i++) {
                 if (materials[i].name.Equals(Scores.Instance.CurrentCar) ||

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Base of the garage tuning tabs (DetailManager, WheelManager). When enabled it builds one card per
+/// Base of the garage tuning tabs (SkinManager, DetailManager, WheelManager). When enabled it builds one card per
 /// item of Skins under SkinsCardsPanel, named after the item: "Skin Image" shows Resources folder + name, "Cost Text" the
 /// price of an item not owned, "Selected Image" marks the active ones; a click calls ChangeSkin.
 /// </summary>

@@ -127,6 +127,26 @@ public class GarageTests
     }
 
     [Fact]
+    public void AnOwnedSkinIsEquippedAndKeptAndAnUnownedOneIsPreviewedIntoTheCartAndBought()
+    {
+        var output = Garage(Save(6000, 60, camaro => camaro.Skins.Add("Skin_2")), "ToTuning", "click GarageManager.ToSkin", "frames 30",
+            "click Skin_3:Button.onClick", "click Skin_1:Button.onClick", "texts", "click Default:Button.onClick", "texts",
+            "click Skin_1:Button.onClick", "show Camaro(Clone)/Body", "click GarageManager.ToCart", "frames 30", "texts",
+            "click CartManager.BuyAll", "click DialogueWindow.Yes", "frames 90", "texts", "click GarageManager.ToStyling", "click GarageManager.ToSkin",
+            "frames 30", "click Skin_2:Button.onClick", "click GarageManager.ToMenu", "frames 90",
+            "click MainMenuManager.ToTuning", "frames 60", "click GarageManager.ToSkin", "frames 30", "scene", "show Camaro(Clone)/Body");
+        // Two skins in the cart; the owned Default takes both out again.
+        Assert.Equal(new[] { "2", "0", "1" }, output.Split("Cart Button/Cart/Number: ").Skip(1).Select(number => number.Split('\n')[0]).Take(3));
+        Assert.Contains("material=Camaro{Skin_1}", output);
+        Assert.Contains("Item Name Text: Paint 1 (skin)", output);
+        Assert.Equal("4500", Play.Text(output, "Canvas/UpPanel/_currentMoney"));
+        var last = Scenes(output).Last();
+        Assert.Contains("Skins/Cards/Skin_2/Selected Image", last);
+        Assert.DoesNotContain("Skins/Cards/Skin_1/Cost Text", last);
+        Assert.EndsWith("material=Camaro{Skin_2}", output.TrimEnd());
+    }
+
+    [Fact]
     public void BuyingTheCartPaysBothCurrenciesAndMakesThePartsTheCars()
     {
         var output = Garage(Save(6000, 60), "ToTuning",

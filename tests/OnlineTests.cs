@@ -236,6 +236,7 @@ public class OnlineTests
             Assert.Contains("PlayersNumber=4 ", early);
             var late = Run(game, "frames 120", "collide Player " + bots[1] + " 1500", "frames 2", "texts", "show Statistics");
             Assert.Equal("1", Play.Text(late, Panel + "Kills"));
+            Assert.Contains("Text: Player destroyed " + Car(bots[1]).CarCustomisationManager.UserName, late);
             Assert.Contains("PlayersNumber=3 ", late);
         });
     }

@@ -227,6 +227,26 @@ public class RaceTests
     }
 
     [Fact]
+    public void ATestDriveDrivesTheTestedCarsOwnSetupNotTheCurrentCars()
+    {
+        var save = Save(scores =>
+        {
+            var camaro = scores.Element("Cars").Elements().First(car => car.Element("TargetName").Value == "Camaro");
+            camaro.Element("Speed").Value = "200";
+            camaro.Element("ActiveWheel").Value = "Wheel_06";
+            camaro.Element("ActiveDetails").Add(new XElement("Deatail", "Spoiler"));
+        });
+        var output = Play.FromMenu(save, "click MainMenuManager.ToShopScene", "frames 60", "click ShopManager.TestDrive", "click DialogueWindow.Yes",
+            "frames 90", "scene", "show Player");
+        // The shop's first card, Vaz 2106: speed 140 (43.75 units), strength 2000, nitro 5, the first wheels, no details.
+        Assert.Contains("CarName=\"Vaz 2106\"", output);
+        Assert.Contains("maxSpeedForward=43.75 ", output);
+        Assert.Contains("MaxHp=2000 MaxNitroTime=5 ", output);
+        Assert.Contains("/Wheels/Wheel FL/Wheel_01(Clone) [", output);
+        Assert.DoesNotContain("/Details/Spoiler [", output);
+    }
+
+    [Fact]
     public void DerbyShowsItsPanelAndBotsScalesTheDamageAndADestroyedCarCannotResumeButGetsItsPlace()
     {
         var output = Race(Save(), "Derbi", "scene", "frames 150", "collide Player Wall 100", "show Player", "collide Player Wall 9000", "frames 120",
@@ -248,7 +268,8 @@ public class RaceTests
         var output = Race(Save(), "Challenges", "click DialogueWindow.Yes", "frames 60", "scene", "texts", "collide Player Wall 100", "show Player");
         Assert.Contains("scene Deadly Rocks, state GAMEPLAY", output);
         Assert.Equal("0:02", Play.Text(output, Hud + "Challenge Panel/Time"));
-        Assert.Contains("Hp=2100 ", output);
+        // The map's Mustang, strength 2400, less the hit of 100.
+        Assert.Contains("Hp=2300 ", output);
     }
 
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The garage: the car stand ("Cars" with a "&lt;car&gt;Pos" and its "Camera" per car), the two screenshot
-/// cameras, the garage screens (cars, upgrade, wheels, details, cart), the cart button and the top bar;
+/// cameras, the garage screens (cars, upgrade, skins, wheels, details, cart), the cart button and the top bar;
 /// and the cards that the screens make.
 /// </summary>
 public static partial class SceneTable
@@ -14,6 +14,7 @@ public static partial class SceneTable
     /// <summary>The tabs that the garage's animator shows in one state each, as its clips would.</summary>
     private static readonly Dictionary<string, GameState> GarageTabs = new Dictionary<string, GameState>
     {
+        ["Skins"] = GameState.GARAGE_SKINS,
         ["Wheels"] = GameState.GARAGE_WHEELS,
         ["Details"] = GameState.GARAGE_DETAILS,
         ["Cart"] = GameState.GARAGE_CART,
@@ -42,6 +43,9 @@ public static partial class SceneTable
                     .With("_screenManager", "@Garage Camera").With("_bigScreenManager", "@Big Screen Camera")),
                 new Obj("Canvas/Garage/Cars Cards", typeof(RectTransform)),
                 StatBars(new Obj("Canvas/Garage/Upgrade", typeof(UpgradeManager))),
+                new Obj("Canvas/Garage/Skins", typeof(SkinManager)).With("_cardPrefab", Asset("Garage Tuning Card"))
+                    .With("SkinsCardsPanel", "@Canvas/Garage/Skins/Cards").Inactive(),
+                new Obj("Canvas/Garage/Skins/Cards", typeof(RectTransform)),
                 new Obj("Canvas/Garage/Wheels", typeof(WheelManager)).With("_cardPrefab", Asset("Garage Tuning Card"))
                     .With("SkinsCardsPanel", "@Canvas/Garage/Wheels/Cards").Inactive(),
                 new Obj("Canvas/Garage/Wheels/Cards", typeof(RectTransform)),

@@ -22,7 +22,8 @@ namespace UnityEngine
         public static Object Load(string path) => Load(path, typeof(Object));
 
         // A prefab template for GameObjects; for other assets a file of that name (any extension) gives the asset:
-        // a TextAsset with its content, or a blank object of the type named after the file.
+        // a TextAsset with its content, or a blank object of the type named after the file (a material with a main
+        // texture of that name, as the skins' materials differ by their texture).
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance == typeof(Object) ? typeof(TextAsset) : systemTypeInstance;
@@ -33,6 +34,7 @@ namespace UnityEngine
             if (file is null || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
             Object asset = type == typeof(TextAsset) ? new TextAsset(File.ReadAllBytes(file)) : (Object)Activator.CreateInstance(type, true);
             asset.name = Path.GetFileNameWithoutExtension(file);
+            if (asset is Material material) material.properties[Shader.PropertyToID("_MainTex")] = new Texture { name = asset.name };
             return Cache[(path, type)] = asset;
         }
 
