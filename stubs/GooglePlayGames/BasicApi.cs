@@ -14,14 +14,12 @@ namespace GooglePlayGames.BasicApi
 
     public class LeaderboardScoreData
     {
-        public LeaderboardScoreData(string id, IScore playerScore, IScore[] scores)
+        public LeaderboardScoreData(IScore playerScore, IScore[] scores)
         {
-            Id = id;
             PlayerScore = playerScore;
             Scores = scores;
         }
 
-        public string Id { get; }
         /// <summary>The signed-in player's entry; null when the player has no score on the board.</summary>
         public IScore PlayerScore { get; }
         public IScore[] Scores { get; }
@@ -50,24 +48,14 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
 
-    public interface ISavedGameMetadata
-    {
-        bool IsOpen { get; }
-        string Filename { get; }
-        string Description { get; }
-        TimeSpan TotalTimePlayed { get; }
-        DateTime LastModifiedTimestamp { get; }
-    }
+    public interface ISavedGameMetadata { }
 
     public struct SavedGameMetadataUpdate
     {
-        public string UpdatedDescription { get; private set; }
-
         public class Builder
         {
-            SavedGameMetadataUpdate update;
-            public Builder WithUpdatedDescription(string description) { update.UpdatedDescription = description; return this; }
-            public SavedGameMetadataUpdate Build() => update;
+            public Builder WithUpdatedDescription(string description) => this;
+            public SavedGameMetadataUpdate Build() => new SavedGameMetadataUpdate();
         }
     }
 
@@ -78,6 +66,5 @@ namespace GooglePlayGames.BasicApi.SavedGame
         void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
         void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
-        void Delete(ISavedGameMetadata metadata);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin's PlayGamesPlatform: local sign-in, leaderboards and achievements kept in memory.
+// Stand-in for the Google Play Games plugin's PlayGamesPlatform: local sign-in, leaderboards kept in memory, achievements logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,13 +12,8 @@ namespace GooglePlayGames
     /// <summary>The player of this machine: id and name from the OS user, so they stay the same between runs.</summary>
     public class PlayGamesLocalUser
     {
-        readonly PlayGamesPlatform platform;
-        internal PlayGamesLocalUser(PlayGamesPlatform platform) { this.platform = platform; }
-
         public string id => "local:" + Environment.UserName;
         public string userName => Environment.UserName;
-        public bool authenticated => platform.IsAuthenticated();
-        public void Authenticate(Action<bool> callback) => platform.Authenticate(callback);
     }
 
     public class PlayGamesScore : IScore
@@ -36,8 +31,8 @@ namespace GooglePlayGames
     }
 
     /// <summary>
-    /// Signing in always succeeds (a local player, no Google account). Score reports and achievement progress are
-    /// kept (<see cref="ScoreReports"/>, <see cref="Achievements"/>) and logged; leaderboards are built from the
+    /// Signing in always succeeds (a local player, no Google account). Score reports are kept (<see cref="ScoreReports"/>)
+    /// and logged, achievement progress is logged; leaderboards are built from the
     /// kept reports. Reports need a signed-in player, otherwise their callback gets false.
     /// </summary>
     public class PlayGamesPlatform : ISocialPlatform
@@ -50,7 +45,7 @@ namespace GooglePlayGames
 
         PlayGamesPlatform()
         {
-            localUser = new PlayGamesLocalUser(this);
+            localUser = new PlayGamesLocalUser();
             savedGames = new LocalSavedGameClient(this);
         }
 
@@ -66,7 +61,6 @@ namespace GooglePlayGames
         }
 
         public readonly List<PlayGamesScore> ScoreReports = new List<PlayGamesScore>();
-        public readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
 
         public PlayGamesLocalUser localUser { get; }
 
@@ -93,7 +87,6 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (signedIn) Achievements[achievementID] = Math.Max(progress, Achievements.TryGetValue(achievementID, out var old) ? old : 0);
             Debug.Log("Play Games: achievement " + achievementID + " at " + progress + "%" + (signedIn ? string.Empty : " not reported: not signed in"));
             callback?.Invoke(signedIn);
         }
@@ -111,7 +104,7 @@ namespace GooglePlayGames
                 : new List<PlayGamesScore>();
             int player = best.FindIndex(s => s.userID == localUser.id);
             int first = start == LeaderboardStart.PlayerCentered && player >= 0 ? Math.Max(0, player - rowCount / 2) : 0;
-            callback(new LeaderboardScoreData(leaderboardId, player >= 0 ? best[player] : null,
+            callback(new LeaderboardScoreData(player >= 0 ? best[player] : null,
                 best.Skip(first).Take(rowCount).ToArray<IScore>()));
         }
 

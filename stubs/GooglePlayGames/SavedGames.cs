@@ -12,13 +12,10 @@ namespace GooglePlayGames
     {
         public bool IsOpen { get; set; }
         public string Filename { get; set; }
-        public string Description { get; set; }
-        public TimeSpan TotalTimePlayed { get; set; }
-        public DateTime LastModifiedTimestamp { get; set; }
         internal string Path => System.IO.Path.Combine(LocalSavedGameClient.Folder, Filename);
     }
 
-    /// <summary>Open, read, commit and delete saves, each answered at once; every call needs a signed-in player.</summary>
+    /// <summary>Open, read and commit saves, each answered at once; every call needs a signed-in player.</summary>
     class LocalSavedGameClient : ISavedGameClient
     {
         static readonly Regex ValidName = new Regex("^[a-zA-Z0-9._~-]{1,100}$");
@@ -33,9 +30,7 @@ namespace GooglePlayGames
         {
             if (!platform.IsAuthenticated()) { callback(SavedGameRequestStatus.AuthenticationError, null); return; }
             if (filename == null || !ValidName.IsMatch(filename)) { callback(SavedGameRequestStatus.BadInputError, null); return; }
-            var save = new LocalSavedGame { Filename = filename, IsOpen = true };
-            if (File.Exists(save.Path)) save.LastModifiedTimestamp = File.GetLastWriteTime(save.Path);
-            callback(SavedGameRequestStatus.Success, save);
+            callback(SavedGameRequestStatus.Success, new LocalSavedGame { Filename = filename, IsOpen = true });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -58,18 +53,7 @@ namespace GooglePlayGames
             var save = (LocalSavedGame)metadata;
             Directory.CreateDirectory(Folder);
             File.WriteAllBytes(save.Path, updatedBinaryData);
-            callback(SavedGameRequestStatus.Success, new LocalSavedGame
-            {
-                Filename = save.Filename,
-                Description = updateForMetadata.UpdatedDescription ?? save.Description,
-                TotalTimePlayed = save.TotalTimePlayed,
-                LastModifiedTimestamp = File.GetLastWriteTime(save.Path)
-            });
-        }
-
-        public void Delete(ISavedGameMetadata metadata)
-        {
-            if (Check(metadata) == SavedGameRequestStatus.Success) File.Delete(((LocalSavedGame)metadata).Path);
+            callback(SavedGameRequestStatus.Success, new LocalSavedGame { Filename = save.Filename });
         }
 
         SavedGameRequestStatus Check(ISavedGameMetadata metadata) =>

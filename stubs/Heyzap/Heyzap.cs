@@ -89,7 +89,6 @@ namespace Heyzap
         public delegate void AdDisplayListener(string adState, string adTag);
         static readonly HZAdSlot slot = new HZAdSlot("video", false);
         public static void Fetch() => slot.Fetch();
-        public static bool IsAvailable() => slot.IsAvailable;
         public static void ShowWithOptions(HZShowOptions showOptions) => slot.Show(showOptions);
         public static void SetDisplayListener(AdDisplayListener listener) => slot.listener = listener == null ? null : new Action<string, string>(listener);
     }

@@ -1,5 +1,4 @@
 // Stand-in for Photon PUN classic's PhotonNetwork: one local peer, no server; rooms hold only this player.
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ExitGames.Client.Photon;
@@ -20,16 +19,14 @@ public static class PhotonNetwork
     static GameObject handler;
     static readonly Queue<KeyValuePair<string, object[]>> pending = new Queue<KeyValuePair<string, object[]>>();
 
-    public static PhotonPlayer player { get; } = new PhotonPlayer(true, -1, string.Empty);
+    public static PhotonPlayer player { get; } = new PhotonPlayer(true, string.Empty);
     public static string playerName { get => player.NickName; set => player.NickName = value; }
     public static bool connected { get; private set; }
-    public static bool insideLobby { get; private set; }
     public static Room room { get; private set; }
     public static bool inRoom => room != null;
     public static bool isMasterClient => offline || inRoom;
     public static int countOfPlayers => connected && !offline ? 1 : 0;
     public static int countOfRooms => inRoom && !offline ? 1 : 0;
-    public static double time => Time.unscaledTime;
 
     public static bool offlineMode
     {
@@ -40,8 +37,6 @@ public static class PhotonNetwork
             if (inRoom) { Debug.LogError("PhotonNetwork: offlineMode can't change while in a room."); return; }
             offline = value;
             connected = value;
-            insideLobby = false;
-            if (value) Callback("OnConnectedToMaster");
         }
     }
 
@@ -50,7 +45,6 @@ public static class PhotonNetwork
         if (connected) { Debug.Log("Warning: PhotonNetwork: already connected."); return false; }
         connected = true;
         Debug.Log("PhotonNetwork: connected (local peer, game version " + gameVersion + ").");
-        Callback("OnConnectedToPhoton");
         OnMaster();
         return true;
     }
@@ -58,15 +52,13 @@ public static class PhotonNetwork
     public static void Disconnect()
     {
         room = null;
-        offline = connected = insideLobby = false;
-        player.ID = -1;
-        Callback("OnDisconnectedFromPhoton");
+        offline = connected = false;
     }
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
     {
         if (!connected || inRoom) { Debug.LogError("PhotonNetwork: CreateRoom needs a connection and no room."); return false; }
-        Enter(new Room(roomName ?? Guid.NewGuid().ToString(), roomOptions ?? new RoomOptions()), true);
+        Enter(new Room(roomOptions ?? new RoomOptions()));
         return true;
     }
 
@@ -74,15 +66,8 @@ public static class PhotonNetwork
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0)
     {
         if (!connected || inRoom) return false;
-        if (offline) Enter(new Room("offline room", new RoomOptions { MaxPlayers = expectedMaxPlayers }), false);
+        if (offline) Enter(new Room(new RoomOptions { MaxPlayers = expectedMaxPlayers }));
         else Callback("OnPhotonRandomJoinFailed", new object[] { (short)32760, "No match found" });
-        return true;
-    }
-
-    public static bool JoinRoom(string roomName)
-    {
-        if (!connected || inRoom) return false;
-        Callback("OnPhotonJoinRoomFailed", new object[] { (short)32758, "Game does not exist" });
         return true;
     }
 
@@ -90,8 +75,6 @@ public static class PhotonNetwork
     {
         if (!inRoom) return false;
         room = null;
-        player.ID = -1;
-        Callback("OnLeftRoom");
         if (!offline) OnMaster();
         return true;
     }
@@ -127,20 +110,15 @@ public static class PhotonNetwork
         finally { foreach (var view in views) { view.instantiationData = null; view.owner = null; } }
     }
 
-    static void Enter(Room newRoom, bool created)
+    static void Enter(Room newRoom)
     {
         room = newRoom;
-        insideLobby = false;
-        player.ID = 1;
-        if (created) Callback("OnCreatedRoom");
         Callback("OnJoinedRoom");
     }
 
     static void OnMaster()
     {
-        if (!autoJoinLobby) { Callback("OnConnectedToMaster"); return; }
-        insideLobby = true;
-        Callback("OnJoinedLobby");
+        if (autoJoinLobby) Callback("OnJoinedLobby");
     }
 
     internal static void Callback(string message, object argument = null)

@@ -32,14 +32,12 @@ public class PunRPC : Attribute { }
 
 public class PhotonPlayer
 {
-    public PhotonPlayer(bool isLocal, int id, string nickName)
+    public PhotonPlayer(bool isLocal, string nickName)
     {
         IsLocal = isLocal;
-        ID = id;
         NickName = nickName;
     }
 
-    public int ID { get; internal set; }
     public string NickName { get; set; }
     public bool IsLocal { get; }
     public Hashtable CustomProperties { get; } = new Hashtable();
@@ -48,15 +46,12 @@ public class PhotonPlayer
     {
         CustomProperties.Apply(propertiesToSet);
     }
-
-    public override string ToString() => "#" + ID + " '" + NickName + "'";
 }
 
 public class RoomOptions
 {
     public byte MaxPlayers;
     public bool IsOpen = true;
-    public bool IsVisible = true;
     public Hashtable CustomRoomProperties;
     public string[] CustomRoomPropertiesForLobby;
 }
@@ -64,26 +59,21 @@ public class RoomOptions
 public class TypedLobby
 {
     public static readonly TypedLobby Default = new TypedLobby();
-    public string Name = string.Empty;
 }
 
 public class RoomInfo
 {
-    public string Name { get; protected set; }
     public int MaxPlayers { get; set; }
     public bool IsOpen { get; set; } = true;
-    public bool IsVisible { get; set; } = true;
     public Hashtable CustomProperties { get; } = new Hashtable();
 }
 
 public class Room : RoomInfo
 {
-    public Room(string roomName, RoomOptions options)
+    public Room(RoomOptions options)
     {
-        Name = roomName;
         MaxPlayers = options.MaxPlayers;
         IsOpen = options.IsOpen;
-        IsVisible = options.IsVisible;
         if (options.CustomRoomProperties != null) CustomProperties.Apply(options.CustomRoomProperties);
     }
 
@@ -96,17 +86,7 @@ public class Room : RoomInfo
     }
 }
 
-public struct PhotonMessageInfo
-{
-    public PhotonMessageInfo(PhotonPlayer sender, PhotonView photonView)
-    {
-        this.sender = sender;
-        this.photonView = photonView;
-    }
-
-    public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
-}
+public struct PhotonMessageInfo { }
 
 /// <summary>What OnPhotonSerializeView writes (SendNext) or reads back in the same order (ReceiveNext).</summary>
 public class PhotonStream
@@ -121,10 +101,8 @@ public class PhotonStream
     }
 
     public bool isWriting { get; }
-    public int Count => data.Count;
     public void SendNext(object obj) => data.Add(obj);
     public object ReceiveNext() => data[read++];
-    public object[] ToArray() => data.ToArray();
 }
 
 /// <summary>
@@ -169,15 +147,9 @@ namespace Photon
     /// <summary>PUN's callbacks as overridable methods; PhotonNetwork sends them by name.</summary>
     public class PunBehaviour : MonoBehaviour
     {
-        public virtual void OnConnectedToPhoton() { }
-        public virtual void OnConnectedToMaster() { }
         public virtual void OnJoinedLobby() { }
-        public virtual void OnDisconnectedFromPhoton() { }
-        public virtual void OnCreatedRoom() { }
         public virtual void OnJoinedRoom() { }
-        public virtual void OnLeftRoom() { }
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
-        public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
         public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }

@@ -8,9 +8,6 @@ public static class LocalNotification
     public class Scheduled
     {
         public int Id;
-        public DateTime Due;
-        public string Title;
-        public string Message;
     }
 
     /// <summary>The notifications scheduled and not cancelled; one per id.</summary>
@@ -19,7 +16,7 @@ public static class LocalNotification
     public static void SendNotification(int id, TimeSpan delay, string title, string message)
     {
         Pending.RemoveAll(n => n.Id == id);
-        Pending.Add(new Scheduled { Id = id, Due = DateTime.Now + delay, Title = title, Message = message });
+        Pending.Add(new Scheduled { Id = id });
         Debug.Log("Notification " + id + " scheduled in " + delay + ": " + title + " - " + message);
     }
 
