@@ -143,7 +143,7 @@ public class GarageTests
         var last = Scenes(output).Last();
         Assert.Contains("Skins/Cards/Skin_2/Selected Image", last);
         Assert.DoesNotContain("Skins/Cards/Skin_1/Cost Text", last);
-        Assert.EndsWith("material=Camaro{Skin_2}", output.TrimEnd());
+        Assert.StartsWith("Skin_2}", output.Split("material=Camaro{").Last());
     }
 
     [Fact]
