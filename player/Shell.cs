@@ -40,14 +40,24 @@ public static class Shell
         switch (words[0])
         {
             case "frames":
-                Host.Frames(int.Parse(rest));
+                if (!int.TryParse(rest, out var count))
+                {
+                    output.WriteLine("usage: frames N");
+                    break;
+                }
+                Host.Frames(count);
                 break;
             case "click":
                 Click(rest, output);
                 Host.Frame();
                 break;
             case "key":
-                Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                if (!Enum.TryParse(rest, true, out KeyCode key))
+                {
+                    output.WriteLine("usage: key NAME (a KeyCode: Escape, R, UpArrow, ...)");
+                    break;
+                }
+                Host.PressKey(key);
                 Host.Frame();
                 break;
             case "texts":
