@@ -37,7 +37,7 @@ public class CarCustomisationManager : Photon.MonoBehaviour
                     {
                         _carDamageManager.ActiveCarType = ActiveCarType.NETWORK_PLAYER;//Такого нет в сингл плеер реджиме
                     }
-                    else if (photonView.instantiationData == null || !(bool)photonView.instantiationData[0])
+                    else if (photonView.instantiationData != null && !(bool)photonView.instantiationData[0])
                     {
                         _carDamageManager.ActiveCarType = ActiveCarType.NETWORK_AI;
                     }
@@ -251,7 +251,7 @@ public class CarCustomisationManager : Photon.MonoBehaviour
     {
         if (_carDamageManager && _carDamageManager.ActiveCarType == ActiveCarType.NETWORK_AI)
         {
-            InGameMessages.ShowMessage(UserNetworkState.Connected, UserName);
+            InGameMessages.ShowMessage(UserNetworkState.Disconnected, UserName);
         }
         RespawnCar.MuteCarCallback -= MuteCar;
     }

@@ -800,36 +800,34 @@ public class CarDamageManager : Photon.PunBehaviour
             case GameMode.Career:
                 break;
             case GameMode.Derbi:
-                // In offline derby, kills in the first 5 seconds of the round are not counted.
-                if (StatisticsVariable.Instance.CurrentTime > 5)
+                // In offline derby, kills in the first 5 seconds of the round are not counted, but
+                // the car is out all the same.
+                if (_lastCarCollided && StatisticsVariable.Instance.CurrentTime > 5)
                 {
-                    if (_lastCarCollided)
+                    InGameMessages.ShowMessage(UserNetworkState.Destroy, CarCustomisationManager.UserName, _lastCarCollided.CarCustomisationManager.UserName);
+                    _lastCarCollided.DestroyedCars++;
+                }
+                StatisticsVariable.Instance.PlayersNumber--;
+                if (ActiveCarType != ActiveCarType.LOCAL_PLAYER)
+                {
+                    // When an AI dies and only one car is left, that last car is the player,
+                    // so the player wins and gets the reward.
+                    if (StatisticsVariable.Instance.PlayersNumber == 1)
                     {
-                        InGameMessages.ShowMessage(UserNetworkState.Destroy, CarCustomisationManager.UserName, _lastCarCollided.CarCustomisationManager.UserName);
-                        _lastCarCollided._destroyedCars++;
+                        StartCoroutine(AdDisplayer.Instance.ShowInterstitial("derbi-victory"));
+                        Scores.Instance.Money += 500;
+                        StartCoroutine(ShowMessage(1));
+                        AchievementUnlocker.Instance.UnlockAchievement(AchievementType.CHAMPION);
                     }
-                    StatisticsVariable.Instance.PlayersNumber--;
-                    if (ActiveCarType != ActiveCarType.LOCAL_PLAYER)
+                }
+                else if (ActiveCarType == ActiveCarType.LOCAL_PLAYER)
+                {
+                    StartCoroutine(AdDisplayer.Instance.ShowInterstitial("derbi-defeat"));
+                    if (StatisticsVariable.Instance.PlayersNumber > 2)
                     {
-                        // When an AI dies and only one car is left, that last car is the player,
-                        // so the player wins and gets the reward.
-                        if (StatisticsVariable.Instance.PlayersNumber == 1)
-                        {
-                            StartCoroutine(AdDisplayer.Instance.ShowInterstitial("derbi-victory"));
-                            Scores.Instance.Money += 500;
-                            StartCoroutine(ShowMessage(1));
-                            AchievementUnlocker.Instance.UnlockAchievement(AchievementType.CHAMPION);
-                        }
+                        AchievementUnlocker.Instance.UnlockAchievement(AchievementType.NOT_CHAMPION);
                     }
-                    else if (ActiveCarType == ActiveCarType.LOCAL_PLAYER)
-                    {
-                        StartCoroutine(AdDisplayer.Instance.ShowInterstitial("derbi-defeat"));
-                        if (StatisticsVariable.Instance.PlayersNumber > 2)
-                        {
-                            AchievementUnlocker.Instance.UnlockAchievement(AchievementType.NOT_CHAMPION);
-                        }
-                        StartCoroutine(ShowMessage(StatisticsVariable.Instance.PlayersNumber));
-                    }
+                    StartCoroutine(ShowMessage(StatisticsVariable.Instance.PlayersNumber + 1));
                 }
                 break;
             case GameMode.OnlineDerbi:

@@ -22,7 +22,7 @@ public class EnemyTableController : MonoBehaviour {
 
     /// <summary>
     /// The list is static, so cars added before this controller exists are still recorded. Their
-    /// circle and row are created only when Instance is set at the moment they are added.
+    /// circle and row are created when it wakes.
     /// </summary>
     private static List<CarDamageManager> _carsDamage = new List<CarDamageManager>();
     private Coroutine _coroutine;
@@ -30,6 +30,7 @@ public class EnemyTableController : MonoBehaviour {
     private void Awake()
     {
         Instance = this;
+        _carsDamage.ForEach(AddHealthCircle);
     }
 
     private void Start()
@@ -219,6 +220,7 @@ public class EnemyTableController : MonoBehaviour {
         _leaderBoard.gameObject.SetActive(!close);
         _openLeadersRectTransform.localScale = new Vector3(1, close ? 1 : -1, 1);
         _openLeadersRectTransform.anchoredPosition = new Vector2(41f, close ? -50f : -86f);
+        if (_coroutine != null) StopCoroutine(_coroutine);
         _coroutine = null;
     }
 

@@ -38,6 +38,7 @@ public class MeteorManager : MonoBehaviour
 
     private void OnEnable()
     {
+        _breakMeteors = false;
         _coroutine = StartCoroutine(SpawnMeteor());
     }
 
@@ -45,8 +46,8 @@ public class MeteorManager : MonoBehaviour
     {
         while (!_breakMeteors)
         {
-            // curTime starts at zero, so the first meteor falls right after enabling; later waits
-            // come from the min/max range.
+            // curTime starts at zero, so the first meteor falls right after the first enabling;
+            // later waits come from the min/max range.
             yield return new WaitForSeconds(curTime);
             // With no tagged player the loop just waits again, so spawning resumes when a player
             // appears.
@@ -92,12 +93,12 @@ public class MeteorManager : MonoBehaviour
         _breakMeteors = true;
         StopCoroutine(_coroutine);
 
-        // Pooled meteors are destroyed, not deactivated, so the pool holds destroyed references
-        // after this.
+        // Pooled meteors are destroyed, not deactivated, so the pool is emptied and filled anew.
         foreach (var meteor in _meteorsPool)
         {
             Destroy(meteor);
         }
+        _meteorsPool.Clear();
     }
 
 }

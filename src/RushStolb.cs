@@ -16,11 +16,9 @@ public class RushStolb : MonoBehaviour
         if (!_needDestroy || _destroyed)
             return;
 
-        // Set before the player check, so any first collision, even not with the player, ends
-        // further handling.
-        _destroyed = true;
         if (!CarDamageManager.CheckOnPlayerTag(other.transform))
             return;
+        _destroyed = true;
 
         if (GetComponent<Rigidbody>())
         {

@@ -23,7 +23,8 @@ public class SpeedBooster : MonoBehaviour
 
     private void OnCollisionExit(Collision other)
     {
-        // Any leaving collider clears the player, even if the player is still touching.
-        _player = null;
+        // Only the player's car leaving clears it.
+        if (other.gameObject.GetComponent<CarDamageManager>() == _player)
+            _player = null;
     }
 }

@@ -56,6 +56,7 @@ public class UFOCatchPlayer : MonoBehaviour
         {
             return;
         }
+        cTag = false;
 
         if (_glitch.enabled)
         {

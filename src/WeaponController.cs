@@ -115,7 +115,8 @@ public class WeaponController : MonoBehaviour
 
         foreach (GameObject player in _players)
         {
-            if (player == _myGameObject)
+            // A car destroyed since the last refresh is skipped.
+            if (!player || player == _myGameObject)
             {
                 continue;
             }

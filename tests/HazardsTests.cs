@@ -85,17 +85,19 @@ public class HazardsTests
     public void MeteorsFallNearThePlayerAtIntervalsAndOneCanDestroyTheCar()
     {
         var scenes = Race("Cariere", 7,
-            "scene", "show CAR", "show Meteor(Clone)", "frames 90", "scene", "frames 450", "scene", "collide CAR Meteor(Clone) 3000", "show CAR").Split("scene Deadly Rocks");
-        // One every 6 to 10 s: none more after 3 s, three or four after 20 s.
+            "scene", "show CAR", "show Meteor(Clone)", "frames 90", "scene", "frames 450", "scene",
+            "click MeteorManager.set_enabled false", "click MeteorManager.set_enabled true", "frames 330", "scene",
+            "collide CAR Meteor(Clone) 3000", "show CAR").Split("scene Deadly Rocks");
+        // One every 6 to 10 s: none more after 3 s, three or four after 20 s; switched off and on, they are gone and fall again.
         var meteors = scenes.Skip(1).Select(scene => Regex.Matches(scene, @"  Meteor\(Clone\) \[").Count).ToArray();
-        Assert.True(meteors[0] == 1 && meteors[1] == 1 && meteors[2] >= 3 && meteors[2] <= 4);
+        Assert.True(meteors[0] == 1 && meteors[1] == 1 && meteors[2] >= 3 && meteors[2] <= 4 && meteors[3] == 1);
         // 20 above the car, from 20 behind to 4 ahead on x and within 10 on z.
         var at = Numbers(Regex.Match(scenes[1], @"Meteor\(Clone\) at \((.*?)\) .* tag Meteor").Groups[1].Value, Number);
         Assert.InRange(at[0], -20f, 4f);
         Assert.InRange(at[1] - Numbers(scenes[1], CarHeight)[0], 19.9f, 20.1f);
         Assert.InRange(at[2], -10.5f, 9.5f);
         // What the "destroyed by a meteor" target reads: the car destroyed, the last thing it hit a meteor.
-        Assert.Contains("Destroyed=True LastColliderObject=Meteor(Clone)", scenes[3]);
+        Assert.Contains("Destroyed=True LastColliderObject=Meteor(Clone)", scenes[4]);
     }
 
     [Fact]
@@ -258,10 +260,12 @@ public class HazardsTests
     {
         var output = Race("Cariere", 4,
             "frames 600", "show UFO", "collide CAR UFO 5", "show UFO",
-            "trigger enter CAR Beam", "show UFO", "trigger leave CAR Beam", "frames 20", "show UFO", "frames 15", "show UFO", "show Physics.gravity",
+            "trigger enter CAR Beam", "show UFO", "trigger enter Ground Beam", "trigger leave Ground Beam", "frames 35", "show UFO",
+            "trigger leave CAR Beam", "frames 20", "show UFO", "frames 15", "show UFO", "show Physics.gravity",
             "trigger enter CAR Beam", "show UFO", "show Physics.gravity");
-        // A hit ends the chase; the beam still catches while it roams; let go, it roams on and its beam does nothing.
-        Assert.Equal(new[] { "Follow", "Free", "Catched", "Catched", "AfterCatched", "AfterCatched" }, All(output, @"CurType=(\w+)"));
+        // A hit ends the chase; the beam still catches while it roams, and holds the car when something else leaves it;
+        // let go, it roams on and its beam does nothing.
+        Assert.Equal(new[] { "Follow", "Free", "Catched", "Catched", "Catched", "AfterCatched", "AfterCatched" }, All(output, @"CurType=(\w+)"));
         Assert.Equal(new[] { "(0.00, -9.81, 0.00)", "(0.00, -9.81, 0.00)" }, All(output, Gravity));
     }
 

@@ -193,6 +193,46 @@ public class OnlineTests
             Assert.DoesNotContain("Dust Gun(Clone) [", fired.Split("\nscene")[1]);
             Assert.InRange(target.MaxHp - target.Hp, 495f, 505f);
             Assert.Contains("MeshRenderer enabled=True", fired);
+            // Armed again, the nearest car gone (as one that leaves an online game), the gun turns to the next at once.
+            var bots = Bots();
+            game.Run("place Player 0 0.2 0", "place " + bots[0] + " 0 0.2 -200", "place " + bots[1] + " 0 0.2 10", "place " + bots[2] + " 20 0.2 0",
+                "trigger enter Player \"Weapon Container\"");
+            var next = Car(bots[2]);
+            var hp = next.Hp;
+            PhotonNetwork.Destroy(World.Find(bots[1].Trim('"')));
+            game.Run("frames 20");
+            Assert.True(next.Hp < hp);
+        });
+    }
+
+    [Fact]
+    public void CarsThatStartBeforeTheTableWakesGetTheirCirclesAndPlaces()
+    {
+        InGame(game =>
+        {
+            GameObject table = null;
+            var build = Host.Scenes["Derbi 1"];
+            Host.Scenes["Derbi 1"] = () =>
+            {
+                build();
+                (table = GameObject.Find("HUD/Enemy Table")).SetActive(false);
+            };
+            Derby(game);
+            table.SetActive(true);
+            var rammed = Run(game, "collide " + Bots()[0] + " Player 60", "texts");
+            Assert.Equal(4, Count(rammed, Table + @"Circles/Enemy Circle\(Clone\)/Place/Number: \d"));
+        });
+    }
+
+    [Fact]
+    public void AnOwnCarMadeOnlineWithoutDataIsThePlayersNotABot()
+    {
+        InGame(game =>
+        {
+            OnlineDerby(game);
+            var car = PhotonNetwork.Instantiate(Scores.Instance.CurrentCar, new Vector3(0f, 0.2f, 40f), Quaternion.identity, 0);
+            game.Run("frames 2");
+            Assert.Equal("User " + Scores.Instance.UserID, car.name);
         });
     }
 
@@ -231,11 +271,11 @@ public class OnlineTests
             Assert.True(Car(bots[0]).Destroyed);
             Assert.Equal("0", Play.Text(early, Panel + "Kills"));
             Assert.DoesNotContain("destroyed", early);
-            Assert.Contains("PlayersNumber=4 ", early);
+            Assert.Contains("PlayersNumber=3 ", early);
             var late = Run(game, "frames 120", "collide Player " + bots[1] + " 1500", "frames 2", "texts", "show Statistics");
             Assert.Equal("1", Play.Text(late, Panel + "Kills"));
             Assert.Contains("Text: Player destroyed " + Car(bots[1]).CarCustomisationManager.UserName, late);
-            Assert.Contains("PlayersNumber=3 ", late);
+            Assert.Contains("PlayersNumber=2 ", late);
         });
     }
 

@@ -270,8 +270,8 @@ public class RaceTests
         // A hit counts double in derby, and a third of that when it is not a car: 100 * 2 * 0.33.
         Assert.Contains("Hp=2134 ", output);
         Assert.Contains("scene Derbi 1, state PAUSE", output);
-        // Out after five seconds, of four cars: third; the dialog's Yes leads to the menu.
-        Assert.Equal("3", Play.Text(output, "HUD/Game Over Dialog Window(Clone)/Place"));
+        // Out first of four cars: fourth; the dialog's Yes leads to the menu.
+        Assert.Equal("4", Play.Text(output, "HUD/Game Over Dialog Window(Clone)/Place"));
         Assert.Contains("scene MenuScene, state MAIN_MENU", output);
     }
 
