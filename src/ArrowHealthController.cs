@@ -112,7 +112,7 @@ public class ArrowHealthController : MonoBehaviour
 
 	void PositionArrow()
 	{
-		Vector3 screenPos = Camera.main.WorldToScreenPoint(_carObjectTransform.localPosition + Vector3.zero);
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(_carObjectTransform.position + Vector3.zero);
 
 		float angle;
 

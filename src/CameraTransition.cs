@@ -102,12 +102,8 @@ public class CameraTransition : MonoBehaviour
         float turnx = 0f;
         float turny = 0f;
 
-        if (Input.touchCount != 1)
-        {
-            return;
-        }
-        
-        switch (Input.GetTouch(0).phase)
+        // Without exactly one finger nothing turns, but the easing below goes on.
+        switch (Input.touchCount == 1 ? Input.GetTouch(0).phase : TouchPhase.Canceled)
         {
             case TouchPhase.Began:
                 // A drag that starts over UI never sets rotating, so it cannot orbit the camera.
@@ -157,10 +153,10 @@ public class CameraTransition : MonoBehaviour
         this.transform.localRotation = Quaternion.Slerp(this.transform.localRotation, _mTransformTargetRot, _mTurnSmoothing * Time.deltaTime);
     }
 
-    void FixedUpdate()
+    void Update()
     {
         // Zoom needs two touches and rotation exactly one, so only one of them acts in a given
-        // step.
+        // frame. Touches change once a frame, so they are read once a frame.
         ProcessZoom();
         HandleRotationMovement();
     }

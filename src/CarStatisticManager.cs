@@ -294,8 +294,10 @@ public class CarStatisticManager : MonoBehaviour {
                 GameManager.Instance.ReverseCountText.text = reverseCount.ToString();
             }
         } else {
-            // Any other frame hides the countdown and restarts the stuck timer.
-            GameManager.Instance.ReverseCountText.gameObject.SetActive(false);
+            // Any other frame hides the human's countdown and restarts the stuck timer.
+            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+                GameManager.Instance.ReverseCountText.gameObject.SetActive(false);
+            }
             _turnOutTime = 0;
         }
     }
@@ -359,9 +361,13 @@ public class CarStatisticManager : MonoBehaviour {
         _windupRotationZ += _deltaRotationZ;
         int flipCountZ = Mathf.Abs((int)(_windupRotationZ / 360));
 
-        // The integer halving means one full turn on a single axis adds nothing. The windup totals
-        // are never reset here, so the same turns are added again on every airborne frame.
+        // The integer halving means one full turn on a single axis adds nothing. Counted turns are
+        // taken out of the windup totals, so they are not added again on the next airborne frame.
         FlipCarNumbers += (flipCountX + flipCountZ) / 2;
+        if (flipCountX + flipCountZ >= 2) {
+            _windupRotationX %= 360;
+            _windupRotationZ %= 360;
+        }
     }
 
     void CheckOnFly() {
@@ -443,6 +449,9 @@ public class CarStatisticManager : MonoBehaviour {
     public void NextCheckpoint() {
         if (CurrentPoint + 1 == RaceManager.Instance.GetCheckpointsCount()) {
             CurrentLap++;
+            if (CurrentLapTime < BestLapTime) {
+                BestLapTime = CurrentLapTime;
+            }
             // Only the exact lap count ends the race; AI cars and network cars go on to the lap
             // reset below.
             if (CurrentLap == RaceManager.Instance.LapsCount) {
@@ -480,9 +489,6 @@ public class CarStatisticManager : MonoBehaviour {
                 }
             }
 
-            if (CurrentLapTime < BestLapTime) {
-                BestLapTime = CurrentLapTime;
-            }
             CurrentPoint = 0;
             CurrentLapTime = 0;
         } else {

@@ -123,7 +123,7 @@ public class InGameMessages : MonoBehaviour
             {
                 time += Time.deltaTime;
                 _countdownText.sizeDelta = Vector2.Lerp(startSize, Vector2.zero, time / 1f);
-                yield return new WaitForSeconds(Time.deltaTime);
+                yield return null;
             }
             _countdownText.gameObject.SetActive(false);
             countDownValue--;

@@ -27,12 +27,11 @@ public class RaceManager : MonoBehaviour
     }
 
     /// <summary>
-    /// PingPong bounces the next index back instead of wrapping; with 5 checkpoints, point 4 gives
-    /// next index 5, which PingPong returns unchanged and out of range.
+    /// The next index wraps past the end; with 5 checkpoints, point 4 gives next index 0.
     /// </summary>
     private float GetDistanceByCheckpoint(CarStatisticManager carStatisticManager )
     {
-        return Vector3.Distance(_checkpoints[(int)Mathf.PingPong(carStatisticManager.CurrentPoint + 1, _checkpoints.Count)].position, carStatisticManager.transform.position);
+        return Vector3.Distance(_checkpoints[(carStatisticManager.CurrentPoint + 1) % _checkpoints.Count].position, carStatisticManager.transform.position);
     }
 
     private void SortCarByLap()

@@ -165,9 +165,12 @@ public class HazardsTests
                 "click Banner:ColorChange.OnPointerUp tap", "show Banner/Attraction", "show Banner", "frames 15", "show Banner",
                 "click AutoType.SetText Welcome to the fair", "frames 3", "texts", "frames 30", "texts",
                 "collide CAR Wall 150", "show \"Main Camera\"", "show Windshield", "show \"Rear Window\"", "frames 30", "show \"Main Camera\"", "scene",
+                "touch Began 100,100 0,0", "touch Moved 120,100 20,0", "touch Moved 140,100 20,0", "touch Ended 140,100 0,0", "frames 90", "show \"Orbit Rig\"",
             }).ToArray());
         // One finger orbits the rig; two fingers moving apart zoom in.
         Assert.Matches(@"Orbit Rig at \(-30.00, 10.00, 50.00\) turned \(0.00, [1-9]", output);
+        // 2.5 degrees a frame that the finger moves, eased all the way after it lifts: three such frames in all.
+        Assert.Contains("Orbit Rig at (-30.00, 10.00, 50.00) turned (0.00, 7.50, 0.00)", output.Split("\nscene").Last());
         Assert.True(Numbers(output, @"Pivot/Camera at \(.*?, .*?, " + Number)[0] > 44.01f);
         // The cube turns its panels; the wheel spins up with the gas.
         var last = output.Split("scene Attraction").Last();

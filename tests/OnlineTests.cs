@@ -273,4 +273,18 @@ public class OnlineTests
         Assert.Contains("Rigidbody velocity=(0.00, 0.00, 0.00)", cars[1]);
         Assert.Contains("CurrentPoint=1 ", cars[1]);
     }
+
+    [Fact]
+    public void OnlineRaceBotsAimAtTheNextCheckpointAndFromTheLastAtTheFirst()
+    {
+        InGame(game =>
+        {
+            game.Run("click MainMenuManager.ToOnline", "frames 30", "click BaseDialogueWindow.Yes", "click \"Online Card(Clone)#2\":OnlineCardManager.ConnectToGame");
+            Until(game, () => Object.FindObjectsOfType<VehicleAI_Input>().Any(ai => ai.closest));
+            var bot = Object.FindObjectsOfType<VehicleAI_Input>().First(ai => ai.closest);
+            Assert.Equal("Checkpoint 1", bot.closest.name);
+            game.Run("trigger enter \"" + bot.name + "\" \"Checkpoint 1\"", "trigger enter \"" + bot.name + "\" \"Checkpoint 2\"");
+            Assert.Equal("Checkpoint 0", bot.closest.name);
+        });
+    }
 }

@@ -169,13 +169,20 @@ public class RaceTests
     }
 
     [Fact]
-    public void ACarStuckOffTheGroundIsPutBackOnItsWheelsAfterACount()
+    public void ACarStuckOffTheGroundIsPutBackOnItsWheelsAfterACountAndTwoRollsInTheAirAreAFlip()
     {
-        var output = Career("hold UpArrow 30", "place Player 0 0.2 0 0 0 180", "frames 40", "texts", "frames 30", "texts", "frames 40", "texts", "frames 60", "show Player");
+        // Two rolls in the air, 60 degrees a frame, then five more frames in the air.
+        var rolls = Enumerable.Range(1, 12).Select(i => "place Player 0 30 0 0 0 " + i * 60 % 360);
+        var output = Career(new[] { "hold UpArrow 30", "place Player 0 0.2 0 0 0 180", "frames 40", "texts", "frames 30", "texts", "frames 40", "texts",
+            "frames 60", "show Player" }.Concat(rolls).Concat(new[] { "frames 5", "show Player" }).ToArray());
         Assert.Equal(new[] { "3", "2", "1" }, output.Split(Hud + "Reverse Count: ").Skip(1).Select(line => line.Split('\n')[0]));
-        var car = output.Split("\nUser ").Last();
-        Assert.Contains("turned (0.00, 0.00, 0.00)", car);
-        Assert.Contains("OnGround=True", car);
+        var cars = output.Split("\nUser ").Skip(1).ToArray();
+        Assert.Contains("turned (0.00, 0.00, 0.00)", cars[0]);
+        Assert.Contains("OnGround=True", cars[0]);
+        Assert.Contains("FlipCarNumbers=1 ", cars[1]);
+        // In a derby the bots, driving, leave the player's count alone.
+        var derby = Race(Save(), "Derbi", "frames 150", "place Player 0 0.2 0 0 0 180", "frames 40", "texts");
+        Assert.Equal("3", Play.Text(derby, Hud + "Reverse Count"));
     }
 
     [Fact]

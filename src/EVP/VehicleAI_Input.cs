@@ -90,10 +90,9 @@ namespace EVP
             switch (Scores.Instance.GameMode)
             {
                 case GameMode.OnlineRace:
-                // PingPong bounces the index back instead of wrapping past the end. With 5
-                // checkpoints, CurrentPoint 2 gives index 3, and CurrentPoint 4 gives PingPong(5,
-                // 4) = 3.
-                closest = RaceManager.Instance.GetCheckpointByIndex((int)Mathf.PingPong(_carStatisticManager.CurrentPoint + 1, RaceManager.Instance.GetCheckpointsCount() - 1)).gameObject;
+                // The next checkpoint, wrapping past the end. With 5 checkpoints, CurrentPoint 2
+                // gives index 3, and CurrentPoint 4 gives index 0.
+                closest = RaceManager.Instance.GetCheckpointByIndex((_carStatisticManager.CurrentPoint + 1) % RaceManager.Instance.GetCheckpointsCount()).gameObject;
                 // Aims 10 units past the checkpoint along its forward axis.
                 closestPos = closest.transform.position + (closest.transform.forward * 10);
                 break;
@@ -219,8 +218,10 @@ namespace EVP
 
         void Sensors()
         {
-            // flag is rebuilt from zero on every call. Each hit adds or takes 0.5.
+            // flag is rebuilt from zero on every call. Each hit adds or takes 0.5. The throttle
+            // starts from full on every call too, and the probes below may cut it.
             flag = 0;
+            throttleAndBrakeAxis = 1;
             float avoidSteer = 0;
 
             RaycastHit hit_;
@@ -236,11 +237,10 @@ namespace EVP
 
 
             // A "Player" straight ahead within sensorLength - 5 (25 by default) sets Nitro, unless
-            // Nitro is already on or the car is reversing. Otherwise a hit clears it, and a miss
-            // leaves it as it was.
+            // the car is reversing. Otherwise a hit clears it, and a miss leaves it as it was.
             if (Physics.Raycast(sensorStartPos, transform.forward, out hit_, sensorLength - 5))
             {
-                if (hit_.transform.CompareTag(_enemyTag) && !_carDamageManager.Nitro && !reversing)
+                if (hit_.transform.CompareTag(_enemyTag) && !reversing)
                 {
                     _carDamageManager.Nitro = true;
                     Debug.DrawLine(sensorStartPos, hit_.point, Color.green);
@@ -351,7 +351,6 @@ namespace EVP
                 }
             } else if (!reversing) {
                 reverCounter = 0;
-                throttleAndBrakeAxis = 1;
             }
 
             // Reverses at full brake axis for reverFor seconds, then goes back to driving forward.
