@@ -25,8 +25,11 @@ public class AchievementUnlocker : MonoBehaviour
         switch (valueType)
         {
             case ValueType.LEVEL:
-                if (newValue >= 1 &&
-                    newValue < 5)
+                if (newValue < 1)
+                {
+                    break;
+                }
+                if (newValue < 5)
                 {
                     UnlockAchievement(AchievementType.BEGGINER);
                 }
@@ -48,8 +51,11 @@ public class AchievementUnlocker : MonoBehaviour
                 }
                 break;
             case ValueType.DESTROYED:
-                if (newValue >= 1 &&
-                    newValue < 5)
+                if (newValue < 1)
+                {
+                    break;
+                }
+                if (newValue < 5)
                 {
                     UnlockAchievement(AchievementType.NOT_CONCURRENCE);
                 }

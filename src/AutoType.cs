@@ -23,6 +23,7 @@ public class AutoType : MonoBehaviour
         Break = false;
         _message = message;
         _text.text = string.Empty;
+        StopAllCoroutines();
         StartCoroutine(TypeText());
     }
 

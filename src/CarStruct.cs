@@ -177,11 +177,11 @@ public class CarsAndLevelsStruct {
 		}
 		
 		var result = new List<SkinStruct>();
-		if (onlyUserCars) {
+		// With no entry for a bought car in buySkins, the picks are drawn as for any car.
+		if (onlyUserCars && buySkins.Any(win => Scores.Instance.Cars.Any(car => car.Buyed && car.TargetName == win.CarName))) {
 			var buyedCars = Scores.Instance.Cars.Where(car => car.Buyed).Select(car => car.TargetName).ToList();
 			bool success = false;
-			// Reshuffles until the 10 picks include a bought car; this never ends if buySkins has
-			// no entry for a bought car.
+			// Reshuffles until the 10 picks include a bought car.
 			while (!success) {
 				result = buySkins.OrderBy(x => random.Next()).Take(10).ToList();
 				if (result.Any(win => buyedCars.Contains(win.CarName))) {

@@ -632,7 +632,7 @@ public class Scores
                 }
             }
         }
-        return new SelfScore() { TargetName = sName };
+        return new SelfScore() { TargetName = sName != string.Empty ? sName : CurrentMap };
     }
 
     public LevelStruct GetCurrentMap(string sName = "")
@@ -661,7 +661,7 @@ public class Scores
         }
         var self = new SelfScore();
         CarStruct car = GetCurrentCar(sName);
-        self.TargetName = sName;
+        self.TargetName = sName != string.Empty ? sName : CurrentCar;
         self.Speed = car.Speed;
         self.NitroTime = car.NitroTime;
         self.Strength = car.Strength;

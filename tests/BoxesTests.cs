@@ -130,6 +130,19 @@ public class BoxesTests
         scores.Points = 20000;
         Assert.Equal(30, scores.Level);
         Assert.Equal(3, scores.AvailablesPlatinumBoxes);
+        // The menu and the profile show the last level's progress.
+        var output = Play.FromMenu(SaveWith(save => save.Points = 20000), "click MainMenuManager.ToProfile", "frames 60", "texts");
+        Assert.Equal("30", Play.Text(output, "Canvas/UpPanel/_currentLevel"));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void AFirstBoxWithNoBoughtCarGivesAnItemOfAnyCar()
+    {
+        var save = SaveWith(scores => { scores.AvailablesSimpleBoxes = 1; scores.GetCurrentCarScore("Camaro").Buyed = false; });
+        var output = Play.FromMenu(save, "click UpPanelManager.ToBoxes", "frames 60", "click Simple/BoxPanel:Button.onClick", "frames 5", "texts");
+        Assert.Equal(10, Lines(output, "Canvas/Show Box(Clone)/_itemTexts").Length);
+        Assert.NotNull(Play.Text(output, "Canvas/Show Box(Clone)/_itemText"));
     }
 
     [Fact]

@@ -26,6 +26,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Messages.Call(this, methodName));
         public void StopCoroutine(Coroutine routine) { if (routine is not null) routine.done = true; }
+        public void StopAllCoroutines() => Host.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
