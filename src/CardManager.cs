@@ -36,7 +36,7 @@ public class CardManager : BaseCardManager {
 			NeedToUnlockText.text = (Scores.Instance.GetCurrentMap(LevelName).StarsForOpen - Scores.Instance.Cups).ToString();
 		} else {
 			transform.Find("Tint Image").gameObject.SetActive(false);
-			_notOpeningGameObject.SetActive(false);
+			if (_notOpeningGameObject) _notOpeningGameObject.SetActive(false);
 			transform.Find("Button Mask/Start Game Button").GetComponent<Button>().onClick.AddListener(() => {
 				if (GameMode == GameMode.Career && LevelName != "Attraction") {
 					// No pre-load video ad for the Attraction level.

@@ -150,9 +150,9 @@ public class CartManager : MonoBehaviour
             cost.GetComponentInChildren<Text>().text = element.Cost.ToString();
             tr.Find("Remove Button").GetComponent<Button>().onClick.AddListener(delegate
             {
-                // Removal is by buy type, and the garage preview for that type is reset so the car
-                // no longer shows an unpaid item.
-                CartButtonManager.RemoveElement(element1.BuyType, string.Empty, true);
+                // Removal is by buy type and name, and the garage preview for that type is reset so
+                // the car no longer shows an unpaid item.
+                CartButtonManager.RemoveElement(element1.BuyType, element1.Name, true);
                 switch (element1.BuyType)
                 {
                     case BuyType.SKIN:

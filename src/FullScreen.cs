@@ -157,9 +157,10 @@ public class FullScreen : MonoBehaviour
             return;
         }
 
-        // Frees the GPU buffer so the next capture makes new ones.
+        // Frees the buffers so the next capture makes new ones.
         Destroy(_renderTexture);
         _renderTexture = null;
+        Destroy(_screenShot);
         _screenShot = null;
         gameObject.SetActive(false); // turn off the camera
     }

@@ -254,6 +254,7 @@ public class GarageManager : MonoBehaviour
         while (time < needTime) {
             time += Time.deltaTime;
             var newPositionY = Mathf.Lerp(lastYPosition, newYPosition, time / needTime);
+            cardsRectTransform.anchoredPosition = new Vector2(cardsRectTransform.anchoredPosition.x, newPositionY);
             yield return new WaitForSeconds(Time.deltaTime);
         }
     }
@@ -265,6 +266,7 @@ public class GarageManager : MonoBehaviour
         while (time < needTime) {
             time += Time.deltaTime;
             var newPositionX = Mathf.Lerp(lastXPosition, newXPosition, time / needTime);
+            cardsRectTransform.anchoredPosition = new Vector2(newPositionX, cardsRectTransform.anchoredPosition.y);
             yield return new WaitForSeconds(Time.deltaTime);
         }
     }

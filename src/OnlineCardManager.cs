@@ -112,6 +112,7 @@ public class OnlineCardManager : BaseCardManager
 		// Marks a dialog as open until CancelSearch clears it.
 		BaseDialogueWindow.DialogActive = true;
 		float seconds = 0f;
+		this._waitSeconds = 0f;
 		switch (base.GameMode)
 		{
 			case GameMode.OnlineDerbi:
@@ -132,8 +133,8 @@ public class OnlineCardManager : BaseCardManager
 				}
 				this._waitingTimeText.gameObject.SetActive(true);
 				this._playersFoundText.gameObject.SetActive(true);
-				// Runs until the room is closed, which ends the search.
-				while (PhotonNetwork.room.IsOpen)
+				// Runs until the room is closed or left, which ends the search.
+				while (PhotonNetwork.inRoom && PhotonNetwork.room.IsOpen)
 				{
 					seconds += Time.deltaTime;
 					Text text = this._waitingTimeText;

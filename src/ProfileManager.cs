@@ -193,8 +193,8 @@ public class ProfileManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Converts the stored country name to a dropdown index. These indexes do not follow the
-	/// Country enum order that OnCountryChanged uses, and unknown names give -1.
+	/// Converts the stored country name to a dropdown index in the Country enum order that
+	/// OnCountryChanged uses; unknown names give -1.
 	/// </summary>
 	private int GetCountryByString(string country)
 	{
@@ -207,7 +207,7 @@ public class ProfileManager : MonoBehaviour
 		{
 			return 1;
 		}
-		return -1;
+		return Array.IndexOf(Enum.GetNames(typeof(ProfileManager.Country)), str);
 	}
 
 	private void LoadAchievements()

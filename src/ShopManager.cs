@@ -144,8 +144,8 @@ public class ShopManager : MonoBehaviour
             }
             
             // While the tutorial is not passed, only unbought cars the player can already pay for
-            // are listed, and only if the balance is strictly greater than the cost.
-            if (Scores.Instance.TutorialPassed || !Scores.Instance.TutorialPassed && Scores.GetvalueByType(car.CostType) > car.Cost)
+            // are listed: the balance covers the cost, as BuyCar asks.
+            if (Scores.Instance.TutorialPassed || !Scores.Instance.TutorialPassed && Scores.GetvalueByType(car.CostType) >= car.Cost)
             {
                 AddCard(car, ref first);
             }
@@ -422,7 +422,9 @@ public class ShopManager : MonoBehaviour
     // Пробный заезд на машине
     public void TestDrive()
     {
-        if (Scores.GetvalueByType(ValueType.MONEY) < 500)
+        // The test drive costs what the card shows: 15% of the car price.
+        int testDriveCost = (int)(0.15f * _currentCarScore.Cost);
+        if (Scores.GetvalueByType(ValueType.MONEY) < testDriveCost)
         {
             DialogueWindow dw = Instantiate(Resources.Load<GameObject>("Dialog Window"), transform).GetComponent<DialogueWindow>();
             dw.SetMode(DialogueMode.OK, LanguageManager.GetWordOfCurrentLanguage("Not Enough Money", true, string.Empty), string.Empty, ValueType.MONEY, 0, true);
@@ -430,9 +432,6 @@ public class ShopManager : MonoBehaviour
         else
         {
             DialogueWindow dw = Instantiate(Resources.Load<GameObject>("Dialog Window"), transform).GetComponent<DialogueWindow>();
-            // The amount actually charged is a fixed 500, whatever test drive price the card
-            // shows.
-            int testDriveCost = 500;
             dw.SetMode(DialogueMode.YES_NO, LanguageManager.GetWordOfCurrentLanguage("You Really Want Test Drive", true, string.Empty), string.Empty, ValueType.MONEY, testDriveCost, true);
             dw.YesAction += () =>
             {

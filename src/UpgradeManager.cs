@@ -159,8 +159,9 @@ public class UpgradeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves both bars to value/maxValue and colours the text green for a gain or red for a loss,
-    /// hiding it when the change is under 0.01. valueText may be null; the bars are still updated.
+    /// Moves the bars to value/maxValue and lastValue/maxValue and colours the text green for a
+    /// gain or red for a loss, hiding it when the change is under 0.01. valueText may be null; the
+    /// bars are still updated.
     /// </summary>
     public static void SettingsValues (Image valueImage, Image lastValueImage, Text valueText, float value,
         float lastValue, float maxValue)
@@ -168,7 +169,7 @@ public class UpgradeManager : MonoBehaviour
         // The ratio is clamped to 0.02..1 so a bar never fully disappears: 0 shows as 0.02. The
         // coroutines run on GameControllers because this method is static.
         GameControllers.Instance.StartCoroutine (MoveFillPosition (lastValueImage,
-            Mathf.Clamp (value / maxValue, .02f, 1)));
+            Mathf.Clamp (lastValue / maxValue, .02f, 1)));
         GameControllers.Instance.StartCoroutine (MoveFillPosition (valueImage, Mathf.Clamp (value / maxValue, .02f, 1)));
         valueImage.color = Color.white;
 

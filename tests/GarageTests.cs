@@ -39,13 +39,16 @@ public class GarageTests
     public void ChangingTheCarShowsTheNextOwnedCarWithItsPartsAndStatsAndStopsAtTheEnds()
     {
         var output = Garage(Save(1000, 30, null, "Police"), "ToGarageScene",
-            "click GarageManager.ChangeCar 1", "frames 30", "texts",
+            "click GarageManager.ChangeCar 1", "frames 30", "texts", "scene",
             "click GarageManager.ChangeCar -1", "frames 30", "scene",
             "click GarageManager.ChangeCar -1", "frames 30", "texts");
         var parts = output.Split("\nscene ");
         Assert.Contains("_currentCarNameText: Camaro", parts[0]);
         Assert.DoesNotContain("Police(Clone)", parts[0]);
-        var police = parts[1];
+        // The cards slide 232 units a card to the selected one: Camaro is the second, Police the first.
+        Assert.Contains("Canvas/Garage/Cars Cards [RectTransform (0.00, 232.00)]", parts[1]);
+        var police = parts[2];
+        Assert.Contains("Canvas/Garage/Cars Cards [RectTransform]", police);
         Assert.DoesNotContain("Camaro(Clone)", police);
         Assert.Contains("Cars/Police(Clone)/Wheels/Wheel FL/Wheel_03(Clone)", police);
         Assert.Contains("Cars/Police(Clone)/Details/Spoiler [", police);
@@ -144,6 +147,15 @@ public class GarageTests
         Assert.Contains("Skins/Cards/Skin_2/Selected Image", last);
         Assert.DoesNotContain("Skins/Cards/Skin_1/Cost Text", last);
         Assert.StartsWith("Skin_2}", output.Split("material=Camaro{").Last());
+    }
+
+    [Fact]
+    public void RemovingTheSecondSkinOfTheCartKeepsTheFirst()
+    {
+        var output = Garage(Save(6000, 60), "ToTuning", "click GarageManager.ToSkin", "frames 30", "click Skin_3:Button.onClick",
+            "click Skin_1:Button.onClick", "click GarageManager.ToCart", "frames 30", "click \"Remove Button#2\":Button.onClick", "texts");
+        Assert.Equal("Paint 3 (skin)", Play.Text(output, "Canvas/Garage/Cart/_buyItemTransform/Cart Item(Clone)/Item/Item Name Text"));
+        Assert.Equal("50", Play.Text(output, "Canvas/Garage/Cart/_goldCostText"));
     }
 
     [Fact]

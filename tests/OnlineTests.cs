@@ -173,6 +173,24 @@ public class OnlineTests
     }
 
     [Fact]
+    public void ANewSearchCountsDownFromFifteenAfterACancelledCountdown()
+    {
+        var connect = "click \"Online Card(Clone)#2\":OnlineCardManager.ConnectToGame";
+        // Every room holds another player from the start.
+        Room.OtherPlayers = 1;
+        try
+        {
+            InGame(game => Assert.Equal("Game starts in 14", Play.Text(Run(game, "click MainMenuManager.ToOnline", "frames 30", "click BaseDialogueWindow.Yes",
+                connect, "frames 180", "click \"Container/Online Card(Clone)\":OnlineCardManager.CancelSearch", connect, "frames 40", "texts"),
+                "Canvas/UpPanel/Container/Online Card(Clone)/Connection/Waiting Time")));
+        }
+        finally
+        {
+            Room.OtherPlayers = 0;
+        }
+    }
+
+    [Fact]
     public void AWeaponContainerGivesAGunThatFiresFiveSecondsAtTheNearestCarAndReloads()
     {
         InGame(game =>

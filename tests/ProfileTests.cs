@@ -83,13 +83,16 @@ public class ProfileTests
     public void TheCountryAndItsFlagsFollowTheChoiceAndAnIndexOutOfRangeChangesNothing()
     {
         var output = Play.FromMenu(Play.NewSave(), ToProfile("click ProfileManager.OnCountryChanged 2", "scene",
-            "click ProfileManager.OnCountryChanged 7", "click ProfileManager.ChangeSettingsMode 0", "scene"));
+            "click ProfileManager.OnCountryChanged 7", "click ProfileManager.ChangeSettingsMode 0", "scene",
+            "click ProfileManager.ChangeSettingsMode 1", "show DropdownCountry"));
         var scenes = output.Split("scene MenuScene, state PROFILE_MENU");
         foreach (var flag in new[] { Profile + "UserFlag", Profile + "CurrentRegionImage", "Canvas/UpPanel/_currentFlag" })
         {
             Assert.Contains(flag + " [Transform, Image Canada]", scenes[1]);
             Assert.Contains(flag + " [Transform, Image Canada]", scenes[2]);
         }
+        // The advanced tab's country list shows it: Canada is its third entry.
+        Assert.Contains("Dropdown value=2 ", output);
     }
 
     [Fact]

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>The races: choose a level, load it, drive, pause, crash, respawn, finish.</summary>
 public class RaceTests
@@ -49,6 +52,21 @@ public class RaceTests
         Assert.Equal("10", Play.Saved(save).Element("Gold").Value);
         Assert.Contains("Load Screen(Clone) [", output);
         Assert.Contains("scene Attraction, state GAMEPLAY", output);
+    }
+
+    [Fact]
+    public void AnOpenCardWithoutTheLockedPanelStartsItsMap()
+    {
+        using (var game = new InProcessGame())
+        {
+            var card = Object.Instantiate(Resources.Load<GameObject>("Level Card"), GameObject.Find("Canvas").transform);
+            Object.DestroyImmediate(card.transform.Find("Not Opening").gameObject);
+            card.GetComponent<CardManager>().LevelName = "Deadly Rocks";
+            card.GetComponent<CardManager>().GameMode = GameMode.Challenge;
+            game.Run("frames 1");
+            card.transform.Find("Button Mask/Start Game Button").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("Deadly Rocks", Scores.Instance.CurrentMap);
+        }
     }
 
     [Fact]

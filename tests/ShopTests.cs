@@ -56,6 +56,9 @@ public class ShopTests
         Assert.Contains("  Canvas/Shop/_silverMoneyImage ", views[1]);
         Assert.Contains("  Canvas/Shop/Purchase/TestDriveButton ", views[1]);
         Assert.Contains("  Cars/Mustang(Clone) ", views[1]);
+        // The cards slide 282 units a card to the selected one.
+        Assert.Contains("  Canvas/Shop/Cards [RectTransform (-282.00, 0.00)]", views[2]);
+        Assert.Contains("  Canvas/Shop/Cards [RectTransform (-564.00, 0.00)]", views[3]);
 
         Assert.Equal("Legendary", Play.Text(views[2], "Canvas/Shop/_currentCarTypeText"));
         Assert.Equal("150", Play.Text(views[2], "Canvas/Shop/_carCostText"));
@@ -91,17 +94,19 @@ public class ShopTests
     }
 
     [Fact]
-    public void TestDrivePays500AndLoadsAttractionInTestdriveMode()
+    public void TestDrivePaysTheShownPriceAndLoadsAttractionInTestdriveMode()
     {
         var save = Save(20000, 200, "Camaro");
         var output = Shop(save, "click ShopManager.TestDrive", "texts", "click DialogueWindow.Yes", "scene", "frames 10", "scene");
         Assert.Contains("Canvas/Shop/Dialog Window(Clone)/_baseText: Take a test drive?", output);
-        Assert.Equal("500", Play.Text(output, "Canvas/Shop/Dialog Window(Clone)/_costText"));
+        // Vaz 2106, 6000: the card and the dialog show 15%, 900.
+        Assert.Equal("900", Play.Text(output, "Canvas/Shop/_testDriveCostText"));
+        Assert.Equal("900", Play.Text(output, "Canvas/Shop/Dialog Window(Clone)/_costText"));
         // The loading screen shows the map it loads; the map is the race issue's scene.
         Assert.Contains("scene ShopScene, state GAMEPLAY", output);
         Assert.Contains("Load Screen(Clone)/background [Transform, Image Attraction]", output);
         Assert.Matches("scene Attraction|Scene 'Attraction' couldn't be loaded", output);
-        Assert.Equal(19500, (int)Play.Saved(save).Element("Money"));
+        Assert.Equal(19100, (int)Play.Saved(save).Element("Money"));
     }
 
     [Fact]
@@ -150,14 +155,14 @@ public class ShopTests
     }
 
     [Fact]
-    public void TestDriveIsRefusedUnder500()
+    public void TestDriveIsRefusedUnderItsPrice()
     {
-        var save = Save(499, 200, "Camaro");
+        var save = Save(899, 200, "Camaro");
         var output = Shop(save, "click ShopManager.TestDrive", "texts", "scene");
         Assert.Contains("Canvas/Shop/Dialog Window(Clone)/_baseText: Not enough money", output);
         Assert.Contains("scene ShopScene, state SHOP", output);
         Assert.DoesNotContain("Load Screen", output.Substring(output.LastIndexOf("scene ShopScene")));
-        Assert.Equal(499, (int)Play.Saved(save).Element("Money"));
+        Assert.Equal(899, (int)Play.Saved(save).Element("Money"));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN classic's PhotonNetwork: one local peer, no server; rooms hold only this player.
+// Stand-in for Photon PUN classic's PhotonNetwork: one local peer, no server; rooms hold only this player (a test may count others in).
 using System.Collections.Generic;
 using System.Reflection;
 using ExitGames.Client.Photon;

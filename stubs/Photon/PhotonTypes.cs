@@ -77,8 +77,9 @@ public class Room : RoomInfo
         if (options.CustomRoomProperties != null) CustomProperties.Apply(options.CustomRoomProperties);
     }
 
-    /// <summary>Players in this room: the local player while it is the current room.</summary>
-    public int PlayerCount => PhotonNetwork.room == this ? 1 : 0;
+    /// <summary>Players in this room: the local player while it is the current room, and the others that a test counts into every room.</summary>
+    public int PlayerCount => PhotonNetwork.room == this ? 1 + OtherPlayers : 0;
+    public static int OtherPlayers;
 
     public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
     {
