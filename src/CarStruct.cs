@@ -177,9 +177,9 @@ public class CarsAndLevelsStruct {
 		}
 		
 		var result = new List<SkinStruct>();
+		var buyedCars = Scores.Instance.Cars.Where(car => car.Buyed).Select(car => car.TargetName).ToList();
 		// With no entry for a bought car in buySkins, the picks are drawn as for any car.
-		if (onlyUserCars && buySkins.Any(win => Scores.Instance.Cars.Any(car => car.Buyed && car.TargetName == win.CarName))) {
-			var buyedCars = Scores.Instance.Cars.Where(car => car.Buyed).Select(car => car.TargetName).ToList();
+		if (onlyUserCars && buySkins.Any(win => buyedCars.Contains(win.CarName))) {
 			bool success = false;
 			// Reshuffles until the 10 picks include a bought car.
 			while (!success) {
