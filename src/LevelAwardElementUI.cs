@@ -18,7 +18,7 @@ public class LevelAwardElementUI : MonoBehaviour
     [SerializeField]
     private GameObject _completeText;
 
-    public void SetAward(int index, LevelAAward award)
+    public void SetAward(int index, LevelBoxAward award)
     {
         // The sprite is looked up by name, for example a BoxType of gold loads "gold_box_0" from
         // Resources.

@@ -309,7 +309,7 @@ public class ProfileManager : MonoBehaviour
 		}
 		// Level numbering for the rows starts at 1.
 		int num = 1;
-		foreach (LevelAAward levelAwards in Scores.LevelAwards)
+		foreach (LevelBoxAward levelAwards in Scores.LevelAwards)
 		{
 			GameObject awardsPrefab = UnityEngine.Object.Instantiate<GameObject>(this.LevelsUi.AwardsPrefab, this.LevelsUi.AwardsBlock.transform, true);
 			awardsPrefab.transform.localScale = Vector3.one;
