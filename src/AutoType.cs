@@ -30,8 +30,7 @@ public class AutoType : MonoBehaviour
     public float GetLength()
     {
         // Full reveal time, e.g. 50 letters at 0.02 s gives 1 s.
-        var length = _message.Length * _letterPause;
-        return length;
+        return _message.Length * _letterPause;
     }
 
     public bool Break { get; set; }

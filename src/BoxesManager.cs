@@ -20,34 +20,32 @@ public class BoxesManager : MonoBehaviour {
 					break;
 				}
 			}
-			// Copied into a local so each click handler keeps its own element.
-			var boxElement1 = boxElement;
 			boxElement.BoxPanel.onClick.AddListener(() => {
-				switch (boxElement1.BoxName) {
+				switch (boxElement.BoxName) {
 					case "Simple":
 						// Stocked boxes are spent first; only when the count for that tier is zero
 						// does the click fall through to the ad or gold path.
 						if (Scores.Instance.AvailablesSimpleBoxes > 0) {
 							Scores.Instance.AvailablesSimpleBoxes--;
-							AwardBoxShow(boxElement1.Box);
+							AwardBoxShow(boxElement.Box);
 						} else {
-							OpenBox(boxElement1);
+							OpenBox(boxElement);
 						}
 						break;
 					case "Gold":
 						if (Scores.Instance.AvailablesGoldBoxes > 0) {
 							Scores.Instance.AvailablesGoldBoxes--;
-							AwardBoxShow(boxElement1.Box);
+							AwardBoxShow(boxElement.Box);
 						} else {
-							OpenBox(boxElement1);
+							OpenBox(boxElement);
 						}
 						break;
 					case "Platinum":
 						if (Scores.Instance.AvailablesPlatinumBoxes > 0) {
 							Scores.Instance.AvailablesPlatinumBoxes--;
-							AwardBoxShow(boxElement1.Box);
+							AwardBoxShow(boxElement.Box);
 						} else {
-							OpenBox(boxElement1);
+							OpenBox(boxElement);
 						}
 						break;
 				}
@@ -55,21 +53,21 @@ public class BoxesManager : MonoBehaviour {
 		}
 	}
 
-	void OpenBox(BoxElement box1) {
-		switch (box1.Box.CurrentState) {
+	void OpenBox(BoxElement boxElement) {
+		switch (boxElement.Box.CurrentState) {
 			// The box is shown later, from RewardedAdSuccess, and only if the ad reports success;
 			// _lastBox holds which box that is.
 			case BoxState.MAY_FOR_ADS:
 				AdDisplayer.Instance.ShowRewardedAd("for-box", RewardedAdSuccess);
-				_lastBox = box1.Box;
+				_lastBox = boxElement.Box;
 				break;
 			case BoxState.TAKED_FOR_ADS:
 			case BoxState.UNLOCKED:
 				TutorialManager.StaticNextState();
 				// Opening from here moves an unlocked box to TAKED_FOR_ADS, so a second click in
 				// that state also opens it without an ad.
-				box1.Box.CurrentState = BoxState.TAKED_FOR_ADS;
-				AwardBoxShow(box1.Box);
+				boxElement.Box.CurrentState = BoxState.TAKED_FOR_ADS;
+				AwardBoxShow(boxElement.Box);
 				break;
 			case BoxState.ONLY_BUY:
 				// Gold is checked when the dialog opens and deducted only on Yes, by adding
@@ -81,7 +79,7 @@ public class BoxesManager : MonoBehaviour {
 					dialogue.YesAction += () => {
 						Scores.SetvalueByType(ValueType.GOLD, -_platinumCost);
 						TutorialManager.StaticNextState();
-						AwardBoxShow(box1.Box);
+						AwardBoxShow(boxElement.Box);
 					};
 				} else {
 					var dialogue = Instantiate(Resources.Load<GameObject>("Dialog Window"), transform).GetComponent<DialogueWindow>();
@@ -101,8 +99,8 @@ public class BoxesManager : MonoBehaviour {
 		}
 	}
 
-	void AwardBoxShow(Box lastBox) {
-		Instantiate(Resources.Load<GameObject>("Show Box"), GetComponentInParent<Canvas>().transform).GetComponent<ShowBox>().Box = lastBox;
+	void AwardBoxShow(Box box) {
+		Instantiate(Resources.Load<GameObject>("Show Box"), GetComponentInParent<Canvas>().transform).GetComponent<ShowBox>().Box = box;
 	}
 
 	void Update() {

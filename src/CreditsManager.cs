@@ -10,8 +10,7 @@ public class CreditsManager : BuyManager
 	protected override void OnPurchaseComplete(Product product)
 	{
 		base.OnPurchaseComplete(product);
-		string key;
-		switch (key = product.definition.id.Replace("new_", string.Empty))
+		switch (product.definition.id.Replace("new_", string.Empty))
 		{
 		case "credits_10000":
 			Scores.SetvalueByType(ValueType.MONEY, 10000);

@@ -91,11 +91,11 @@ public class SettingsManager : MonoBehaviour
 		_effectsToggle.ChangeChecked += ChangeEffectsMode;
 		// The physics toggles are optional in the scene; Unity's bool conversion skips unassigned
 		// or destroyed ones.
-		if ((bool)_physicsDerbiToggle)
+		if (_physicsDerbiToggle)
 		{
 			_physicsDerbiToggle.ChangeChecked += ChangePhysicsDerbiEnabled;
 		}
-		if ((bool)_physicsCareerToggle)
+		if (_physicsCareerToggle)
 		{
 			_physicsCareerToggle.ChangeChecked += ChangePhysicsCareerEnabled;
 		}
@@ -112,21 +112,21 @@ public class SettingsManager : MonoBehaviour
 		_tiresToggle.isOn = Settings.Instance.Tires;
 		_shadowToggle.isOn = Settings.Instance.Shadow;
 		_effectsToggle.isOn = Settings.Instance.Effects;
-		if ((bool)_physicsCareerToggle)
+		if (_physicsCareerToggle)
 		{
 			_physicsCareerToggle.isOn = Settings.Instance.PhysicsCareerEnabled;
 		}
-		if ((bool)_physicsDerbiToggle)
+		if (_physicsDerbiToggle)
 		{
 			_physicsDerbiToggle.isOn = Settings.Instance.PhysicsDerbiEnabled;
 		}
 		_detailViewSlider.value = Settings.Instance.DetailView;
 		_textureQualitySlider.value = Settings.Instance.TextureQuality;
-		if ((bool)_derbiPlayersSlider)
+		if (_derbiPlayersSlider)
 		{
 			_derbiPlayersSlider.value = Settings.Instance.DerbiPlayers;
 		}
-		if ((bool)_physicsQualitySlider)
+		if (_physicsQualitySlider)
 		{
 			// The slider value is the enum's underlying int. ChangePhysicsQualityValue casts it
 			// back, so slider range and enum values must match.
@@ -140,14 +140,12 @@ public class SettingsManager : MonoBehaviour
 	{
 		foreach (Flag flag in _flags)
 		{
-			// Copies the loop variable so each click handler captures its own flag.
-			Flag flagO = flag;
 			// Clears listeners before adding one, because UpdateLanguage re-runs on every click
 			// and would otherwise stack duplicates.
 			flag.FlagObject.GetComponent<Button>().onClick.RemoveAllListeners();
 			flag.FlagObject.GetComponent<Button>().onClick.AddListener(delegate
 			{
-				Settings.Instance.UserLanguage = flagO.Country;
+				Settings.Instance.UserLanguage = flag.Country;
 				UpdateLanguage();
 			});
 			// The selected language is greyed; the others are white.
