@@ -216,7 +216,7 @@ public class AchievementUnlocker : MonoBehaviour
     /// <summary>
     /// This report does not check login, and its result is ignored.
     /// </summary>
-    public void WorkingWithLeaders(string leaderboardName, int time)
+    public void ReportTime(string leaderboardName, int time)
     {
         PlayGamesPlatform.Instance.ReportScore(
                                                time,
@@ -246,19 +246,19 @@ public class AchievementUnlocker : MonoBehaviour
                                                      {
                                                         return;
                                                      }
-                                                     var selfCoreAll = Scores.Instance.GetCurrentMapScore();
-                                                     selfCoreAll.BestScores.Clear();
+                                                     var mapScore = Scores.Instance.GetCurrentMapScore();
+                                                     mapScore.BestScores.Clear();
                                                      var i = 0;
                                                      foreach (var score in scores.Scores)
                                                      {
-                                                          selfCoreAll.BestScores.Add(new BestScore(score.userID, (int) score.value));
+                                                          mapScore.BestScores.Add(new BestScore(score.userID, (int) score.value));
                                                           i++;
                                                           if (i > 3)
                                                           {
                                                               break;
                                                           }
                                                      }
-                                                     Scores.Instance.SetCurrentMapScore(selfCoreAll);
+                                                     Scores.Instance.SetCurrentMapScore(mapScore);
                                                  });
     }
 

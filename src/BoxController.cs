@@ -22,7 +22,7 @@ public class Box
 	public int                  rewardIntervalSeconds;
 	const  float                RareCoef       = 0.7f;
 	const  float                EpicCoef       = 0.85f;
-	const  float                LegendaryKoef  = 0.9f;
+	const  float                LegendaryCoef  = 0.9f;
 	const  float                BrilliantCoef  = 0.98f;
 
 	public List<BoxState> AvailableStates;
@@ -141,7 +141,7 @@ public class Box
 			case LuckKoef.EPIC:
 				return EpicCoef;
 			case LuckKoef.LEGENDARY:
-				return LegendaryKoef;
+				return LegendaryCoef;
 			case LuckKoef.BRILLIANT:
 				return BrilliantCoef;
 			default:
@@ -160,7 +160,7 @@ public class Box
 			return LuckKoef.BRILLIANT;
 		}
 
-		if (value >= LegendaryKoef)
+		if (value >= LegendaryCoef)
 		{
 			return LuckKoef.LEGENDARY;
 		}

@@ -27,11 +27,11 @@ public class BuyManager : MonoBehaviour {
 			if (goldElement.IapButton == null) continue;
 			// The "new_" prefix is stripped so the store lookup and IAP button use the plain id;
 			// "new_gold_1" becomes "gold_1".
-			var f = goldElement.ProductId.Replace("new_", string.Empty);
+			var productId = goldElement.ProductId.Replace("new_", string.Empty);
 			goldElement.IapButton.priceText = goldElement.CostText;
 			// Assumes the store controller is already initialized and knows the id; a missing
 			// product makes the price lookup throw.
-			var product = controller.products.WithID(f);
+			var product = controller.products.WithID(productId);
 			goldElement.CostText.text = product.metadata.localizedPriceString;
 		}
 	}
@@ -46,8 +46,8 @@ public class BuyManager : MonoBehaviour {
 		}
 		foreach (var goldElement in _goldElements) {
 			if (goldElement.IapButton == null) continue;
-			var f = goldElement.ProductId.Replace("new_", string.Empty);
-			goldElement.IapButton.productId = f;
+			var productId = goldElement.ProductId.Replace("new_", string.Empty);
+			goldElement.IapButton.productId = productId;
 			goldElement.IapButton.onPurchaseComplete.AddListener(OnPurchaseComplete);
 			goldElement.IapButton.onPurchaseFailed.AddListener(OnPurchaseFailure);
 		}
@@ -55,21 +55,21 @@ public class BuyManager : MonoBehaviour {
 
 	protected virtual void OnPurchaseComplete(Product product) {
 		// The revenue entry is the localized display string, not a number.
-		var ss = new Dictionary<String, String>() {
+		var eventValues = new Dictionary<String, String>() {
 			{ "af_currency", product.metadata.isoCurrencyCode },
 			{ "af_revenue", product.metadata.localizedPriceString },
 			{ "af_quantity", "1" }
 		};
-		GameControllers.TrackRichEvent("af_purchase", ss);
+		GameControllers.TrackRichEvent("af_purchase", eventValues);
 
-		var pa = new Dictionary<string, object>();
-		pa["fb_content_id"] = product.definition.id;
+		var eventParams = new Dictionary<string, object>();
+		eventParams["fb_content_id"] = product.definition.id;
 		// The fb_currency parameter carries the numeric localized price, not a currency code.
-		pa["fb_currency"] = product.metadata.localizedPrice;
+		eventParams["fb_currency"] = product.metadata.localizedPrice;
 		FB.LogAppEvent(
 			"fb_mobile_purchase",
 			null,
-			pa
+			eventParams
 		);
 	}
 

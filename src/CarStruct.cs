@@ -128,8 +128,8 @@ public class CarsAndLevelsStruct {
 			// Writes under Application.dataPath, which is only writable in the editor and some
 			// desktop builds.
 			using (var streamWriter = new FileStream(Application.dataPath + "/" + fileName + ".xml", FileMode.Create)) {
-				var c = Encoding.UTF8.GetBytes(Scores.Encrypt(textWriter.ToString()));
-				streamWriter.Write(c, 0, c.Length);
+				var bytes = Encoding.UTF8.GetBytes(Scores.Encrypt(textWriter.ToString()));
+				streamWriter.Write(bytes, 0, bytes.Length);
 			}
 		}
 	}

@@ -89,7 +89,7 @@ public class ChallengeManager : MonoBehaviour
     /// <summary>
     /// Contains achievements of current level static and dynamic.
     /// </summary>
-    private List<AchievementNode> _achievementses = new List<AchievementNode>();
+    private List<AchievementNode> _achievements = new List<AchievementNode>();
     
     /// <summary>
     /// Contains names of completed achievements.
@@ -198,20 +198,20 @@ public class ChallengeManager : MonoBehaviour
     /// </summary>
     private void LoadDefault()
     {
-        _achievementses =
+        _achievements =
             Scores.Instance.GameMode == GameMode.Challenge ? Scores.Instance.GetCurrentMap().Challenges : Scores.Instance.GetCurrentMap().Targets;
 
         // This list is the saved score's own list, so adding to it later also updates the map
-        // score saved in CheckOnSucceess.
+        // score saved in CheckOnSuccess.
         _achievementsSuccess = _currentLevelScore.AchievementsSuccess;
         
-        CheckOnSucceess();
+        CheckOnSuccess();
 
         // Once every target is done outside derby and challenge modes, the level becomes free ride
         // and only the top row of circles stays.
         if (Scores.Instance.GameMode == GameMode.Derbi ||
             Scores.Instance.GameMode == GameMode.Challenge ||
-            _achievementses.Count != _achievementsSuccess.Count)
+            _achievements.Count != _achievementsSuccess.Count)
         {
             return;
         }
@@ -228,11 +228,11 @@ public class ChallengeManager : MonoBehaviour
     {
         _tutorialMode = true;
         AchievementNode node = new AchievementNode() {SpecifiedName = challenge};
-        _achievementses = new List<AchievementNode>() {node};
+        _achievements = new List<AchievementNode>() {node};
         // A fresh success list keeps tutorial progress out of any saved map score.
         _achievementsSuccess = new List<string>();
         
-        CheckOnSucceess();
+        CheckOnSuccess();
     }
 
     /// <summary>
@@ -254,7 +254,7 @@ public class ChallengeManager : MonoBehaviour
     /// <summary>
     /// Complete placed achievements prefabs.
     /// </summary>
-    private void CheckOnSucceess()
+    private void CheckOnSuccess()
     {
         int successAchievementsCount = 0;
         int index = 0;
@@ -280,7 +280,7 @@ public class ChallengeManager : MonoBehaviour
         }
 
         index = 0;
-        foreach (AchievementNode node in _achievementses)
+        foreach (AchievementNode node in _achievements)
         {
             // Rows four and up are created from the prefab; the panel must already hold at least
             // three children.
@@ -319,15 +319,15 @@ public class ChallengeManager : MonoBehaviour
         if (Scores.Instance.GameMode == GameMode.Freeride || Scores.Instance.GameMode == GameMode.Challenge)
         {
             index = 0;
-            for (; index < _achievementses.Count; index++)
+            for (; index < _achievements.Count; index++)
             {
                 // The first five circles go to the top row, the rest to the bottom; for example,
                 // seven challenges give five on top and two below.
                 GameObject circle = Instantiate(_circlePrefab, index < 5 ? _circlesPanelTop : _circlesPanelBottom);
                 // Keyed by challenge, so two nodes with the same name would throw on Add.
-                _circles.Add(_achievementses[index].SpecifiedName,
+                _circles.Add(_achievements[index].SpecifiedName,
                     circle.transform.Find("Background Circle/Fill Circle").GetComponent<Image>());
-                if (_achievementsSuccess.Contains(_achievementses[index].SpecifiedName.ToString()))
+                if (_achievementsSuccess.Contains(_achievements[index].SpecifiedName.ToString()))
                 {
                     circle.transform.Find("For Ok").gameObject.SetActive(true);
                 }
@@ -339,7 +339,7 @@ public class ChallengeManager : MonoBehaviour
             }
         }
 
-        _currentCompleteValueText.text = successAchievementsCount + "/" + _achievementses.Count;
+        _currentCompleteValueText.text = successAchievementsCount + "/" + _achievements.Count;
         Scores.Instance.SetCurrentMapScore(_currentLevelScore);
         // Every rebuild also saves, so a completed challenge is stored at once.
         Scores.Instance.SaveScore();
@@ -369,7 +369,7 @@ public class ChallengeManager : MonoBehaviour
         
         bool showAchievements = Scores.Instance.GameMode == GameMode.Freeride || Scores.Instance.GameMode == GameMode.Challenge;
         int index = -1;
-        foreach (AchievementNode achievementNode in _achievementses)
+        foreach (AchievementNode achievementNode in _achievements)
         {
             index++;
             // Finished challenges are skipped so rewards are paid once.
@@ -543,11 +543,11 @@ public class ChallengeManager : MonoBehaviour
 
                     break;
                 case Challenge.CompleteAllChallenges:
-                    int achievements = _achievementses.Count(ach => _achievementsSuccess.Contains(ach.SpecifiedName.ToString()));
+                    int achievements = _achievements.Count(ach => _achievementsSuccess.Contains(ach.SpecifiedName.ToString()));
                     // This challenge counts itself out, so with 6 challenges 5 others must be
                     // done; 3 done gives 0.6.
-                    fillCircle = achievements / (float) (_achievementses.Count - 1);
-                    if (achievements != _achievementses.Count - 1)
+                    fillCircle = achievements / (float) (_achievements.Count - 1);
+                    if (achievements != _achievements.Count - 1)
                     {
                         eventNotDone = true;
                     }
@@ -753,7 +753,7 @@ public class ChallengeManager : MonoBehaviour
             _achievementsSuccess.Add(achievementNode.SpecifiedName.ToString());
             Scores.SetvalueByType(achievementNode.AwardValueType, achievementNode.AwardValue);
             Scores.SetvalueByType(achievementNode.AwardValueDopType, achievementNode.AwardValueDop);
-            CheckOnSucceess();
+            CheckOnSuccess();
             if (_tutorialMode)
             {
                 // The tutorial stops after its one challenge and skips the level-complete flow.
@@ -761,7 +761,7 @@ public class ChallengeManager : MonoBehaviour
             }
             
             // Full completion is handled only in target modes; derby and challenge keep checking.
-            if (_achievementses.Count != _achievementsSuccess.Count || Scores.Instance.GameMode == GameMode.Derbi || Scores.Instance.GameMode == GameMode.Challenge)
+            if (_achievements.Count != _achievementsSuccess.Count || Scores.Instance.GameMode == GameMode.Derbi || Scores.Instance.GameMode == GameMode.Challenge)
             {
                 continue;
             }
@@ -812,7 +812,7 @@ public class ChallengeManager : MonoBehaviour
             (Scores.Instance.GameMode == GameMode.Freeride ||
                                                  Scores.Instance.GameMode == GameMode.Challenge))
         {
-            if (_achievementsSuccess.Count < _achievementses.Count)
+            if (_achievementsSuccess.Count < _achievements.Count)
             {
                 StartCoroutine(AdDisplayer.Instance.ShowVideoAds("career-challenge-death", 1.5f));
             }
@@ -829,13 +829,13 @@ public class ChallengeManager : MonoBehaviour
             case "Deadly Rocks":
                 if (_collisions.ContainsKey("Ground"))
                 {
-                    AchievementUnlocker.Instance.WorkingWithLeaders("DeadlyRocks", (int) StatisticsVariable.Instance.CurrentTime);
+                    AchievementUnlocker.Instance.ReportTime("DeadlyRocks", (int) StatisticsVariable.Instance.CurrentTime);
                 }
                 break;
             case "Christmas":
                 if (_destroyed)
                 {
-                    AchievementUnlocker.Instance.WorkingWithLeaders("Christmas", (int) StatisticsVariable.Instance.CurrentTime);
+                    AchievementUnlocker.Instance.ReportTime("Christmas", (int) StatisticsVariable.Instance.CurrentTime);
                 }
                 break;
         }

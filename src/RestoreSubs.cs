@@ -9,16 +9,16 @@ using UnityEngine.Purchasing.Security;
 /// </summary>
 public class RestoreSubs : MonoBehaviour
 {
-    IAPButtonStoreManager _help;
+    IAPButtonStoreManager _storeManager;
     private bool _initialized;
     private void Start()
     {
-        _help = IAPButtonStoreManager.Instance;
+        _storeManager = IAPButtonStoreManager.Instance;
     }
 
     private void Update()
     {
-        if (_initialized || _help.StoreController == null) return;
+        if (_initialized || _storeManager.StoreController == null) return;
 
         _initialized = true;
     }

@@ -520,17 +520,17 @@ public class Scores
             var text = Resources.Load<TextAsset>(fileName + "Default").text;
             using (var sr = new StringReader(text))
             {
-                var Scores = serializer.Deserialize(new StringReader(Decrypt(sr.ReadToEnd()))) as Scores;
-                if (Scores == null)
+                var scores = serializer.Deserialize(new StringReader(Decrypt(sr.ReadToEnd()))) as Scores;
+                if (scores == null)
                     return null;
 
-                Scores.Money = 6000;
-                Scores.Gold = 30;
-                Scores.LoadFromDefault = true;
-                Scores.IsTester = true;
-                Scores.ResetAllCars();
-                Scores.ResetAllLevels();
-                return Scores;
+                scores.Money = 6000;
+                scores.Gold = 30;
+                scores.LoadFromDefault = true;
+                scores.IsTester = true;
+                scores.ResetAllCars();
+                scores.ResetAllLevels();
+                return scores;
             }
         }
         catch (Exception ex)

@@ -242,23 +242,23 @@ public class Settings
 						Instance.PhysicsDerbiEnabled = false;
 						Instance.DamagePriority = DamagePriority.High;
 					}
-					string text = Application.systemLanguage.ToString();
-					List<string> list = new List<string>
+					string systemLanguage = Application.systemLanguage.ToString();
+					List<string> languages = new List<string>
 					{
 						"Russian", 
 						"English"
 					};
 					// Only Russian and English are offered; any other system language falls back
 					// to English.
-					Instance.UserLanguage = ((!list.Contains(text)) ? "English" : text);
+					Instance.UserLanguage = ((!languages.Contains(systemLanguage)) ? "English" : systemLanguage);
 				}
 			}
 			// Lets an existing SoundManager apply the loaded volumes. A scene without one is
 			// skipped.
-			SoundManager objectOfType = UnityEngine.Object.FindObjectOfType<SoundManager>();
-			if (objectOfType)
+			SoundManager soundManager = UnityEngine.Object.FindObjectOfType<SoundManager>();
+			if (soundManager)
 			{
-				objectOfType.VolumeChanged();
+				soundManager.VolumeChanged();
 			}
 		}
 		catch (Exception ex)
