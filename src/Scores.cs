@@ -435,37 +435,37 @@ public class Scores
 
     #region Level awards
     [XmlIgnore]
-    public static List<LevelAAward> LevelAwards = new List<LevelAAward>() {
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 2, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 3, BoxType = "simple" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 2, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 3, BoxType = "gold" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 2, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 1, BoxType = "platinum" },
-        new LevelAAward { BoxNumbers = 3, BoxType = "platinum" }
+    public static List<LevelBoxAward> LevelAwards = new List<LevelBoxAward>() {
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 2, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 3, BoxType = "simple" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 2, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 3, BoxType = "gold" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 2, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 1, BoxType = "platinum" },
+        new LevelBoxAward { BoxNumbers = 3, BoxType = "platinum" }
     };
 
     [XmlIgnore]
@@ -520,17 +520,17 @@ public class Scores
             var text = Resources.Load<TextAsset>(fileName + "Default").text;
             using (var sr = new StringReader(text))
             {
-                var Scores = serializer.Deserialize(new StringReader(Decrypt(sr.ReadToEnd()))) as Scores;
-                if (Scores == null)
+                var scores = serializer.Deserialize(new StringReader(Decrypt(sr.ReadToEnd()))) as Scores;
+                if (scores == null)
                     return null;
 
-                Scores.Money = 6000;
-                Scores.Gold = 30;
-                Scores.LoadFromDefault = true;
-                Scores.IsTester = true;
-                Scores.ResetAllCars();
-                Scores.ResetAllLevels();
-                return Scores;
+                scores.Money = 6000;
+                scores.Gold = 30;
+                scores.LoadFromDefault = true;
+                scores.IsTester = true;
+                scores.ResetAllCars();
+                scores.ResetAllLevels();
+                return scores;
             }
         }
         catch (Exception ex)
