@@ -24,7 +24,7 @@ public class CardManager : BaseCardManager {
 		_targetsGameObject = transform.Find("Sub Image/Targets Panel").gameObject;
 		// Career progress counts completed targets: when every target is done the level starts in
 		// Freeride instead.
-		var listsuccessAchievements = Scores.Instance.GetCurrentMapScore(LevelName).AchievementsSuccess;
+		var successAchievements = Scores.Instance.GetCurrentMapScore(LevelName).AchievementsSuccess;
 		var targets = GameMode == GameMode.Challenge ? Scores.Instance.GetCurrentMap(LevelName).Challenges : Scores.Instance.GetCurrentMap(LevelName).Targets;
 		// Challenges are always open; other modes need enough cups or a bought level.
 		if (GameMode != GameMode.Challenge && Scores.Instance.Cups < Scores.Instance.GetCurrentMap(LevelName).StarsForOpen && !Scores.Instance.BuyedLevels.Contains(LevelName)) {
@@ -43,7 +43,7 @@ public class CardManager : BaseCardManager {
 					StartCoroutine(AdDisplayer.Instance.ShowVideoAds("before-career-load"));
 				}
 				if (GameMode == GameMode.Career) {
-					Scores.Instance.GameMode = listsuccessAchievements.Count < targets.Count ? GameMode.Career : GameMode.Freeride;
+					Scores.Instance.GameMode = successAchievements.Count < targets.Count ? GameMode.Career : GameMode.Freeride;
 				} else {
 					Scores.Instance.GameMode = GameMode;
 				}
@@ -52,17 +52,17 @@ public class CardManager : BaseCardManager {
 				StartCoroutine(GameControllers.Instance.ImageToFullscreen(_subImageTransform, _imageTransform, GameState.GAMEPLAY));
 			});
 			Opened = true;
-			var num = 0;
-			var vp = _targetsGameObject.transform.Find("Awards/Scroll View/Viewport/Content");
+			var index = 0;
+			var content = _targetsGameObject.transform.Find("Awards/Scroll View/Viewport/Content");
 			switch (GameMode) {
 				case GameMode.Career:
 				case GameMode.Testdrive:
 				case GameMode.Freeride:
 					foreach (var target in targets) {
-						var achievePanel = Instantiate(_targetPrefab, vp).transform;
+						var achievePanel = Instantiate(_targetPrefab, content).transform;
 						// Completed targets are greyed; matching uses the target's SpecifiedName
 						// as a string.
-						if (listsuccessAchievements.Contains(target.SpecifiedName.ToString())) {
+						if (successAchievements.Contains(target.SpecifiedName.ToString())) {
 							achievePanel.Find("Place Text").GetComponent<Text>().color = Color.grey;
 							achievePanel.Find("Cup Image").GetComponent<Image>().color = Color.grey;
 							achievePanel.Find("Award Text Cup").GetComponent<Text>().color = Color.grey;
@@ -70,25 +70,25 @@ public class CardManager : BaseCardManager {
 						}
 						if (achievePanel.Find("Place Text")) {
 							var placeText = achievePanel.Find("Place Text").GetComponent<Text>();
-							placeText.text = LanguageManager.GetWordOfCurrentLanguage(targets[num].SpecifiedName.ToString());
+							placeText.text = LanguageManager.GetWordOfCurrentLanguage(targets[index].SpecifiedName.ToString());
 						}
 						// A zero cup award hides the cup icon and count.
-						if (targets[num].AwardValue == 0) {
+						if (targets[index].AwardValue == 0) {
 							achievePanel.Find("Cup Image").gameObject.SetActive(false);
 							achievePanel.Find("Award Text Cup").gameObject.SetActive(false);
 						} else
-							achievePanel.Find("Award Text Cup").GetComponent<Text>().text = targets[num].AwardValue.ToString();
-						achievePanel.Find("Award Text").GetComponent<Text>().text = targets[num].AwardValueDop.ToString();
-						num++;
+							achievePanel.Find("Award Text Cup").GetComponent<Text>().text = targets[index].AwardValue.ToString();
+						achievePanel.Find("Award Text").GetComponent<Text>().text = targets[index].AwardValueDop.ToString();
+						index++;
 					}
 					break;
 				case GameMode.Derbi:
 					_targetsGameObject.transform.Find("Career Target Text").gameObject.SetActive(false);
-					Instantiate(_textPrefab, vp).GetComponent<Text>().text = LanguageManager.GetWordOfCurrentLanguage("Derbi Description");
+					Instantiate(_textPrefab, content).GetComponent<Text>().text = LanguageManager.GetWordOfCurrentLanguage("Derbi Description");
 					break;
 				case GameMode.Challenge:
 					_targetsGameObject.transform.Find("Career Target Text").gameObject.SetActive(false);
-					Instantiate(_textPrefab, vp).GetComponent<Text>().text = LanguageManager.GetWordOfCurrentLanguage(LevelName + " Description");
+					Instantiate(_textPrefab, content).GetComponent<Text>().text = LanguageManager.GetWordOfCurrentLanguage(LevelName + " Description");
 					break;
 			}
 		}

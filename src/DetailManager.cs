@@ -43,7 +43,7 @@ public class DetailManager : TuningManager
 	{
 		// Each card is 232 units apart, so the panel is scrolled to 232 times the card's index. An
 		// unknown name gives index -1, which scrolls to -232.
-		base.StartCoroutine(global::GarageManager.MovePositionByY(this.SkinsCardsPanel, this.SkinsCardsPanel.GetComponent<RectTransform>().anchoredPosition.y, (float)(232 * this.AvaivableSkins.IndexOf(skin.Name))));
+		base.StartCoroutine(global::GarageManager.MovePositionByY(this.SkinsCardsPanel, this.SkinsCardsPanel.GetComponent<RectTransform>().anchoredPosition.y, 232 * this.AvaivableSkins.IndexOf(skin.Name)));
 	}
 
 	public override void ChangeSkin(SkinStruct skin)
@@ -56,20 +56,20 @@ public class DetailManager : TuningManager
 		}
 		// ActiveSkin holds several active details as one ';'-joined string, so it is split here,
 		// edited, and joined again.
-		List<string> list = DetailManager.DetailsToList(this.ActiveSkin);
-		if (list.Contains(skin.Name))
+		List<string> activeDetails = DetailManager.DetailsToList(this.ActiveSkin);
+		if (activeDetails.Contains(skin.Name))
 		{
 			this.GarageManager.ApplyDetail(skin.Name, false);
-			list.Remove(skin.Name);
+			activeDetails.Remove(skin.Name);
 			this.SkinButtons[skin.Name].transform.Find("Selected Image").gameObject.SetActive(false);
-			this.ActiveSkin = DetailManager.DetailsToString(list);
+			this.ActiveSkin = DetailManager.DetailsToString(activeDetails);
 			currentCarScore.ActiveDetails.Remove(skin.Name);
 			Scores.Instance.SetCurrentCarScore(currentCarScore);
 			CartButtonManager.RemoveElement(BuyType.DETAIL, skin.Name, true);
 		}
 		else
 		{
-			list.Add(skin.Name);
+			activeDetails.Add(skin.Name);
 			// Details the car already owns are saved as active straight away. Details it does not
 			// own only go into the cart and are applied as a preview.
 			if (currentCarScore.Details.Contains(skin.Name))
@@ -83,7 +83,7 @@ public class DetailManager : TuningManager
 				CartButtonManager.AddBuyElement(skin.Name, BuyType.DETAIL, skin.CostType, skin.Cost);
 			}
 			this.SkinButtons[skin.Name].transform.Find("Selected Image").gameObject.SetActive(true);
-			this.ActiveSkin = DetailManager.DetailsToString(list);
+			this.ActiveSkin = DetailManager.DetailsToString(activeDetails);
 			this.GarageManager.ApplyDetail(skin.Name, true);
 		}
 	}
@@ -92,17 +92,17 @@ public class DetailManager : TuningManager
 	{
 		// This compares ActiveSkin, a ';'-joined string, against single names, so it finds a match
 		// only when exactly one detail is active. Otherwise the index is -1.
-		int num = this.AvaivableSkins.IndexOf(this.ActiveSkin);
-		if (num + direction < 0)
+		int index = this.AvaivableSkins.IndexOf(this.ActiveSkin);
+		if (index + direction < 0)
 		{
 			return;
 		}
-		if (num + direction >= this.AvaivableSkins.Count)
+		if (index + direction >= this.AvaivableSkins.Count)
 		{
 			return;
 		}
-		num += direction;
-		this.ActiveSkin = this.AvaivableSkins[num];
+		index += direction;
+		this.ActiveSkin = this.AvaivableSkins[index];
 		this.SkinButtons[this.ActiveSkin].onClick.Invoke();
 	}
 }

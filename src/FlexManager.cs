@@ -17,48 +17,46 @@ public class FlexManager : MonoBehaviour
 			this._smallWidth = this._startWidth;
 		}
 		this._cards = new List<GameObject>();
-		int num = 0;
+		int index = 0;
 		// When no level info is set in the inspector, it is built from the plain level names with
 		// this manager's game mode.
 		if (this._levelsInfo.Count == 0)
 		{
-			string[] levels = this._levels;
-			for (int i = 0; i < levels.Length; i++)
+			for (int i = 0; i < this._levels.Length; i++)
 			{
-				string text = levels[i];
 				this._levelsInfo.Add(new CardInfo
 				{
 					GameMode = this._gameMode,
-					LevelName = text
+					LevelName = this._levels[i]
 				});
 			}
 		}
 		foreach (CardInfo cardInfo in this._levelsInfo)
 		{
-			GameObject gameObject = Object.Instantiate<GameObject>(this._flexCard, base.transform);
-			gameObject.GetComponent<BaseCardManager>().LevelName = cardInfo.LevelName;
-			gameObject.GetComponent<BaseCardManager>().GameMode = cardInfo.GameMode;
+			GameObject card = Object.Instantiate<GameObject>(this._flexCard, base.transform);
+			card.GetComponent<BaseCardManager>().LevelName = cardInfo.LevelName;
+			card.GetComponent<BaseCardManager>().GameMode = cardInfo.GameMode;
 			// The index is copied into a local, so each listener keeps its own value instead of
 			// the loop counter's final value.
-			int a = num;
-			gameObject.GetComponent<Button>().onClick.AddListener(delegate()
+			int cardIndex = index;
+			card.GetComponent<Button>().onClick.AddListener(delegate()
 			{
-				this.OnClickMaps(a);
+				this.OnClickMaps(cardIndex);
 			});
-			this._cards.Add(gameObject.gameObject);
-			num++;
+			this._cards.Add(card);
+			index++;
 		}
 		this._contentSize = base.GetComponent<RectTransform>();
-		this._contentSize.sizeDelta = new Vector2((float)(this._cards.Count * this._startWidth + 15 * (this._cards.Count - 1)), (float)this.height);
+		this._contentSize.sizeDelta = new Vector2(this._cards.Count * this._startWidth + 15 * (this._cards.Count - 1), this.height);
 		this.locked = false;
-		float num2 = 0f;
-		num = 0;
-		foreach (GameObject gameObject2 in this._cards)
+		float x = 0f;
+		index = 0;
+		foreach (GameObject card in this._cards)
 		{
-			RectTransform component = gameObject2.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(num2, 0f);
-			num++;
-			num2 += component.sizeDelta.x + 15f;
+			RectTransform cardTransform = card.GetComponent<RectTransform>();
+			cardTransform.anchoredPosition = new Vector2(x, 0f);
+			index++;
+			x += cardTransform.sizeDelta.x + 15f;
 		}
 	}
 
@@ -107,10 +105,10 @@ public class FlexManager : MonoBehaviour
 					// changed while the dialog was open.
 					if (Scores.Instance.Gold >= 20)
 					{
-						CardManager component = this._cards[number].GetComponent<CardManager>();
+						CardManager cardManager = this._cards[number].GetComponent<CardManager>();
 						Scores.SetvalueByType(ValueType.GOLD, -20);
-						Scores.Instance.BuyedLevels.Add(component.LevelName);
-						component.Init();
+						Scores.Instance.BuyedLevels.Add(cardManager.LevelName);
+						cardManager.Init();
 					}
 				};
 				yesNoWindow.CloseAction += delegate()
@@ -138,14 +136,14 @@ public class FlexManager : MonoBehaviour
 		}
 		else if (this._startWidth != this._smallWidth)
 		{
-			int num = 0;
-			foreach (GameObject gameObject in this._cards)
+			int index = 0;
+			foreach (GameObject card in this._cards)
 			{
-				if (num != number)
+				if (index != number)
 				{
-					rectTransformsOld.Add(gameObject.GetComponent<RectTransform>());
+					rectTransformsOld.Add(card.GetComponent<RectTransform>());
 				}
-				num++;
+				index++;
 			}
 		}
 		this._currentActivePanel = number;
@@ -161,25 +159,25 @@ public class FlexManager : MonoBehaviour
 			time += Time.deltaTime / 2f;
 			if (rectTransformsOld.Count != 0)
 			{
-				foreach (RectTransform rectTransform2 in rectTransformsOld)
+				foreach (RectTransform oldRectTransform in rectTransformsOld)
 				{
-					rectTransform2.sizeDelta = new Vector2(Mathf.Lerp((float)this._endWidth, (float)this._smallWidth, time / 0.1f), (float)this.height);
-					oldWidth = rectTransform2.sizeDelta.x;
+					oldRectTransform.sizeDelta = new Vector2(Mathf.Lerp(this._endWidth, this._smallWidth, time / 0.1f), this.height);
+					oldWidth = oldRectTransform.sizeDelta.x;
 				}
 			}
 			if (rectTransformsOld.Count == 0 || (rectTransformsOld[0] != rectTransform && rectTransform != null))
 			{
-				rectTransform.sizeDelta = new Vector2(Mathf.Lerp((float)miniWidth, (float)this._endWidth, time / 0.1f), (float)this.height);
+				rectTransform.sizeDelta = new Vector2(Mathf.Lerp(miniWidth, this._endWidth, time / 0.1f), this.height);
 				newWidth = rectTransform.sizeDelta.x;
 			}
 			float lastPosition = 0f;
-			foreach (GameObject gameObject2 in this._cards)
+			foreach (GameObject card in this._cards)
 			{
-				RectTransform component = gameObject2.GetComponent<RectTransform>();
-				component.anchoredPosition = new Vector2(lastPosition, 0f);
-				lastPosition += component.sizeDelta.x + 15f;
+				RectTransform cardTransform = card.GetComponent<RectTransform>();
+				cardTransform.anchoredPosition = new Vector2(lastPosition, 0f);
+				lastPosition += cardTransform.sizeDelta.x + 15f;
 			}
-			this._contentSize.sizeDelta = new Vector2(lastPosition - 15f, (float)this.height);
+			this._contentSize.sizeDelta = new Vector2(lastPosition - 15f, this.height);
 			yield return new WaitForSeconds(Time.deltaTime / 2f);
 		}
 		// Clicking the card that is already open collapses it and clears the active index.
@@ -192,7 +190,6 @@ public class FlexManager : MonoBehaviour
 			this._cards[this._currentActivePanel].GetComponent<Animator>().Play("Show");
 		}
 		this.locked = false;
-		yield break;
 	}
 
 	/// <summary>

@@ -34,32 +34,32 @@ public class FloatingGradient : BaseMeshEffect
 		{
 			return;
 		}
-		List<UIVertex> list = new List<UIVertex>();
-		helper.GetUIVertexStream(list);
+		List<UIVertex> vertexList = new List<UIVertex>();
+		helper.GetUIVertexStream(vertexList);
 		// Finds the lowest and highest vertex Y, so the gradient spans the full height of the
 		// mesh.
-		float num = list[0].position.y;
-		float num2 = list[0].position.y;
-		for (int i = 1; i < list.Count; i++)
+		float bottomY = vertexList[0].position.y;
+		float topY = vertexList[0].position.y;
+		for (int i = 1; i < vertexList.Count; i++)
 		{
-			float y = list[i].position.y;
-			if (y > num2)
+			float y = vertexList[i].position.y;
+			if (y > topY)
 			{
-				num2 = y;
+				topY = y;
 			}
-			else if (y < num)
+			else if (y < bottomY)
 			{
-				num = y;
+				bottomY = y;
 			}
 		}
 		// If every vertex has the same Y this is zero, and the lerp factor becomes NaN or
 		// infinite.
-		float num3 = num2 - num;
+		float uiElementHeight = topY - bottomY;
 		UIVertex vertex = default(UIVertex);
 		for (int j = 0; j < helper.currentVertCount; j++)
 		{
 			helper.PopulateUIVertex(ref vertex, j);
-			vertex.color = Color32.Lerp(this.bottomColor, this.topColor, (vertex.position.y - num) / num3);
+			vertex.color = Color32.Lerp(this.bottomColor, this.topColor, (vertex.position.y - bottomY) / uiElementHeight);
 			helper.SetUIVertex(vertex, j);
 		}
 	}
