@@ -40,8 +40,8 @@ public class ProfileManager : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		Scores.OnStringChanged += new Action<ValueType, string, string>(this.OnStringChanged);
-		Scores.OnValueChanged += new Action<ValueType, int, int>(this.OnValueChanged);
+		Scores.OnStringChanged += this.OnStringChanged;
+		Scores.OnValueChanged += this.OnValueChanged;
 	}
 
 	private void OnStringChanged(ValueType type, string oldValue, string newValue)
@@ -86,8 +86,8 @@ public class ProfileManager : MonoBehaviour
 				// Fraction of the current level done: points above the previous level's sum
 				// divided by this level's size. With sums [100], values [100, 200], level 1 and
 				// 250 points: (250-100)/200 = 0.75, shown as "25%" left.
-				float points = (float)(Scores.Instance.Points - (Scores.Instance.Level == 0 ? 0 : Scores.LevelSums[Scores.Instance.Level - 1]));
-				points /= (float)Scores.LevelValues[Scores.Instance.Level];
+				float points = Scores.Instance.Points - (Scores.Instance.Level == 0 ? 0 : Scores.LevelSums[Scores.Instance.Level - 1]);
+				points /= Scores.LevelValues[Scores.Instance.Level];
 				this.GeneralsUi.BeforeNewLevel.text = string.Concat((int)(100f - points * 100f), "%");
 				this.GeneralsUi.UserPoints.fillAmount = points;
 				return;
@@ -111,8 +111,8 @@ public class ProfileManager : MonoBehaviour
 
 	private void OnDisable()
 	{
-		Scores.OnStringChanged -= new Action<ValueType, string, string>(this.OnStringChanged);
-		Scores.OnValueChanged -= new Action<ValueType, int, int>(this.OnValueChanged);
+		Scores.OnStringChanged -= this.OnStringChanged;
+		Scores.OnValueChanged -= this.OnValueChanged;
 	}
 
 	/// <summary>
@@ -198,21 +198,20 @@ public class ProfileManager : MonoBehaviour
 	/// </summary>
 	private int GetCountryByString(string country)
 	{
-		string str = country;
-		if (str == "Russia")
+		if (country == "Russia")
 		{
 			return 0;
 		}
-		if (str == "USA")
+		if (country == "USA")
 		{
 			return 1;
 		}
-		return Array.IndexOf(Enum.GetNames(typeof(ProfileManager.Country)), str);
+		return Array.IndexOf(Enum.GetNames(typeof(ProfileManager.Country)), country);
 	}
 
 	private void LoadAchievements()
 	{
-		int num = 0;
+		int unlocked = 0;
 		List<AchievementNode> achievementNodes = AchievementUnlocker.Instance.achievements;
 		int count = achievementNodes.Count;
 		foreach (Transform transforms in this.AchievementsUi.AchievementsBlock.transform)
@@ -224,23 +223,21 @@ public class ProfileManager : MonoBehaviour
 			GameObject achievementsPrefab = UnityEngine.Object.Instantiate<GameObject>(this.AchievementsUi.AchievementsPrefab, this.AchievementsUi.AchievementsBlock.transform, true);
 			achievementsPrefab.transform.localScale = Vector3.one;
 			achievementsPrefab.GetComponent<AchievemenElementUI>().SetAch(achievementNodes[i]);
-			List<string> achievements = Scores.Instance.Achievements;
-			AchievementNode item = achievementNodes[i];
-			if (achievements.Contains(item.AchievementName.ToString()))
+			if (Scores.Instance.Achievements.Contains(achievementNodes[i].AchievementName.ToString()))
 			{
-				num++;
+				unlocked++;
 			}
 		}
-		this.AchievementsUi.TotalAchievements.text = string.Concat(num, "/", count);
+		this.AchievementsUi.TotalAchievements.text = string.Concat(unlocked, "/", count);
 	}
 
 	private void LoadAdvanced()
 	{
 		// The first nickname change is free: a non-zero count shows the price text instead of the
 		// free warning.
-		bool nicknameChangedNumber = Scores.Instance.NicknameChangedNumber != 0;
-		this.AdvancedUi.NowFreeWarningText.gameObject.SetActive(!nicknameChangedNumber);
-		this.AdvancedUi.NowFreeMoneyText.gameObject.SetActive(nicknameChangedNumber);
+		bool nicknameChanged = Scores.Instance.NicknameChangedNumber != 0;
+		this.AdvancedUi.NowFreeWarningText.gameObject.SetActive(!nicknameChanged);
+		this.AdvancedUi.NowFreeMoneyText.gameObject.SetActive(nicknameChanged);
 		this.AdvancedUi.SetNewNicknameButton.gameObject.SetActive(true);
 		this.AdvancedUi.DropdownCountry.value = this.GetCountryByString(Scores.Instance.Country);
 	}
@@ -268,8 +265,8 @@ public class ProfileManager : MonoBehaviour
 			UnityEngine.Object.Destroy(emblemesTransform.gameObject);
 		}
 		// Shows the unlocked emblems: one more than the level, at most count.
-		this.EmblemesUi._currentAvailable.text = string.Concat(Mathf.Clamp(Scores.Instance.Level + 1, 1, this.EmblemesUi.EmblemeImages.Length), "/", (int)this.EmblemesUi.EmblemeImages.Length);
-		for (int i = 0; i < (int)this.EmblemesUi.EmblemeImages.Length; i++)
+		this.EmblemesUi._currentAvailable.text = string.Concat(Mathf.Clamp(Scores.Instance.Level + 1, 1, this.EmblemesUi.EmblemeImages.Length), "/", this.EmblemesUi.EmblemeImages.Length);
+		for (int i = 0; i < this.EmblemesUi.EmblemeImages.Length; i++)
 		{
 			GameObject emblemePrefab = UnityEngine.Object.Instantiate<GameObject>(this.EmblemesUi.EmblemePrefab, this.EmblemesUi.EmblemesTransform);
 			emblemePrefab.GetComponent<Image>().sprite = this.EmblemesUi.EmblemeImages[i];
@@ -308,13 +305,13 @@ public class ProfileManager : MonoBehaviour
 			UnityEngine.Object.Destroy(transforms.gameObject);
 		}
 		// Level numbering for the rows starts at 1.
-		int num = 1;
+		int level = 1;
 		foreach (LevelBoxAward levelAwards in Scores.LevelAwards)
 		{
 			GameObject awardsPrefab = UnityEngine.Object.Instantiate<GameObject>(this.LevelsUi.AwardsPrefab, this.LevelsUi.AwardsBlock.transform, true);
 			awardsPrefab.transform.localScale = Vector3.one;
-			awardsPrefab.GetComponent<LevelAwardElementUI>().SetAward(num, levelAwards);
-			num++;
+			awardsPrefab.GetComponent<LevelAwardElementUI>().SetAward(level, levelAwards);
+			level++;
 		}
 	}
 
@@ -323,8 +320,8 @@ public class ProfileManager : MonoBehaviour
 		this.GeneralsUi.UserIdText.text = string.Concat("ID: ", Scores.Instance.UserID);
 		this.GeneralsUi.Cups.text = Scores.Instance.Cups.ToString();
 		this.GeneralsUi.Level.text = Scores.Instance.Level.ToString();
-		GameObject gameObject = Resources.Load<GameObject>("MedalPrefab");
-		int num = 0;
+		GameObject medalPrefab = Resources.Load<GameObject>("MedalPrefab");
+		int shownMedals = 0;
 		foreach (Transform medal in this.GeneralsUi.Medals)
 		{
 			UnityEngine.Object.Destroy(medal.gameObject);
@@ -333,9 +330,9 @@ public class ProfileManager : MonoBehaviour
 		// medal sprites are added.
 		for (int i = Scores.Instance.Medals.Count - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Instantiate<GameObject>(gameObject, this.GeneralsUi.Medals).GetComponent<Image>().sprite = Resources.Load<Sprite>(string.Concat("Medals/medal (", i, ")"));
-			num++;
-			if (num > 2)
+			UnityEngine.Object.Instantiate<GameObject>(medalPrefab, this.GeneralsUi.Medals).GetComponent<Image>().sprite = Resources.Load<Sprite>(string.Concat("Medals/medal (", i, ")"));
+			shownMedals++;
+			if (shownMedals > 2)
 			{
 				break;
 			}
@@ -345,29 +342,29 @@ public class ProfileManager : MonoBehaviour
 		// Rank text keys are one-based while rank sprite names are zero-based.
 		this.GeneralsUi.RankText.text = LanguageManager.GetWordOfCurrentLanguage(string.Concat("rank (", Scores.Instance.Rank + 1, ")"), true, string.Empty);
 		this.GeneralsUi.UserName.text = Scores.Instance.Nickname;
-		float points = (float)(Scores.Instance.Points - (Scores.Instance.Level == 0 ? 0 : Scores.LevelSums[Scores.Instance.Level - 1]));
-		points /= (float)Scores.LevelValues[Scores.Instance.Level];
+		float points = Scores.Instance.Points - (Scores.Instance.Level == 0 ? 0 : Scores.LevelSums[Scores.Instance.Level - 1]);
+		points /= Scores.LevelValues[Scores.Instance.Level];
 		this.GeneralsUi.BeforeNewLevel.text = string.Concat((int)(100f - points * 100f), "%");
 		this.GeneralsUi.UserPoints.fillAmount = points;
 		this.GeneralsUi.UserAvatar.sprite = Resources.Load<Sprite>(string.Concat("emblemes/", Scores.Instance.Embleme));
 		base.StartCoroutine(GameControllers.Instance.LoadSprite(this.GeneralsUi.UserFlag, string.Concat("flags/", Scores.Instance.Country), ".png"));
 		base.StartCoroutine(GameControllers.Instance.LoadSprite(this.AdvancedUi.CurrentRegionImage, string.Concat("flags/", Scores.Instance.Country), ".png"));
 		this.GeneralsUi.BestScoreText.text = Scores.Instance.EnemyDestroyed.ToString();
-		string wordOfCurrentLanguage = LanguageManager.GetWordOfCurrentLanguage("Hours", true, string.Empty);
-		string str = LanguageManager.GetWordOfCurrentLanguage("Minutes", true, string.Empty);
+		string hours = LanguageManager.GetWordOfCurrentLanguage("Hours", true, string.Empty);
+		string minutes = LanguageManager.GetWordOfCurrentLanguage("Minutes", true, string.Empty);
 		// Stored time is in seconds; shown as whole hours and minutes.
 		TimeSpan timeSpan = TimeSpan.FromSeconds(Scores.Instance.Time);
-		this.GeneralsUi.TimeInGameText.text = string.Format("{0}{1}{2}{3}", new object[] { (int)timeSpan.TotalHours, wordOfCurrentLanguage, timeSpan.Minutes, str });
-		int num1 = 0;
+		this.GeneralsUi.TimeInGameText.text = string.Format("{0}{1}{2}{3}", new object[] { (int)timeSpan.TotalHours, hours, timeSpan.Minutes, minutes });
+		int boughtCars = 0;
 		foreach (SelfScore car in Scores.Instance.Cars)
 		{
 			if (!car.Buyed)
 			{
 				continue;
 			}
-			num1++;
+			boughtCars++;
 		}
-		this.GeneralsUi.CurrentAutoText.text = string.Concat(num1, "/", Scores.Instance.Cars.Count);
+		this.GeneralsUi.CurrentAutoText.text = string.Concat(boughtCars, "/", Scores.Instance.Cars.Count);
 		this.GeneralsUi.TotalMoneyText.text = Scores.Instance.TotalMoney.ToString();
 	}
 
