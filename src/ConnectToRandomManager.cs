@@ -58,11 +58,11 @@ public class ConnectToRandomManager : Photon.PunBehaviour
     }
 
     /// <summary>
-    /// b: Photon's offline mode (a room of this device only).
+    /// offline: Photon's offline mode (a room of this device only).
     /// </summary>
-    public static void Connect(bool b)
+    public static void Connect(bool offline)
     {
-        PhotonNetwork.offlineMode = b;
+        PhotonNetwork.offlineMode = offline;
         if (!PhotonNetwork.connected)
         {
             PhotonNetwork.ConnectUsingSettings(GameVersion);
@@ -92,12 +92,12 @@ public class ConnectToRandomManager : Photon.PunBehaviour
     }
 
     /// <summary>
-    /// b: then join a new room of the same mode (the online restart).
+    /// rejoin: then join a new room of the same mode (the online restart).
     /// </summary>
-    public static void LeaveRooms(bool b)
+    public static void LeaveRooms(bool rejoin)
     {
         var manager = Instance;
-        manager._joining = b;
+        manager._joining = rejoin;
         manager._searching = false;
         if (MainMenuManager.Instance)
         {

@@ -84,11 +84,11 @@ public class OnlineCardManager : BaseCardManager
 		{
 			return;
 		}
-		string wordOfCurrentLanguage = LanguageManager.GetWordOfCurrentLanguage("Days", true, string.Empty);
-		string str = LanguageManager.GetWordOfCurrentLanguage("Hours", true, string.Empty);
-		string wordOfCurrentLanguage1 = LanguageManager.GetWordOfCurrentLanguage("Minutes", true, string.Empty);
-		TimeSpan onlineReleaseDate = OnlineCardManager.OnlineReleaseDate - DateTime.Now;
-		this._pressToConnect.text = string.Format("{0}{1}{2}{3}{4}{5}", new object[] { onlineReleaseDate.Days, wordOfCurrentLanguage, onlineReleaseDate.Hours, str, onlineReleaseDate.Minutes, wordOfCurrentLanguage1 });
+		string days = LanguageManager.GetWordOfCurrentLanguage("Days", true, string.Empty);
+		string hours = LanguageManager.GetWordOfCurrentLanguage("Hours", true, string.Empty);
+		string minutes = LanguageManager.GetWordOfCurrentLanguage("Minutes", true, string.Empty);
+		TimeSpan timeLeft = OnlineCardManager.OnlineReleaseDate - DateTime.Now;
+		this._pressToConnect.text = string.Format("{0}{1}{2}{3}{4}{5}", new object[] { timeLeft.Days, days, timeLeft.Hours, hours, timeLeft.Minutes, minutes });
 	}
 
 	/// <summary>
@@ -137,14 +137,13 @@ public class OnlineCardManager : BaseCardManager
 				while (PhotonNetwork.inRoom && PhotonNetwork.room.IsOpen)
 				{
 					seconds += Time.deltaTime;
-					Text text = this._waitingTimeText;
-					object[] wordOfCurrentLanguage = new object[] { LanguageManager.GetWordOfCurrentLanguage("Waiting Time", true, string.Empty), ": ", null, null, null, null };
-					wordOfCurrentLanguage[2] = (int)(seconds / 60f);
-					wordOfCurrentLanguage[3] = ":";
+					object[] parts = new object[] { LanguageManager.GetWordOfCurrentLanguage("Waiting Time", true, string.Empty), ": ", null, null, null, null };
+					parts[2] = (int)(seconds / 60f);
+					parts[3] = ":";
 					// Pads seconds to two digits: 65 seconds shows as "1:05".
-					wordOfCurrentLanguage[4] = ((int)seconds % 60 >= 10 ? string.Empty : "0");
-					wordOfCurrentLanguage[5] = (int)seconds % 60;
-					text.text = string.Concat(wordOfCurrentLanguage);
+					parts[4] = ((int)seconds % 60 >= 10 ? string.Empty : "0");
+					parts[5] = (int)seconds % 60;
+					this._waitingTimeText.text = string.Concat(parts);
 					this._playersFoundText.text = string.Concat(new object[] { LanguageManager.GetWordOfCurrentLanguage("Players Found", true, string.Empty), ": ", PhotonNetwork.room.PlayerCount, "/", PhotonNetwork.room.MaxPlayers });
 					// With two or more players a 15-second countdown replaces the waiting time; it
 					// restarts from 15 whenever the count drops back to one. After 20 seconds the

@@ -12,23 +12,23 @@ public class OnlineRefreshDialogueWindow : BaseDialogueWindow
 	{
 		// Cleared so the window stays open after a choice.
 		base._needClose = false;
-		base.NoAction = (Action)Delegate.Combine(base.NoAction, (Action)delegate
+		base.NoAction += delegate
 		{
 			GameControllers.TrackEvent("Video for refresh");
-		});
-		base.YesAction = (Action)Delegate.Combine(base.YesAction, (Action)delegate
+		};
+		base.YesAction += delegate
 		{
 			GameControllers.TrackEvent("Gold for refresh");
-		});
+		};
 		// NoAction gets two handlers, so one No press logs both "Video for refresh" and "Not
 		// refresh".
-		base.NoAction = (Action)Delegate.Combine(base.NoAction, (Action)delegate
+		base.NoAction += delegate
 		{
 			GameControllers.TrackEvent("Not refresh");
-		});
+		};
 		// The close button only shows after two seconds.
 		yield return new WaitForSeconds(2f);
-		_closeButton.SetActive(value: true);
+		_closeButton.SetActive(true);
 	}
 
 	/// <summary>
