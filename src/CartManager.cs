@@ -122,9 +122,6 @@ public class CartManager : MonoBehaviour
         }
         foreach (BuyElement element in CartButtonManager.Elements)
         {
-            // Copied to a local so the remove delegate keeps this element and not the loop
-            // variable.
-            BuyElement element1 = element;
             Transform tr = Instantiate(_elementPrefab, _buyItemTransform).transform;
             string group = string.Empty;
             switch (element.BuyType)
@@ -152,14 +149,14 @@ public class CartManager : MonoBehaviour
             {
                 // Removal is by buy type and name, and the garage preview for that type is reset so
                 // the car no longer shows an unpaid item.
-                CartButtonManager.RemoveElement(element1.BuyType, element1.Name, true);
-                switch (element1.BuyType)
+                CartButtonManager.RemoveElement(element.BuyType, element.Name, true);
+                switch (element.BuyType)
                 {
                     case BuyType.SKIN:
                         GarageManager.Instance.ApplySkin(string.Empty);
                         break;
                     case BuyType.DETAIL:
-                        GarageManager.Instance.ApplyDetail(element1.Name, false);
+                        GarageManager.Instance.ApplyDetail(element.Name, false);
                         break;
                     case BuyType.WHEELS:
                         GarageManager.Instance.ApplyWheel(string.Empty);

@@ -53,7 +53,7 @@ public class GarageManager : MonoBehaviour
     
     [SerializeField] private GameObject _vipParticles;
 
-    private Image _cardColor;
+    private Image _selectedCard;
 
     private SelfScore _currentCarScore;
     private SelfScore _lastCarScore;
@@ -177,7 +177,7 @@ public class GarageManager : MonoBehaviour
 
     private IEnumerator ChangeImageByTime(float time) {
         yield return new WaitForSeconds(time);
-        _cardColor.transform.Find("Car Block/Car Image").GetComponent<Image>().sprite =
+        _selectedCard.transform.Find("Car Block/Car Image").GetComponent<Image>().sprite =
             _screenManager.LoadJPG(Scores.Instance.CurrentCar).ToSprite();
     }
 
@@ -231,7 +231,7 @@ public class GarageManager : MonoBehaviour
 
         _vipParticles.SetActive(type == CarType.Legendar);
 
-        if(_cardColor) _cardColor.transform.Find("Selected Image").gameObject.SetActive(false);
+        if(_selectedCard) _selectedCard.transform.Find("Selected Image").gameObject.SetActive(false);
         
         ChangeCar(car.TargetName);   
         
@@ -243,8 +243,8 @@ public class GarageManager : MonoBehaviour
             _currentCarScore.NitroTime, _lastCarScore.NitroTime, Scores.MaxNitroTime);
         UpgradeManager.SettingsValues(_massValueImage, _lastMassValueImage, null,
             _currentCarScore.Strength, _lastCarScore.Strength, Scores.MaxStrength);
-        _cardColor = card.GetComponent<Image>();
-        _cardColor.transform.Find("Selected Image").gameObject.SetActive(true);
+        _selectedCard = card.GetComponent<Image>();
+        _selectedCard.transform.Find("Selected Image").gameObject.SetActive(true);
     }
 
     public static IEnumerator MovePositionByY(Transform newTransform, float lastYPosition, float newYPosition) {
@@ -296,7 +296,7 @@ public class GarageManager : MonoBehaviour
 
         StartCoroutine(TintCar(1f, 0f, 0.5f));
         _currentCar.SetActive(true);
-        CameraSettings();
+        SetAudioMixerGroups();
     }
 
     public void ApplySkin(string skinName = "") {
@@ -334,7 +334,7 @@ public class GarageManager : MonoBehaviour
         }
     }
 
-    private void CameraSettings() {
+    private void SetAudioMixerGroups() {
         foreach (var audioSource in FindObjectsOfType<AudioSource>()) {
             if(audioSource.gameObject.name != "Sound Manager") audioSource.outputAudioMixerGroup = _audios;
         }

@@ -137,29 +137,27 @@ public class MainMenuManager : MonoBehaviour
 
     private void LoadImageForGarage()
     {
-        var dir = string.Empty;
-        dir = Application.persistentDataPath;
-        var checkDir = dir;
+        var checkDir = Application.persistentDataPath;
         if (Application.isEditor)
         {
             var editorDir = checkDir + "/../";
             checkDir = Path.GetFullPath(editorDir);
         }
         Directory.CreateDirectory(checkDir);
-        var p = Path.Combine(checkDir, Scores.Instance.CurrentCar + "_big.jpg");
+        var path = Path.Combine(checkDir, Scores.Instance.CurrentCar + "_big.jpg");
 
-        if (!File.Exists(p))
+        if (!File.Exists(path))
         {
             _screenGarageImage.sprite = Resources.Load<Sprite>("screen_my_cars");
             return;
         }
 
-        var data = File.ReadAllBytes(p);
+        var data = File.ReadAllBytes(path);
         // LoadImage resizes the texture to the file's real size, so 466x636 is only the starting
         // size.
-        var t = new Texture2D(466, 636);
-        t.LoadImage(data);
-        _screenGarageImage.sprite = t.ToSprite();
+        var texture = new Texture2D(466, 636);
+        texture.LoadImage(data);
+        _screenGarageImage.sprite = texture.ToSprite();
     }
 
 

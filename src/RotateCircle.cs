@@ -56,9 +56,9 @@ public class RotateCircle : MonoBehaviour
         }
     }
 
-    void GoZoom(bool mybool)
+    void GoZoom(bool zoomIn)
     {
-        if (mybool)
+        if (zoomIn)
         {
             // Moves 5 units per second and stops once past the limit, so it can overshoot by one
             // frame.

@@ -80,7 +80,7 @@ public class ShopManager : MonoBehaviour
     #endregion Ссылки на компоненты Text
 
     // Карта выбранной карточки
-    private Image _cardColor;
+    private Image _selectedCard;
     // Структура последней машины
     private CarStruct _lastCarScore;
     // Структура текущей машины
@@ -127,9 +127,9 @@ public class ShopManager : MonoBehaviour
         // order and _availableCars indices stay in step.
         _availableCars.Clear();
         
-        foreach (var skin in _carButtons)
+        foreach (var carButton in _carButtons)
         {
-            Destroy(skin.Value.gameObject);
+            Destroy(carButton.Value.gameObject);
         }
         _carButtons.Clear();
         
@@ -175,9 +175,7 @@ public class ShopManager : MonoBehaviour
         cardName.GetComponent<Text>().text = LanguageManager.GetWordOfCurrentLanguage(car.TargetName, true, string.Empty);
         cardName.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
-        // The lambda captures this local copy of the car for its click handler.
-        CarStruct c = car;
-        card.GetComponent<Button>().onClick.AddListener(() => StartCoroutine(SetValues(card, c)));
+        card.GetComponent<Button>().onClick.AddListener(() => StartCoroutine(SetValues(card, car)));
         _carButtons.Add(car.TargetName, card.GetComponent<Button>());
 
         // Отображение текущей машины
@@ -185,9 +183,9 @@ public class ShopManager : MonoBehaviour
         {
             // _lastCarScore is set to the same car, so the first stat display has no previous car
             // to compare against.
-            _currentCarScore = c;
+            _currentCarScore = car;
             _lastCarScore = _currentCarScore;
-            StartCoroutine(SetValues(card, c, 1f));
+            StartCoroutine(SetValues(card, car, 1f));
         }
         first = false;
     }
@@ -260,15 +258,15 @@ public class ShopManager : MonoBehaviour
         _testDriveCostText.text = ((int)(0.15f * car.Cost)).ToString();
         
         // Выключение видимости обводки предыдущей карточки
-        if (_cardColor)
+        if (_selectedCard)
         {
-            _cardColor.transform.Find("Selected Image").gameObject.SetActive(false);
+            _selectedCard.transform.Find("Selected Image").gameObject.SetActive(false);
         }
         // The car in the scene is swapped before the current and last car fields change, but
         // WaitForDestroy waits 0.27 s, so by the time it loads a model it reads the new
         // _currentCarScore.
         ChangeCar();
-        _cardColor = card.GetComponent<Image>();
+        _selectedCard = card.GetComponent<Image>();
         // The previous car's stats are kept so the stat bars can show the difference against the
         // new car.
         _lastCarScore = _currentCarScore;
@@ -280,7 +278,7 @@ public class ShopManager : MonoBehaviour
         UpgradeManager.SettingsValues(_massValueImage, _lastMassValueImage, _massValueText, _currentCarScore.Strength, _lastCarScore.Strength, Scores.MaxStrength);
 
         // Включение видимости обводки текущей карточки
-        _cardColor.transform.Find("Selected Image").gameObject.SetActive(true);
+        _selectedCard.transform.Find("Selected Image").gameObject.SetActive(true);
 
         // задержка перед табличкой
         yield return new WaitForSeconds(time);
@@ -322,11 +320,11 @@ public class ShopManager : MonoBehaviour
         StartCoroutine(TintCar(1f, 0f, 0.5f));
         _currentCar.SetActive(true);
         
-        CameraSettings();
+        SetAudioMixerGroups();
     }
 
     // Направление звука сцены в микшер магазина
-    private void CameraSettings()
+    private void SetAudioMixerGroups()
     {
         AudioSource[] sources = FindObjectsOfType<AudioSource>();
         foreach (AudioSource source in sources)
@@ -483,17 +481,17 @@ public class ShopManager : MonoBehaviour
                     if (_currentCarScore.Cost > 30000)
                         AchievementUnlocker.Instance.UnlockAchievement(AchievementType.MAJOR);
                     // 9. Коллекционер
-                    bool flag = true;
+                    bool allBought = true;
                     // Collector unlocks only when every car in the saved list is marked as bought,
                     // including the one just bought.
                     foreach (var car in Scores.Instance.Cars)
                     {
                         if (!car.Buyed)
                         {
-                            flag = false;
+                            allBought = false;
                         }
                     }
-                    if (flag)
+                    if (allBought)
                         AchievementUnlocker.Instance.UnlockAchievement(AchievementType.COLLECTOR);
 
                     // The card list is rebuilt after a short delay, so the bought car moves to the

@@ -59,7 +59,7 @@ public class UpPanelManager : MonoBehaviour
     /// <summary>
     /// A swipe must travel a fifth of the screen width: 216 px on a 1080 px wide screen.
     /// </summary>
-    private readonly float _swipeThrustHold = Screen.width / 5f;
+    private readonly float _swipeThreshold = Screen.width / 5f;
 
     private Vector2 lastPosition;
 
@@ -297,7 +297,7 @@ public class UpPanelManager : MonoBehaviour
 
         // dragAmount is not reset on a new press. canSwipe blocks a repeat until the pointer moves
         // again.
-        if (!(Mathf.Abs(dragAmount) > _swipeThrustHold) || !canSwipe)
+        if (!(Mathf.Abs(dragAmount) > _swipeThreshold) || !canSwipe)
             return;
 
         canSwipe = false;
