@@ -6,6 +6,5 @@ public enum ActiveCarType
     LOCAL_PLAYER,
     LOCAL_AI,
     NETWORK_PLAYER,
-    NETWORK_AI,
-    HUMAN_PLAYER = LOCAL_PLAYER // CarStatisticManager's name for the local player
+    NETWORK_AI
 }

@@ -131,7 +131,7 @@ public class CarStatisticManager : MonoBehaviour {
             // _drifting still holds the old value here, so this branch runs only on the
             // true-to-false transition.
             if (_drifting) {
-                if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+                if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                     _carDamageManager.Points += (int)_driftingTime;
                 }
                 if (_maxDriftingTime < _driftingTime) {
@@ -151,7 +151,7 @@ public class CarStatisticManager : MonoBehaviour {
         get { return _maxFlyingTime; }
         set {
             _maxFlyingTime = value;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 StatisticsVariable.Instance.MaxFlyingTime = value;
             }
         }
@@ -161,7 +161,7 @@ public class CarStatisticManager : MonoBehaviour {
         get { return _flyingTime; }
         set {
             _flyingTime = value;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 StatisticsVariable.Instance.FlyingTime = value;
             }
         }
@@ -171,7 +171,7 @@ public class CarStatisticManager : MonoBehaviour {
         get { return _flyingPerTime; }
         set {
             _flyingPerTime = value;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 // After more than one second in the air the fly message is created once, then
                 // refreshed each frame with the whole seconds; DestroyTime 2 keeps it alive while
                 // it keeps being refreshed.
@@ -192,7 +192,7 @@ public class CarStatisticManager : MonoBehaviour {
         get { return _maxStayInPlaceTime; }
         set {
             _maxStayInPlaceTime = value;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 StatisticsVariable.Instance.MaxStayInPlaceTime = value;
             }
         }
@@ -202,7 +202,7 @@ public class CarStatisticManager : MonoBehaviour {
         get { return _stayInPlacePerTime; }
         set {
             _stayInPlacePerTime = value;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 StatisticsVariable.Instance.StayInPlacePerTime = value;
             }
         }
@@ -212,7 +212,7 @@ public class CarStatisticManager : MonoBehaviour {
         get { return _stayInPlaceTime; }
         set {
             _stayInPlaceTime = value;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 StatisticsVariable.Instance.StayInPlaceTime = value;
             }
         }
@@ -286,7 +286,7 @@ public class CarStatisticManager : MonoBehaviour {
                 GameManager.Instance.StartCoroutine(GameManager.Instance.BackOutCar(gameObject, delegate() {
                     _rolling = false;
                 }));
-            } else if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER && _turnOutTime >= 1) {
+            } else if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER && _turnOutTime >= 1) {
                 // Countdown for the human player from 1 s onward, e.g. 1.2 s gives 3, 3.5 s gives
                 // 1; the clamp keeps it within 1..3.
                 int reverseCount = Mathf.Clamp((int)(5 - _turnOutTime), 1, 3);
@@ -295,7 +295,7 @@ public class CarStatisticManager : MonoBehaviour {
             }
         } else {
             // Any other frame hides the human's countdown and restarts the stuck timer.
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 GameManager.Instance.ReverseCountText.gameObject.SetActive(false);
             }
             _turnOutTime = 0;
@@ -308,7 +308,7 @@ public class CarStatisticManager : MonoBehaviour {
         if (drift && OnGround && !StayInPlace) {
             Drifting = true;
             _driftingTime += Time.deltaTime;
-            if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+            if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                 if (_driftingTime > 1) {
                     if (!_currentDriftMessage) {
                         _currentDriftMessage = InGameMessages.ShowInfo(UserNetworkState.Drift, 1, false);
@@ -403,7 +403,7 @@ public class CarStatisticManager : MonoBehaviour {
             // then the best flight is updated and the per-flight timer reset.
             if (Fly) {
                 Fly = false;
-                if (FlyingPerTime > 1 && _carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+                if (FlyingPerTime > 1 && _carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                     _carDamageManager.Points += (int)FlyingPerTime;
                 }
                 if (FlyingPerTime > MaxFlyingTime) {
@@ -456,7 +456,7 @@ public class CarStatisticManager : MonoBehaviour {
             // reset below.
             if (CurrentLap == RaceManager.Instance.LapsCount) {
                 int myPlace = RaceManager.Instance.GetMyPlace();
-                if (_carDamageManager.ActiveCarType == ActiveCarType.HUMAN_PLAYER) {
+                if (_carDamageManager.ActiveCarType == ActiveCarType.LOCAL_PLAYER) {
                     GetComponent<EVP.VehicleStandardInput>().enabled = false;
                     // Player input is turned off and the car is made untouchable on all clients
                     // before the results window shows.
@@ -501,7 +501,7 @@ public class CarStatisticManager : MonoBehaviour {
     /// cleared so it does not keep sliding.
     /// </summary>
     public void MoveToLastCheckpoint() {
-        if (_carDamageManager.ActiveCarType != ActiveCarType.HUMAN_PLAYER) {
+        if (_carDamageManager.ActiveCarType != ActiveCarType.LOCAL_PLAYER) {
             return;
         }
         Transform checkpoint = RaceManager.Instance.GetCheckpointByIndex(CurrentPoint);
