@@ -163,8 +163,8 @@ public class CarCustomisationManager : Photon.MonoBehaviour
     public void ApplySkin(string skinName)
     {
         //Тело
-        Material test = Resources.Load<Material>("Skins/" + CarName + "/" + skinName);
-        test.name = CarName;
+        Material skinMaterial = Resources.Load<Material>("Skins/" + CarName + "/" + skinName);
+        skinMaterial.name = CarName;
         Renderer[] renderers = GetComponentsInChildren<Renderer>();
         foreach (var rendr in renderers)
         {
@@ -174,7 +174,7 @@ public class CarCustomisationManager : Photon.MonoBehaviour
                 if (materialsR[i].name.Equals(CarName) ||
                     materialsR[i].name.Equals(CarName + " (Instance)"))
                 {
-                    materialsR[i] = new Material(test);
+                    materialsR[i] = new Material(skinMaterial);
                 }
             }
             rendr.materials = materialsR;
@@ -195,7 +195,7 @@ public class CarCustomisationManager : Photon.MonoBehaviour
         transform.Find("Details/Horns").gameObject.SetActive(false);
         HasWeapon = true;
         GameObject weaponPrefab = Resources.Load<GameObject>("Weapons/Dust Gun");
-        GameObject newWeapon = Instantiate(weaponPrefab, transform.Find("Details")) as GameObject;
+        GameObject newWeapon = Instantiate(weaponPrefab, transform.Find("Details"));
         newWeapon.transform.position = transform.Find("Details/Horns").transform.position - new Vector3(0, 0.1f, 0);
     }
 

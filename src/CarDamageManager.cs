@@ -149,9 +149,9 @@ public class CarDamageManager : Photon.PunBehaviour
                                 photonView.RPC("DestroyCarMessage", PhotonTargets.All,
                                     CarCustomisationManager.UserName, carName2);
                                 var endGameMessage =
-                                    (Instantiate(Resources.Load<GameObject>(
+                                    Instantiate(Resources.Load<GameObject>(
                                         "Online Refresh Dialog Window"),
-                                        GameManager.Instance.transform) as GameObject).GetComponent<OnlineRefreshDialogueWindow>
+                                        GameManager.Instance.transform).GetComponent<OnlineRefreshDialogueWindow>
                                         ();
                                  endGameMessage.SetMode(DialogueMode.APPLY_CANCEL,  LanguageManager.GetWordOfCurrentLanguage("Your Destroyed Text"),string.Empty,  ValueType.MONEY,   0,true);
                                 // The warning is shown only while fewer than 5 kills have been
@@ -201,9 +201,9 @@ public class CarDamageManager : Photon.PunBehaviour
                             photonView.RPC("DestroyCarMessage", PhotonTargets.All,
                                 CarCustomisationManager.UserName, carName);
                              GameOverDialogueWindow endGameMessage =
-                                (Instantiate(Resources.Load<GameObject>(
+                                Instantiate(Resources.Load<GameObject>(
                                 "Game Over Dialog Window"),
-                                GameManager.Instance.transform) as GameObject).GetComponent<GameOverDialogueWindow>();  
+                                GameManager.Instance.transform).GetComponent<GameOverDialogueWindow>();  
                           endGameMessage.SetDialogueValue( -1,  DestroyedCars,  (int)StatisticsVariable.Instance.CurrentMoney,  Points);
 
                             endGameMessage.YesAction +=
@@ -893,9 +893,9 @@ public class CarDamageManager : Photon.PunBehaviour
     {
         yield return new WaitForSecondsRealtime(2);
         var endGameMessage =
-            (Instantiate(Resources.Load<GameObject>(
+            Instantiate(Resources.Load<GameObject>(
                 "Game Over Dialog Window"),
-                GameManager.Instance.transform) as GameObject).GetComponent<GameOverDialogueWindow>();  
+                GameManager.Instance.transform).GetComponent<GameOverDialogueWindow>();  
       endGameMessage.SetDialogueValue(place, Instance._destroyedCars, (int)StatisticsVariable.Instance.CurrentMoney, Instance.Points);
 
         endGameMessage.YesAction +=
@@ -1026,20 +1026,20 @@ public class CarDamageManager : Photon.PunBehaviour
     /// Takes a layer name. Minimap, CarUp and BaseCarCollider objects keep their own layers. When
     /// going back to "car", children of "Triggers" go to CarCollision instead.
     /// </summary>
-    public void SetLayerRecursively(string layerNumber)
+    public void SetLayerRecursively(string layerName)
     {
-        var layer = LayerMask.NameToLayer(layerNumber);
-        foreach (var i in GetComponentsInChildren<Transform>(true))
+        var layer = LayerMask.NameToLayer(layerName);
+        foreach (var child in GetComponentsInChildren<Transform>(true))
         {
-            var nameLayer = LayerMask.LayerToName(i.gameObject.layer);
+            var nameLayer = LayerMask.LayerToName(child.gameObject.layer);
             if (nameLayer == "Minimap" || nameLayer == "CarUp" || nameLayer == "BaseCarCollider")
                 continue;
-            if (layerNumber == "car" && i.parent && i.parent.name == "Triggers")
+            if (layerName == "car" && child.parent && child.parent.name == "Triggers")
             {
-                i.gameObject.layer = LayerMask.NameToLayer("CarCollision");
+                child.gameObject.layer = LayerMask.NameToLayer("CarCollision");
                 continue;
             }
-            i.gameObject.layer = layer;
+            child.gameObject.layer = layer;
         }
        
     }
@@ -1160,7 +1160,7 @@ public class CarDamageManager : Photon.PunBehaviour
             _lastCarCollided = LastColliderObject.GetComponentInParent<CarDamageManager>();
             if (ActiveCarType == ActiveCarType.LOCAL_PLAYER)
             {
-                InGameMessages.ShowDamageInfo((UserNetworkState)(Random.Range(0, 2) == 0 ? 8 : 9), _lastCarCollided.CarCustomisationManager.UserName);
+                InGameMessages.ShowDamageInfo(Random.Range(0, 2) == 0 ? UserNetworkState.Hit : UserNetworkState.Damage, _lastCarCollided.CarCustomisationManager.UserName);
             }
             // The attacker earns 1 to 3 points, one for every 20 units of damage. Points are kept
             // between 1 and 3.

@@ -10,35 +10,33 @@ public class ClearCars : MonoBehaviour
 	public static void DestroyCarComponets(GameObject carObject, bool enableKinematic = true)
 	{
 		carObject.gameObject.SetActive(false);
-		bool flag = carObject.transform.Find("Lens");
-		if (flag)
+		if (carObject.transform.Find("Lens"))
 		{
 			carObject.transform.Find("Lens").gameObject.SetActive(true);
 		}
 		// The car is deactivated first, so the later component removals and physics changes happen
 		// while it is hidden.
-		bool flag2 = carObject.transform.Find("ScaleCollider");
-		if (flag2)
+		if (carObject.transform.Find("ScaleCollider"))
 		{
 			carObject.transform.Find("ScaleCollider").gameObject.SetActive(false);
 		}
-		GameObject original = Resources.Load<GameObject>("Wheels/Prefabs/Wheel_01");
+		GameObject wheelPrefab = Resources.Load<GameObject>("Wheels/Prefabs/Wheel_01");
 		float wheelSizeByCarName = ClearCars.GetWheelSizeByCarName(carObject.name);
 		// The new WheelsController shares the wheel list from CarDamageManager, so the loop below
 		// works on the same objects that manager tracks.
 		carObject.gameObject.AddComponent<WheelsController>().Wheels = carObject.GetComponent<CarDamageManager>().WHEELdest;
-		foreach (GameObject gameObject in carObject.GetComponent<WheelsController>().Wheels)
+		foreach (GameObject wheel in carObject.GetComponent<WheelsController>().Wheels)
 		{
-			UnityEngine.Object.Destroy(gameObject.GetComponent<MeshFilter>());
-			UnityEngine.Object.Destroy(gameObject.GetComponent<Renderer>());
-			foreach (Transform transform in gameObject.transform)
+			UnityEngine.Object.Destroy(wheel.GetComponent<MeshFilter>());
+			UnityEngine.Object.Destroy(wheel.GetComponent<Renderer>());
+			foreach (Transform child in wheel.transform)
 			{
-				UnityEngine.Object.Destroy(transform.gameObject);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
-			Transform transform2 = UnityEngine.Object.Instantiate<GameObject>(original, gameObject.transform).transform;
+			Transform newWheel = UnityEngine.Object.Instantiate<GameObject>(wheelPrefab, wheel.transform).transform;
 			// Wheels whose names contain "R" get a negative X scale, mirroring the prefab for that
 			// side; "Vaz 2106" uses 0.73 and every other car 0.83.
-			transform2.localScale = new Vector3(((!gameObject.name.Contains("R")) ? 1f : -1f) * wheelSizeByCarName, wheelSizeByCarName, wheelSizeByCarName);
+			newWheel.localScale = new Vector3(((!wheel.name.Contains("R")) ? 1f : -1f) * wheelSizeByCarName, wheelSizeByCarName, wheelSizeByCarName);
 		}
 		carObject.GetComponent<CarDamageManager>().DestroyCarComponents();
 		UnityEngine.Object.Destroy(carObject.GetComponent<CarCustomisationManager>());

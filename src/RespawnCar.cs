@@ -244,13 +244,13 @@ public class RespawnCar : MonoBehaviour //Called when level Load, and respawn th
     {
         CarType myCarType = GetCarTypeByName(Scores.Instance.CurrentCar);
 
-        int number = 0;
+        int spawnedBots = 0;
         // Counts the player first, so PlayersNumber ends at 1 + spawned bots.
         StatisticsVariable.Instance.PlayersNumber = 1;
-        int numbers = Settings.Instance.DerbiPlayers;
+        int maxBots = Settings.Instance.DerbiPlayers;
         foreach (Transform posit in _enemyPositions)
         {
-            if (number >= numbers)
+            if (spawnedBots >= maxBots)
                 break;
 
             var randomCarName = GetRandomCarByType(myCarType);
@@ -258,7 +258,7 @@ public class RespawnCar : MonoBehaviour //Called when level Load, and respawn th
                 ReturnBestPosition(posit.position), posit.rotation); //Load and place the player car
             newCar.GetComponent<CarDamageManager>().ActiveCarType = ActiveCarType.LOCAL_AI;
             newCar.GetComponent<CarCustomisationManager>().CarName = randomCarName;
-            number++;
+            spawnedBots++;
             StatisticsVariable.Instance.PlayersNumber++;
             newCar.SetActive(true);
         }
@@ -342,8 +342,8 @@ public class RespawnCar : MonoBehaviour //Called when level Load, and respawn th
         string randomWheelName = CarsAndLevelsStruct.Instance.DefaultCar.Wheels[Random.Range(0,
             CarsAndLevelsStruct.Instance.DefaultCar.Wheels.Count)].Name;
 
-        var players = PhotonNetwork.room;
-        var customProperties = players.CustomProperties;
+        var room = PhotonNetwork.room;
+        var customProperties = room.CustomProperties;
         // Assumes the room property already exists as a '|'-joined string; a missing key fails on
         // Split.
         List<string> usedNicknames =
@@ -357,7 +357,7 @@ public class RespawnCar : MonoBehaviour //Called when level Load, and respawn th
         usedNicknames.Add(playerNick);
         // Written back so other clients and later spawns skip this name; RemoveBot frees it.
         customProperties["used_nicknames"] = string.Join("|", usedNicknames.ToArray());
-        players.SetCustomProperties(customProperties);
+        room.SetCustomProperties(customProperties);
 
         // Random.Range with ints excludes the upper bound, so emblems run 1 to 6.
         string emblemName = "emblema_" + Random.Range(1, 7);
@@ -484,7 +484,7 @@ public class RespawnCar : MonoBehaviour //Called when level Load, and respawn th
                         (GameObject) Resources.Load("Camaro"); //Load Right CarObject  
                 }
 
-                car = (GameObject) Instantiate(_currentCarGameObject, ReturnBestPosition(position),
+                car = Instantiate(_currentCarGameObject, ReturnBestPosition(position),
                     rotation); //Load and place the player car
 
                 break;
@@ -633,14 +633,14 @@ public class RespawnCar : MonoBehaviour //Called when level Load, and respawn th
         {
             if (spawnObject.ActiveCarType != ActiveCarType.LOCAL_AI)
                 continue;
-            var players = PhotonNetwork.room;
-            var customProperties = players.CustomProperties;
+            var room = PhotonNetwork.room;
+            var customProperties = room.CustomProperties;
             List<string> usedNicknames =
                 ((string) customProperties["used_nicknames"]).Split('|').ToList();
             usedNicknames.Remove(spawnObject.CarCustomisationManager.UserName);
             customProperties["used_nicknames"] = string.Join("|", usedNicknames.ToArray());
 
-            players.SetCustomProperties(customProperties);
+            room.SetCustomProperties(customProperties);
             PhotonNetwork.Destroy(spawnObject.gameObject);
             // Removes only the first local AI found per call.
             break;

@@ -1,6 +1,5 @@
 /// <summary>
-/// In-game notice kinds. Hit and Damage must be 8 and 9: CarDamageManager picks one of them by
-/// number.
+/// In-game notice kinds.
 /// </summary>
 public enum UserNetworkState
 {
