@@ -6,7 +6,7 @@ public class ArrowHealthController : MonoBehaviour
 	Transform _carObjectTransform;
 	CarDamageManager _carDamageManager;
 	CarCustomisationManager _carCustomisationManager;
-	Transform _playerGameObject;
+	Transform _playerTransform;
 	[SerializeField] Text _playerNameText;
 	[SerializeField] Image _arrowImage;
 	Vector3 _screenPos;
@@ -36,7 +36,7 @@ public class ArrowHealthController : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		_playerGameObject = CarDamageManager.Instance.transform;
+		_playerTransform = CarDamageManager.Instance.transform;
 		_carObjectTransform = transform.parent;
 		// The parent must be read into _carObjectTransform before unparenting. Detaching stops the
 		// label from turning with the car.
@@ -90,7 +90,7 @@ public class ArrowHealthController : MonoBehaviour
 		transform.position = _carObjectTransform.position + new Vector3(0, 4, 0);
 
 		_playerNameText.gameObject
-					   .SetActive(Vector3.Distance(transform.position, _playerGameObject.position) < _maxDistance);
+					   .SetActive(Vector3.Distance(transform.position, _playerTransform.position) < _maxDistance);
 
 		var color = _carDamageManager.HealthColor;
 		_arrowImage.color = color;

@@ -45,9 +45,9 @@ public class CameraTransition : MonoBehaviour
         this.transform.position = LookObject.position;
     }
     
-    void GoZoom(bool mybool)
+    void GoZoom(bool zoomIn)
     {
-        if (mybool)
+        if (zoomIn)
         {
             // Local z is negative, so -4 is the near limit and -8 the far one; each step moves 5
             // units per second.

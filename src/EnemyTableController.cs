@@ -165,9 +165,9 @@ public class EnemyTableController : MonoBehaviour {
         i = 0;
         foreach (var carDamage in _carsDamage)
         {
-            var todo = carDamage.HealthCircle.transform;
+            var healthCircle = carDamage.HealthCircle.transform;
             // Sibling order sets the on-screen order of the health circles, highest points first.
-            todo.SetSiblingIndex(i);
+            healthCircle.SetSiblingIndex(i);
             // A place of 0 means the car was already first, so the message appears only when a car
             // moves up into first.
             if (carDamage.CurrentPlace != 0 && i == 0)
@@ -193,10 +193,10 @@ public class EnemyTableController : MonoBehaviour {
         }
         // The coroutine runs up to its first yield before StartCoroutine returns. Its CloseLeaders
         // call clears _coroutine first, and only then is _coroutine assigned here.
-        _coroutine = StartCoroutine(ShowLeaderBoard());
+        _coroutine = StartCoroutine(ShowLeaderboardCountdown());
     }
 
-    private IEnumerator ShowLeaderBoard()
+    private IEnumerator ShowLeaderboardCountdown()
     {
         CloseLeaders(false);
         var i = 5;
@@ -216,7 +216,7 @@ public class EnemyTableController : MonoBehaviour {
     /// </summary>
     private void CloseLeaders(bool close)
     {
-        InGameMessages.Instance.CloseMessages(close);
+        InGameMessages.Instance.ShowMessages(close);
         _leaderBoard.gameObject.SetActive(!close);
         _openLeadersRectTransform.localScale = new Vector3(1, close ? 1 : -1, 1);
         _openLeadersRectTransform.anchoredPosition = new Vector2(41f, close ? -50f : -86f);

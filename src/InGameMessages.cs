@@ -96,9 +96,9 @@ public class InGameMessages : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, passing true shows all three message areas and false hides them.
+    /// Passing true shows all three message areas and false hides them.
     /// </summary>
-    public void CloseMessages(bool open)
+    public void ShowMessages(bool open)
     {
         _middleMessageTransform.gameObject.SetActive(open);
         _userMessagesTransform.gameObject.SetActive(open);
@@ -242,14 +242,14 @@ public class InGameMessages : MonoBehaviour
 
     private void ShowDamageInfo(UserNetworkState networkState, string playerName)
     {
-        string str2;
+        string message;
         switch (networkState)
         {
             case UserNetworkState.Hit:
-                str2 = LanguageManager.GetWordOfCurrentLanguage("Hit");
+                message = LanguageManager.GetWordOfCurrentLanguage("Hit");
                 break;
             case UserNetworkState.Damage:
-                str2 = LanguageManager.GetWordOfCurrentLanguage("Damage");
+                message = LanguageManager.GetWordOfCurrentLanguage("Damage");
                 break;
             default:
                 throw new ArgumentOutOfRangeException("networkState", networkState, null);
@@ -258,7 +258,7 @@ public class InGameMessages : MonoBehaviour
         // The prefab must contain both "Mask Completed/Nickname" and "Mask Text/Background/Text"
         // paths.
         damageMessage.transform.Find("Mask Completed/Nickname").GetComponent<Text>().text = playerName;
-        damageMessage.transform.Find("Mask Text/Background/Text").GetComponent<Text>().text = str2;
+        damageMessage.transform.Find("Mask Text/Background/Text").GetComponent<Text>().text = message;
     }
 
     private void OnDestroy()

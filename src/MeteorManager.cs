@@ -70,19 +70,19 @@ public class MeteorManager : MonoBehaviour
                 break;
             }
            
-            GameObject meteorTransform = number == -1 ? Instantiate(meteorPrefab) : _meteorsPool[number];
+            GameObject nextMeteor = number == -1 ? Instantiate(meteorPrefab) : _meteorsPool[number];
             if (number == -1)
             {
-                _meteorsPool.Add(meteorTransform);
+                _meteorsPool.Add(nextMeteor);
             }
             // Integer division makes the x offset lopsided: with playerDistance 20 it is
             // Random.Range(-20, 5), so x lands from 20 behind to 4 ahead; z uses -10 to 9. The
             // meteor starts 20 units above the player.
-            meteorTransform.transform.position = new Vector3(activePlayer.transform.position.x + UnityEngine.Random.Range(-playerDistance, playerDistance / 4), activePlayer.position.y + 20, activePlayer.position.z + UnityEngine.Random.Range(-playerDistance / 2, playerDistance / 2));
-            meteorTransform.transform.rotation = Quaternion.identity;
-            meteorTransform.SetActive(true);
+            nextMeteor.transform.position = new Vector3(activePlayer.transform.position.x + UnityEngine.Random.Range(-playerDistance, playerDistance / 4), activePlayer.position.y + 20, activePlayer.position.z + UnityEngine.Random.Range(-playerDistance / 2, playerDistance / 2));
+            nextMeteor.transform.rotation = Quaternion.identity;
+            nextMeteor.SetActive(true);
             // The impulse adds to whatever velocity the Rigidbody kept from its previous fall.
-            meteorTransform.GetComponent<Rigidbody>().AddForce(Vector3.down * 40, ForceMode.Impulse);
+            nextMeteor.GetComponent<Rigidbody>().AddForce(Vector3.down * 40, ForceMode.Impulse);
 
             curTime = UnityEngine.Random.Range(minTimeSpawn, maxTimeSpawn);
         }

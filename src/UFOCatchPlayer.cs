@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Beam trigger under the saucer. It catches the player only while the saucer chases, or while
-/// CurType holds the enum's zero value. It releases the player one second after they leave.
+/// it is Free. It releases the player one second after they leave.
 /// </summary>
 public class UFOCatchPlayer : MonoBehaviour
 {
@@ -22,7 +22,7 @@ public class UFOCatchPlayer : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (_followPlayer.CurType != FlyType.Follow && _followPlayer.CurType != default(FlyType))
+        if (_followPlayer.CurType != FlyType.Follow && _followPlayer.CurType != FlyType.Free)
         {
             return;
         }

@@ -8,7 +8,7 @@ public class WeaponController : MonoBehaviour
     private Transform _target;
     private GameObject[] _players;
     private const string EnemyTag = "Player";
-    private const float MinDistance = 50f;
+    private const float MaxTargetDistance = 50f;
     private GameObject _myGameObject;
     [SerializeField]
     private GameObject _particlesGameObject;
@@ -122,7 +122,7 @@ public class WeaponController : MonoBehaviour
             }
             var distance = Vector3.Distance(player.transform.position, _myGameObject.transform.position);
             // Only rivals within 50 units qualify, and the nearest one wins.
-            if (distance < minDistance && distance <= MinDistance)
+            if (distance < minDistance && distance <= MaxTargetDistance)
             {
                 _target = player.transform;
                 minDistance = distance;
